@@ -235,7 +235,7 @@ namespace DorlaTia.BlackfinCore
             }
             else
             {
-                SendConnectionWarningError("CRC Failure", 1);
+                SendConnectionWarningError("CRC Failure", ConnectionErrorType.WARNING);
             }
         }
 
