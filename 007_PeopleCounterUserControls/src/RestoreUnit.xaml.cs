@@ -125,7 +125,7 @@ namespace PeopleCounterUserControls
 
             var vbf = DataContext as VirtualBlackfin;
 
-            if (unitMeasurement == UnitOfMeasurement.metric)
+            if (unitMeasurement == UnitOfMeasurement.Metric)
             {
                 this.toolTip = "X:" + vbf.FlashTable.X.ToString() + ", Y:" + vbf.FlashTable.Y.ToString() + ", H:" + vbf.FlashTable.Height.ToString();
             }

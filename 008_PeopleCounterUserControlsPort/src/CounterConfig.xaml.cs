@@ -512,7 +512,7 @@ namespace PeopleCounterUserControlsPort
             unitMeasurement = Global.GlobalData.unitmeasurement;
             // Any unit other than CENTIMETER shows the inch labels. Only the labels change here;
             // no values are converted.
-            if (unitMeasurement == Global.UnitOfMeasurement.CENTIMETER)
+            if (unitMeasurement == Global.UnitOfMeasurement.Metric)
             {
                 textboxHeightUnitsCM.Visibility = Visibility.Visible;
                 textboxXYUnitsCM.Visibility = Visibility.Visible;

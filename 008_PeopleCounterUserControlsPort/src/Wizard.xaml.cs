@@ -822,7 +822,7 @@ namespace PeopleCounterUserControlsPort
 
             VisualStateManager.GoToState(this, "InitialCheckState", false);
 
-            if (m_unitOfMeasurement == Global.UnitOfMeasurement.METRIC)
+            if (m_unitOfMeasurement == Global.UnitOfMeasurement.Metric)
             {
                 radioMetric.IsChecked = true;
                 radioImperial.IsChecked = false;
@@ -1082,13 +1082,13 @@ namespace PeopleCounterUserControlsPort
         /// </summary>
         private void radioMetric_Checked(object sender, RoutedEventArgs e)
         {
-            m_unitOfMeasurement = Global.UnitOfMeasurement.METRIC;
+            m_unitOfMeasurement = Global.UnitOfMeasurement.Metric;
             GlobalData.unitmeasurement = m_unitOfMeasurement;
         }
 
         private void radioMetric_Unchecked(object sender, RoutedEventArgs e)
         {
-            m_unitOfMeasurement = Global.UnitOfMeasurement.IMPERIAL;
+            m_unitOfMeasurement = Global.UnitOfMeasurement.Imperial;
             GlobalData.unitmeasurement = m_unitOfMeasurement;
         }
 
@@ -1108,7 +1108,7 @@ namespace PeopleCounterUserControlsPort
         /// </summary>
         private void GoToConfigureFirstUnit()
         {
-            if (m_unitOfMeasurement == UnitOfMeasurement.METRIC)
+            if (m_unitOfMeasurement == UnitOfMeasurement.Metric)
             {
                 VisualStateManager.GoToState(this, "ConfigureMetricFirstUnit", false);
             }
@@ -1123,7 +1123,7 @@ namespace PeopleCounterUserControlsPort
 
         private void GoToConfigureNormal()
         {
-            if (m_unitOfMeasurement == UnitOfMeasurement.METRIC)
+            if (m_unitOfMeasurement == UnitOfMeasurement.Metric)
             {
                 VisualStateManager.GoToState(this, "ConfigureMetric", false);
             }
@@ -1167,7 +1167,7 @@ namespace PeopleCounterUserControlsPort
 
         private void GoToConfigureError()
         {
-            if (m_unitOfMeasurement == UnitOfMeasurement.METRIC)
+            if (m_unitOfMeasurement == UnitOfMeasurement.Metric)
             {
                 VisualStateManager.GoToState(this, "ConfigureMetricError", false);
             }

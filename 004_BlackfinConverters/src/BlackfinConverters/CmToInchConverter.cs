@@ -31,7 +31,7 @@ namespace BlackfinConverters
                 // null test never fails.
                 if (value != null)
                 {
-                    if (unitMeasurement == UnitOfMeasurement.CM)
+                    if (unitMeasurement == UnitOfMeasurement.Metric)
                     {
                         short centimetres = Convert.ToInt16(value);
 
@@ -79,7 +79,7 @@ namespace BlackfinConverters
             {
                 if (value != null)
                 {
-                    if (unitMeasurement == UnitOfMeasurement.CM)
+                    if (unitMeasurement == UnitOfMeasurement.Metric)
                     {
                         short centimetres = Convert.ToInt16(value);
 

@@ -12,7 +12,7 @@ namespace Global
         /// Starts in centimetres; changing it alters how every measurement converter and rule reads
         /// its input.
         /// </summary>
-        public static UnitOfMeasurement unitmeasurement = UnitOfMeasurement.CM;
+        public static UnitOfMeasurement unitmeasurement = UnitOfMeasurement.Metric;
         public static ConnectionMode connectionMode = ConnectionMode.IP;
         public static string CrashReportFolder = "CrashReports.pritara";
 

@@ -112,7 +112,7 @@ namespace Validation
 
             // The unit is read on each validation, so changing the setting takes effect on the
             // next edit.
-            if (unitMeasurement == UnitOfMeasurement.CM)
+            if (unitMeasurement == UnitOfMeasurement.Metric)
             {
                 if ((inputValue < MinCM) || (inputValue > MaxCM))
 	            {
