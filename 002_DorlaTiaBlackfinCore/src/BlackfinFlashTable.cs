@@ -38,6 +38,7 @@ namespace DorlaTia.BlackfinCore
             for (int i = 0; i < 8; i++)
             {
                 FlashCountline defaultLine = new FlashCountline();
+                defaultLine.lineNumber = (ushort)((int)Flash_Key.Counter_Linedef0 + i);
 
                 // Attach a propertychanged event to each default line, so that listener will only
                 // pick up on actual changes to each containing line not to ALL lines.
@@ -1060,7 +1061,7 @@ namespace DorlaTia.BlackfinCore
                     (entry.Data != null))
                 {
                     // if the flash entry's value is different update
-                    if (value != getShort(entry, componentName))
+                    if (value != getUShort(entry, componentName))
                     {
                         // update the new flash entries fields
                         setShort(entry, componentName, (short)value);
@@ -1101,7 +1102,7 @@ namespace DorlaTia.BlackfinCore
                     (entry.Data != null))
                 {
                     // if the flash entry's value is different update
-                    if (value != getLong(entry, componentName))
+                    if (value != getULong(entry, componentName))
                     {
                         // update the new flash entries fields
                         setULong(entry, componentName, (uint)value);
@@ -1857,7 +1858,7 @@ namespace DorlaTia.BlackfinCore
                     (entry.Data != null))
                 {
                     // if the flash entry's value is different update
-                    if (value != getShort(entry, componentName))
+                    if (value != getUShort(entry, componentName))
                     {
                         // update the new flash entries fields
                         setShort(entry, componentName, (short)value);
@@ -1898,7 +1899,7 @@ namespace DorlaTia.BlackfinCore
                     (entry.Data != null))
                 {
                     // if the flash entry's value is different update
-                    if (value != getShort(entry, componentName))
+                    if (value != getUShort(entry, componentName))
                     {
                         // update the new flash entries fields
                         setShort(entry, componentName, (short)value);
@@ -1983,7 +1984,7 @@ namespace DorlaTia.BlackfinCore
                     (entry.Data != null))
                 {
                     // if the flash entry's value is different update
-                    if (value != getShort(entry, componentName))
+                    if (value != getUShort(entry, componentName))
                     {
                         // update the new flash entries fields
                         setShort(entry, componentName, (Int16)value);
@@ -2024,7 +2025,7 @@ namespace DorlaTia.BlackfinCore
                     (entry.Data != null))
                 {
                     // if the flash entry's value is different update
-                    if (value != getShort(entry, componentName))
+                    if (value != getUShort(entry, componentName))
                     {
                         // update the new flash entries fields
                         setShort(entry, componentName, (Int16)value);

@@ -85,12 +85,17 @@ namespace DorlaTia.BlackfinCore
                 
                 if (datalen == 0)
                 {
-                    PacketHeader header = GetHeaderIncoming();
+                    PacketHeader header = GetHeaderOutgoing();
 
                     if (header.Command != (byte)Commands.PING)
                     {
                         WriteByte(header.Command);
+                        header.m_CommsID &= ~(0x3Fu << 17);
                         header.Command = (byte)Commands.NESTED_COMMAND;
+                        m_Header = header.GetHeader();
+                        packetData = GetPacket();
+                        BitConverter.GetBytes(m_Header).CopyTo(packetData, 2);
+                        datalen = 1;
                     }
                 }
                 
