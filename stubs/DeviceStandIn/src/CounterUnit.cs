@@ -1,0 +1,267 @@
+// Stands in for the people counter (the device): the state of one unit of the counter network.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Text;
+
+namespace DeviceStandIn
+{
+    /// <summary>
+    /// Stand-in for the counter: one record of a unit's count log or device log.
+    /// </summary>
+    public class LogRecord
+    {
+        public uint Type;
+        public uint Time;
+        public byte[] Data;
+    }
+
+    /// <summary>
+    /// Stand-in for the counter: a numbered log. Entries are numbered on from Base; a reset moves
+    /// Base past the last entry, so the numbers go on and the log reads empty.
+    /// </summary>
+    public class RecordLog
+    {
+        public readonly List<LogRecord> Records = new List<LogRecord>();
+        public uint Base;
+
+        public uint Next
+        {
+            get { return Base + (uint)Records.Count; }
+        }
+
+        public void Add(uint type, uint time, byte[] data)
+        {
+            Records.Add(new LogRecord { Type = type, Time = time, Data = data });
+        }
+
+        public void Reset()
+        {
+            Base = Next;
+            Records.Clear();
+        }
+
+        /// <summary>
+        /// The numbers of the entries held between from and to, both included.
+        /// </summary>
+        public IEnumerable<uint> Range(uint from, uint to)
+        {
+            for (uint n = Math.Max(from, Base); n <= to && n < Next; n++)
+            {
+                yield return n;
+            }
+        }
+    }
+
+    /// <summary>
+    /// Stand-in for the counter: one unit (address, random id, board and build, flash table,
+    /// clock, counts, logs, network settings). The flash table holds what was written; Committed
+    /// holds what the last commit made permanent, which a unit reset loads again.
+    /// </summary>
+    public class CounterUnit
+    {
+        public const ushort KEY_COMMS_ID = 0x0001;
+        public const ushort KEY_X = 0x1801;
+        public const ushort KEY_Y = 0x1802;
+        public const ushort KEY_NODE_LIST = 0x1805;
+        public const ushort KEY_DETECT_FLAG = 0x1806;
+
+        public byte Address;
+        public ushort RandomId;
+        public CounterUnit Parent;
+        public byte BoardByte;
+        public ushort BuildMajor = 42;
+        public byte BuildSeparator = 0;
+        public ushort BuildMinor = 2;
+        public ushort BuildTest = 400;
+        public ushort DisableFlag = 0;
+        public uint SerialNumber;
+        public short MaxCoverage = 400;
+        public short TypicalCoverage = 300;
+
+        public SortedDictionary<ushort, byte[]> Flash;
+        public SortedDictionary<ushort, byte[]> Committed;
+        public readonly SortedDictionary<ushort, byte[]> Defaults = new SortedDictionary<ushort, byte[]>();
+
+        /// <summary>
+        /// In and out counts of the eight count lines.
+        /// </summary>
+        public readonly uint[] Counts = new uint[16];
+        public readonly RecordLog CountLog = new RecordLog();
+        public readonly RecordLog DeviceLog = new RecordLog();
+        public string NetworkSettings = "";
+        public readonly HashSet<ushort> ActiveDiagnostics = new HashSet<ushort>();
+        public readonly byte[] PathMap = new byte[16 * 16];
+        public readonly byte[] InitNMap = new byte[16 * 16];
+        public readonly List<byte[]> VideoSchedule = new List<byte[]>();
+        public uint VideoStorageTotal = 1024 * 1024;
+
+        private uint m_clockSet;
+        private DateTime m_clockSetAt;
+        private readonly DateTime m_startedAt = DateTime.UtcNow;
+
+        private static readonly DateTime Epoch = new DateTime(2000, 1, 1, 0, 0, 0, DateTimeKind.Utc);
+        private static readonly Random Rand = new Random();
+
+        /// <summary>
+        /// A unit with the first flash values a people counter holds. A ValCam (build 47) also
+        /// holds the video keys.
+        /// </summary>
+        public CounterUnit(byte address, CounterUnit parent, byte boardByte, ushort buildMajor, string name)
+        {
+            Address = address;
+            Parent = parent;
+            BoardByte = boardByte;
+            BuildMajor = buildMajor;
+            lock (Rand)
+            {
+                RandomId = (ushort)Rand.Next(1, 0xFFFF);
+                SerialNumber = (uint)Rand.Next(100000, 999999);
+            }
+            Clock = (uint)(DateTime.UtcNow - Epoch).TotalSeconds;
+
+            Defaults[0x0000] = Text(name);
+            Defaults[KEY_COMMS_ID] = BitConverter.GetBytes((short)address);
+            Defaults[0x0002] = Text("PC" + SerialNumber);
+            Defaults[0x0003] = Text("Site");
+            Defaults[0x0004] = Text("1");
+            Defaults[0x0005] = Text("UTC");
+            Defaults[0x0006] = BitConverter.GetBytes(SerialNumber);
+            Defaults[0x000D] = Text("21");
+            Defaults[0x000E] = BitConverter.GetBytes((short)0);
+            Defaults[0x000F] = Text("");
+            Defaults[0x1402] = new byte[] { 0 };
+            Defaults[0x1800] = BitConverter.GetBytes((short)300);
+            Defaults[KEY_X] = BitConverter.GetBytes((short)(parent == null ? 0 : 200));
+            Defaults[KEY_Y] = BitConverter.GetBytes((short)0);
+            Defaults[0x1803] = new byte[] { 1 };
+            Defaults[0x1804] = BitConverter.GetBytes(1.0f);
+            Defaults[KEY_NODE_LIST] = new byte[0];
+            Defaults[KEY_DETECT_FLAG] = new byte[] { (byte)(parent == null ? 1 : 2) };
+            Defaults[0x1807] = new byte[] { 0 };
+            Defaults[0x1809] = BitConverter.GetBytes((short)0);
+            // Count line: status, vertex count, then X and Y per vertex; line 0 crosses the view.
+            Defaults[0x1C00] = new byte[] { 1, 2, 0x9C, 0xFF, 0, 0, 100, 0, 0, 0 };
+            for (ushort key = 0x1C01; key <= 0x1C07; key++)
+            {
+                Defaults[key] = new byte[] { 0, 0 };
+            }
+            Defaults[0x1C08] = BitConverter.GetBytes(900u);
+            Defaults[0x1C09] = BitConverter.GetBytes((short)0);
+            for (ushort key = 0x2C00; key <= 0x2C04; key += 4)
+            {
+                Defaults[key] = new byte[] { 0 };
+                Defaults[(ushort)(key + 1)] = new byte[] { 100, 0, 100, 0 };
+                Defaults[(ushort)(key + 2)] = BitConverter.GetBytes((short)0);
+                Defaults[(ushort)(key + 3)] = BitConverter.GetBytes((short)0);
+            }
+            if (buildMajor == 47)
+            {
+                Defaults[0x3000] = new byte[] { 7 };
+                Defaults[0x3001] = BitConverter.GetBytes((short)320);
+                Defaults[0x3002] = BitConverter.GetBytes((short)240);
+                Defaults[0x3004] = new byte[] { 50 };
+                Defaults[0x3005] = new byte[] { 1 };
+                Defaults[0x3006] = new byte[] { 1 };
+                Defaults[0x3008] = new byte[] { parent == null ? address : parent.Address };
+            }
+            Flash = Copy(Defaults);
+            Committed = Copy(Defaults);
+
+            DeviceLog.Add(0x000001, Clock - 3600, new byte[0]);
+            DeviceLog.Add(0x400004, Clock - 1800, new byte[] { 1, 0 });
+        }
+
+        /// <summary>
+        /// The default network: an IP master (address 1) and one CAN node (address 2) below it,
+        /// the master listing the node and holding the network settings.
+        /// </summary>
+        public static List<CounterUnit> DefaultNetwork()
+        {
+            CounterUnit master = new CounterUnit(1, null, 5, 42, "Master");
+            CounterUnit node = new CounterUnit(2, master, 3, 42, "Node");
+            master.Defaults[KEY_NODE_LIST] = new byte[] { node.Address };
+            master.Flash[KEY_NODE_LIST] = new byte[] { node.Address };
+            master.Committed[KEY_NODE_LIST] = new byte[] { node.Address };
+            master.NetworkSettings = "IPaddr: 127.0.0.1\nsubnet: 255.0.0.0\ngateway: 127.0.0.1\nIPDHCP: no\n" +
+                "DNSSer: 1 - 127.0.0.1\nCIPaddr: 127.0.0.1\nCHostName: counter\nCPort: 4505\n" +
+                "CTimeout: 30\nCEnable: 0\nPassword: admin\nVersion: 1.0\nMac1st4: 305419896\nMac2nd4: 4660\n";
+            return new List<CounterUnit> { master, node };
+        }
+
+        /// <summary>
+        /// Seconds since 2000-01-01; a set value goes on counting from when it was set.
+        /// </summary>
+        public uint Clock
+        {
+            get { return m_clockSet + (uint)(DateTime.UtcNow - m_clockSetAt).TotalSeconds; }
+            set
+            {
+                m_clockSet = value;
+                m_clockSetAt = DateTime.UtcNow;
+            }
+        }
+
+        /// <summary>
+        /// A unit whose detect flag says MASTER is the master of its network.
+        /// </summary>
+        public bool IsMaster
+        {
+            get { return Get(KEY_DETECT_FLAG).FirstOrDefault() == 1; }
+        }
+
+        public short X
+        {
+            get { return Short(KEY_X); }
+        }
+
+        public short Y
+        {
+            get { return Short(KEY_Y); }
+        }
+
+        /// <summary>
+        /// The node addresses in the node list, up to the first zero.
+        /// </summary>
+        public IEnumerable<byte> Slaves
+        {
+            get { return Get(KEY_NODE_LIST).TakeWhile(b => b != 0); }
+        }
+
+        /// <summary>
+        /// A diagnostic table entry: 2 is the uptime in seconds, 288 the warm-up state (bit 4 set
+        /// once warmed up); others are empty.
+        /// </summary>
+        public byte[] Diagnostic(ushort id)
+        {
+            switch (id)
+            {
+                case 2: return BitConverter.GetBytes((ulong)(DateTime.UtcNow - m_startedAt).TotalSeconds);
+                case 288: return BitConverter.GetBytes((short)0x10);
+                default: return new byte[0];
+            }
+        }
+
+        public byte[] Get(ushort key)
+        {
+            byte[] data;
+            return Flash.TryGetValue(key, out data) ? data : new byte[0];
+        }
+
+        public static SortedDictionary<ushort, byte[]> Copy(SortedDictionary<ushort, byte[]> table)
+        {
+            return new SortedDictionary<ushort, byte[]>(table.ToDictionary(e => e.Key, e => (byte[])e.Value.Clone()));
+        }
+
+        private short Short(ushort key)
+        {
+            byte[] data = Get(key);
+            return data.Length >= 2 ? BitConverter.ToInt16(data, 0) : (short)0;
+        }
+
+        private static byte[] Text(string text)
+        {
+            return Encoding.UTF8.GetBytes(text + "\0");
+        }
+    }
+}
