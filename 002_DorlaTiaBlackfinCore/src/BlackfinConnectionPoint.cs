@@ -310,6 +310,7 @@ namespace DorlaTia.BlackfinCore
             pHeader.Local = 0;
             pHeader.Command = (byte)Commands.DEBUG; 
 
+            packet.WriteHeader(pHeader, PRODUCT_ID);
             byte pType = (byte)2;
             packet.WriteByte(pType);
             string[] bVers = Build.Split('.');

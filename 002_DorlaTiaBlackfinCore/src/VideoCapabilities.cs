@@ -310,7 +310,7 @@ namespace DorlaTia.BlackfinCore
                         // Records are kept in the order the unit sends them.
                         List<VideoFile> orderedlist = new List<VideoFile>();
                         // video info (Nth set of info)
-                        while (packet.GetCurrentReadPosition() + 17 <= packet.GetPacketSize() - 1)
+                        while (packet.GetCurrentReadPosition() + 19 <= packet.GetPacketSize() - 1)
                         {
                             byte id = packet.ReadByte();
                             uint start = packet.ReadLong();
@@ -337,7 +337,7 @@ namespace DorlaTia.BlackfinCore
                         // Clearing first means the reply fully replaces the local schedule, and a
                         // reply with no records leaves it empty.
                         m_videoSchedule.Clear();
-                        while (packet.GetCurrentReadPosition() + 9 <= packet.GetPacketSize() - 1)
+                        while (packet.GetCurrentReadPosition() + 11 <= packet.GetPacketSize() - 1)
                         {
                             //format is: [ type - 1b ] [ start - 4 ] [ end - 4 ] [ utc offset - 2 ]
                             byte type = packet.ReadByte();

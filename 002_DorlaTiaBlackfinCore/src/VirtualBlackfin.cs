@@ -2058,7 +2058,7 @@ namespace DorlaTia.BlackfinCore
         private void ReadColdfireGetNetConfig(Packet packet)
         {
             List<Byte> data = new List<Byte>();
-            while (packet.GetCurrentReadPosition() < packet.GetPacketSize())
+            while (packet.GetCurrentReadPosition() < packet.GetPacketSize() - 1)
             {
                 data.Add(packet.ReadByte());
             }
