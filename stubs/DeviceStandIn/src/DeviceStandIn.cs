@@ -531,7 +531,14 @@ namespace DeviceStandIn
         {
             if (command == Commands.PEOPLE_COUNTER && sub == (byte)PeopleCounterSubCommands.COUNTS)
             {
-                Reply(unit, request, command, w => { w.Write(sub); foreach (uint count in unit.Counts) w.Write(count); });
+                Reply(unit, request, command, w =>
+                {
+                    w.Write(sub);
+                    foreach (uint count in unit.Counts)
+                    {
+                        w.Write(count);
+                    }
+                });
             }
             else if (command == Commands.RETRACKER_TGT && sub == (byte)RetrackerTgtSubCommands.POSLIST)
             {
