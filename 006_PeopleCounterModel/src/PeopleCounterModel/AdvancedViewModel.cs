@@ -5,7 +5,6 @@ using System.ComponentModel;
 using System.Windows;
 using Microsoft.Win32;
 
-using PeopleCounter.Resources.Strings.Views;
 using System.Windows.Shell;
 
 namespace PeopleCounterModel

@@ -1,7 +1,7 @@
 using System;
 using System.ComponentModel;
 using Helpers;
-using Helpers.FileOperations;
+using static Helpers.FileOperations;
 using System.Windows;
 using Translations.Resources;
 

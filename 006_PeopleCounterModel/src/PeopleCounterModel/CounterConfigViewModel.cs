@@ -533,7 +533,7 @@ namespace PeopleCounterModel
                 {
                     return Model.CurrentVirtualBlackfin.FlashTable.Lens;
                 }
-                return LensType.NARROW;
+                return LensType.TRK_LENS_40;
             }
         }
 

@@ -1,7 +1,6 @@
 using DorlaTia.BlackfinCore;
 using Helpers;
 using System.ComponentModel;
-using PeopleCounterModelMain;
 using System.Collections.Generic;
 
 namespace PeopleCounterModel

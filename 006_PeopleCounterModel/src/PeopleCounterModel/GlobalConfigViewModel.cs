@@ -2,7 +2,7 @@ using System;
 using Translations;
 using DorlaTia.BlackfinCore;
 using IxtaRia;
-using PeopleCounterModel.Helpers;
+using Helpers;
 
 namespace PeopleCounterModel
 {

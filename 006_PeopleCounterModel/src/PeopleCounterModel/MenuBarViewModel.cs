@@ -1,14 +1,10 @@
 using System;
-using DorlaTia.Pritara;
 using System.ComponentModel;
 using System.Windows.Threading;
 using DorlaTia.BlackfinCore;
-using DorlaTia.Devices.Download;
-using DorlaTia.Properties;
 using Translations.Resources;
 using System.Windows;
 using Helpers;
-using DorlaTia.Langs;
 
 namespace PeopleCounterModel
 {

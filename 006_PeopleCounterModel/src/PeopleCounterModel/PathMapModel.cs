@@ -5,7 +5,6 @@ using System.Windows.Media;
 using System.Windows.Media.Imaging;
 using System.Windows;
 using DorlaTia.BlackfinCore;
-using DorlaTia.Pritara;
 using System.Windows.Threading;
 
 namespace PeopleCounterModel

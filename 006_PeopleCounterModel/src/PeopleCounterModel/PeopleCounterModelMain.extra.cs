@@ -41,6 +41,16 @@ namespace PeopleCounterModel
             FAIL_AUTO_UNITS
         }
 
+        /// <summary>
+        /// A unit's relay role as stored in its DetectFlag flash entry.
+        /// </summary>
+        public enum DETECT_FLAGS : byte
+        {
+            AUTO = 0,
+            MASTER = 1,
+            SLAVE = 2
+        }
+
         public enum SET_RELAY_MASTER_RESULT
         {
             PASS,

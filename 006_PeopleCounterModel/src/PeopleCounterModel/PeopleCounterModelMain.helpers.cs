@@ -31,8 +31,8 @@ namespace PeopleCounterModel
             {
                 if (Counter.VirtualBlackfins[i].BoardByte != firstVBFBoardByteType)
                 {
-                    if (firstVBFBoardByteType   == (Byte)BOARD_BYTE.PEOPLECOUNTER_NETWORK_CABLE
-                        || Counter.VirtualBlackfins[i].BoardByte == (Byte)BOARD_BYTE.PEOPLECOUNTER_NETWORK_CABLE)
+                    if (firstVBFBoardByteType   == (Byte)BoardBytes.IP
+                        || Counter.VirtualBlackfins[i].BoardByte == (Byte)BoardBytes.IP)
                     {
                         return true;
                     }
@@ -67,7 +67,7 @@ namespace PeopleCounterModel
             // the lens is missing.
             switch (CurrentVirtualBlackfin.FlashTable.Lens)
             {
-                case LensType._35mmLens:
+                case LensType.TRK_LENS_60:
                     minHeight = 250;
                     maxHeight = 450;
 
@@ -75,7 +75,7 @@ namespace PeopleCounterModel
                     warnHeightMax = 480;
                     break;
 
-                case LensType._50mmLens:
+                case LensType.TRK_LENS_40:
                     minHeight = 400;
                     maxHeight = 700;
 
@@ -356,9 +356,9 @@ namespace PeopleCounterModel
 
                     // Streams on old masters are stopped before roles change, so no stale master
                     // keeps streaming.
-                    vbf.ToggleStream(Commands.STREAM_OUT, false);
-                    vbf.ToggleStream(Commands.STREAM_TIMING, false);
-                    vbf.ToggleStream(Commands.STREAM_STANDARD, false);
+                    vbf.ToggleStream(Commands.PEOPLE_COUNTER, false);
+                    vbf.ToggleStream(Commands.DIAGNOSTICS, false);
+                    vbf.ToggleStream(Commands.RETRACKER_TGT, false);
                 }
             }
 

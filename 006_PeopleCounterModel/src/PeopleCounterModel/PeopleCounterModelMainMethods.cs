@@ -242,12 +242,12 @@ namespace PeopleCounterModel
         // the master stream groups already has count and heartbeat turned on
         public void TurnOnGroupStreams()
         {
-            CurrentVirtualBlackfinGroup.Master.ToggleStream(Commands.STREAM_OUT, true);
-            CurrentVirtualBlackfinGroup.Master.ToggleStream(Commands.STREAM_TIMING, true);
+            CurrentVirtualBlackfinGroup.Master.ToggleStream(Commands.PEOPLE_COUNTER, true);
+            CurrentVirtualBlackfinGroup.Master.ToggleStream(Commands.DIAGNOSTICS, true);
 
             foreach (VirtualBlackfin vbf in CurrentVirtualBlackfinGroup.AllVirtualBlackfins)
             {
-                vbf.ToggleStream(Commands.STREAM_STANDARD, true);
+                vbf.ToggleStream(Commands.RETRACKER_TGT, true);
             }
         }
 
@@ -262,7 +262,7 @@ namespace PeopleCounterModel
 
             foreach (VirtualBlackfin vbf in CurrentVirtualBlackfinGroup.AllVirtualBlackfins)
             {
-                vbf.ToggleStream(Commands.STREAM_STANDARD, false);
+                vbf.ToggleStream(Commands.RETRACKER_TGT, false);
             }
         }
 

@@ -563,8 +563,8 @@ namespace PeopleCounterModel
             Model.CurrentVirtualBlackfinGroup.RefreshVirtualBlackfinGroup();
             Model.Counter.MasterUnitUpdated();
             Model.Counter.VirtualBlackfinUpdate();
-            Model.CurrentVirtualBlackfinGroup.Master.ToggleStream(Commands.CMD_ENABLE_HEAD_COUNT_STREAM, true);
-            Model.CurrentVirtualBlackfinGroup.Master.ToggleStream(Commands.CMD_ENABLE_CURRENT_HEAD_COUNT, true);
+            Model.CurrentVirtualBlackfinGroup.Master.ToggleStream(Commands.PEOPLE_COUNTER, true);
+            Model.CurrentVirtualBlackfinGroup.Master.ToggleStream(Commands.RETRACKER_TGT, true);
             // The completion event is raised only when the result is non-null.
             if (e.Result != null && NodeConfigCompleteEvent != null)
             {

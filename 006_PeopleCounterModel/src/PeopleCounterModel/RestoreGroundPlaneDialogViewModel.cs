@@ -4,9 +4,6 @@ using System.ComponentModel;
 using System.Collections.ObjectModel;
 using System.Collections.Generic;
 using System;
-using Translations.Model.CommsProtocol.DeviceComms;
-using Translations.Helpers;
-using Translations.Model.Defines;
 
 namespace PeopleCounterModel
 {
@@ -217,7 +214,7 @@ namespace PeopleCounterModel
             bool ipNetwork = false;
             bool valnetNetwork = false;
             var result = Model.FileOps.RestoreFile(m_unitsInFile);
-            if (result == XML_RESULT.OK)
+            if (result == FileOperations.RestoreResult.PASS)
             {
                 foreach (VirtualBlackfin v in m_unitsInFile)
                 {
