@@ -150,10 +150,10 @@ namespace People_Counter_Setup_Tool
         private bool MakeSerialConnection()
         {
             string port = (string)listboxComports.SelectedItem;
-            // Fixed at 115200 baud, 8 data bits, no parity, one stop bit.
-            serialPort = new SerialPort(port, 115200, Parity.None, 8, StopBits.One);
             try
             {
+                // Fixed at 115200 baud, 8 data bits, no parity, one stop bit.
+                serialPort = new SerialPort(port, 115200, Parity.None, 8, StopBits.One);
                 serialPort.Open();
                 if (serialPort.IsOpen)
                 {

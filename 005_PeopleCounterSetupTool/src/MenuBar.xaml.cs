@@ -178,19 +178,18 @@ namespace People_Counter_Setup_Tool
             else
             {
                 // Only one of IP config or relay config is offered, depending on the backboard
-                // type: Counter shows IP, Pro shows relay, XL shows neither. Any other type leaves
-                // the last visibility unchanged.
+                // type: IP shows IP, RELAY shows relay, UNSUPPORTED shows neither.
                 switch (ViewModel.GetBackboardType())
                 {
-                    case PeopleCounterModel.MenuBarViewModel.BACKBOARD_TYPE.Counter:
+                    case PeopleCounterModel.MenuBarViewModel.BACKBOARD_TYPE.IP:
                         RelayConfigGrid.Visibility = Visibility.Collapsed;
                         IPConfigGrid.Visibility = Visibility.Visible;
                         break;
-                    case PeopleCounterModel.MenuBarViewModel.BACKBOARD_TYPE.Pro:
+                    case PeopleCounterModel.MenuBarViewModel.BACKBOARD_TYPE.RELAY:
                         RelayConfigGrid.Visibility = Visibility.Visible;
                         IPConfigGrid.Visibility = Visibility.Collapsed;
                         break;
-                    case PeopleCounterModel.MenuBarViewModel.BACKBOARD_TYPE.XL:
+                    case PeopleCounterModel.MenuBarViewModel.BACKBOARD_TYPE.UNSUPPORTED:
                         RelayConfigGrid.Visibility = Visibility.Collapsed;
                         IPConfigGrid.Visibility = Visibility.Collapsed;
                         break;

@@ -256,6 +256,10 @@ namespace People_Counter_Setup_Tool
             {
                 GroundPlane.Visibility = Visibility.Collapsed;
                 advancedControl.modelOpen = true;
+                uploadAlertControl.Visibility = Visibility.Collapsed;
+                modalCanvas.Visibility = Visibility.Visible;
+                wizard.Visibility = Visibility.Visible;
+                wizard.OpenWizard();
             }
 
             // otherwise show a message that says why we're failing
@@ -396,11 +400,11 @@ namespace People_Counter_Setup_Tool
         }
         void RelayConfigDialog_DialogClosedEvent()
         {
-            groundPlaneViewModel.ModelUpdated(PeopleCounterModel.PeopleCounterModelMain.MODEL_UPDATE_TYPE.VIRTUAL_BLACKFIN_SELECTION_CHANGED);
+            groundPlaneViewModel.ModelUpdated(PeopleCounterModel.PeopleCounterModelMain.MODEL_UPDATE_TYPE.GENERAL);
             modalCanvas.Visibility = Visibility.Collapsed;
             RelayConfigDialog.modelOpen = false;
             GroundPlane.Visibility = Visibility.Visible;
-            countsViewModel.ModelUpdated(PeopleCounterModel.PeopleCounterModelMain.MODEL_UPDATE_TYPE.GUI_POSE_UPDATED);
+            countsViewModel.ModelUpdated(PeopleCounterModel.PeopleCounterModelMain.MODEL_UPDATE_TYPE.GENERAL);
             // Restores the path mapping saved by the last opener, which may have been
             // FieldOfViews_UpdateSelectedItem.
             advancedViewModel.PathMapping = m_RestorePathMapping;
@@ -472,7 +476,7 @@ namespace People_Counter_Setup_Tool
             else
             {
                 // only show the relay dialog if we need to
-                if (mainModel.CurrentVirtualBlackfin.Board == "Relay" && mainModel.CheckRelayRulesCurrentGroup() != PeopleCounterModel.PeopleCounterModelMain.RELAY_CHECK_RESULT.RULES_OK)
+                if (mainModel.CurrentVirtualBlackfin.Board == "Relay" && mainModel.CheckRelayRulesCurrentGroup() != PeopleCounterModel.PeopleCounterModelMain.RELAY_CHECK_RESULT.PASS)
                 {
                     RelayConfigDialog.OpenRelayConfigDialog(true);
                 }
@@ -561,6 +565,23 @@ namespace People_Counter_Setup_Tool
             restoreGroundPlaneDialog.Visibility = Visibility.Collapsed;
         }
 
+        /// <summary>
+        /// Raised on a socket thread: the UI work is posted to the dispatcher, as in
+        /// ConnectionControl; a fatal error shows the connection as failed.
+        /// </summary>
+        void conPoint_ConnectionErrorEvent(object sender, string errorString, Exception exp, DorbeFen.DeviceMaster<Packet>.ConnectionErrorType errorType)
+        {
+            Dispatcher.BeginInvoke(new ConnectionErrorEventDeletegate(() =>
+            {
+                if (errorType == DorbeFen.DeviceMaster<Packet>.ConnectionErrorType.FATAL)
+                {
+                    modalCanvas.Visibility = Visibility.Visible;
+                    connectionControl.Visibility = Visibility.Visible;
+                    connectionControl.setConnectionFailedState(errorString);
+                }
+            }));
+        }
+
         void conPoint_ConnectionCompleteEvent()
         {
             modalCanvas.Visibility = Visibility.Visible;
@@ -640,13 +661,11 @@ namespace People_Counter_Setup_Tool
                 {
                     // Wraps the round-robin index into the current group's unit count, so each
                     // tick past the interval asks the next unit in turn. With 3 units the requests
-                    // go to units 0, 1, 2, 0, and so on. A count of zero would throw here, and so
-                    // would a null group, because this runs before the null check below.
-                    last_req %= mainModel.CurrentVirtualBlackfinGroup.AllVirtualBlackfins.Count;
-
+                    // go to units 0, 1, 2, 0, and so on.
                     if (mainModel.CurrentVirtualBlackfinGroup != null && mainModel.CurrentVirtualBlackfinGroup.Master != null)
                     {
-                        mainModel.CurrentVirtualBlackfinGroup.Master.WriteWorldInfoPathMapAsync(RTCCMapType.CAN_COUNT, mainModel.CurrentVirtualBlackfinGroup.AllVirtualBlackfins[last_req].CanID);
+                        last_req %= mainModel.CurrentVirtualBlackfinGroup.AllVirtualBlackfins.Count;
+                        mainModel.CurrentVirtualBlackfinGroup.Master.WriteWorldInfoPathMapAsync(RTCCMapType.BOTH, mainModel.CurrentVirtualBlackfinGroup.AllVirtualBlackfins[last_req].CanID);
                     }
 
                     // The index moves on and the timestamp resets even when no request was
