@@ -8,16 +8,10 @@ using System.Windows.Threading;
 using Global;
 
 using DorlaTia.BlackfinCore;
-using DorlaTia.Requests;
-using DorlaTia.Responses;
-
-using PritaraCommunications;
-using PritaraCommunications.Requests;
 
 
 
-using Helpers.Bitmaps;
-using Helpers.Images;
+
 
 namespace Blackfin
 {

@@ -5,13 +5,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Data;
 using System.Windows.Media;
-using Helpers.Bitmaps;
-using Helpers.Images;
-using PritaraCommunications;
-using PritaraCommunications.Requests;
-using PritaraCommunications.Responses;
-using DorlaTia.Requests;
-using DorlaTia.Responses;
 using DorlaTia.BlackfinCore;
 using System.IO;
 

@@ -2,10 +2,8 @@ using System;
 using System.Windows.Data;
 using System.Windows.Media;
 
-using Helpers.FileOperations;
-using Helpers.Bitmaps;
+using static Helpers.FileOperations;
 
-using DorlaTia.Requests;
 
 using System.Windows.Media.Media3D;
 using System.Windows;
@@ -36,9 +34,9 @@ namespace BlackfinConverters
 				{
                     case FileCompareResultEntry.MatchStatus.MATCH:
 						return whiteBrush;
-                    case FileCompareResultEntry.MatchStatus.MISMATCH:
+                    case FileCompareResultEntry.MatchStatus.NO_MATCH:
 						return redBrush;
-                    case FileCompareResultEntry.MatchStatus.MISSING:
+                    case FileCompareResultEntry.MatchStatus.FILE_ONLY:
 						return orangeBrush;
 				}
 			}

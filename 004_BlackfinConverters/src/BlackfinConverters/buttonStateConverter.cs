@@ -3,13 +3,6 @@ using System.Collections.ObjectModel;
 using System.Text;
 using System.Windows;
 using System.Windows.Data;
-using Helpers.Bitmaps;
-using Helpers.Images;
-using PritaraCommunications;
-using PritaraCommunications.Requests;
-using PritaraCommunications.Responses;
-using DorlaTia.Requests;
-using DorlaTia.Responses;
 using DorlaTia.BlackfinCore;
 using System.Windows.Controls;
 

@@ -3,7 +3,7 @@ using System.Windows.Controls;
 
 using Global;
 
-namespace Validation
+namespace BlackfinConverters.Validation
 {
     /// <summary>
     /// Accepts only non-empty integer text within Min and Max, both limits included.
