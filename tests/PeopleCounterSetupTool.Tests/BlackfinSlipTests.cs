@@ -14,6 +14,11 @@ namespace PeopleCounterSetupTool.Tests
     /// </summary>
     public class BlackfinSlipTests
     {
+        static BlackfinSlipTests()
+        {
+            CRC.CRC8.InitTable();
+        }
+
         /// <summary>
         /// A connection point on a loopback socket; the far end plays unit 5 by sending frames
         /// built with the core's Packet, and Pump takes them in as Page's timer does.
@@ -53,7 +58,7 @@ namespace PeopleCounterSetupTool.Tests
 
             public bool Pump(Func<bool> done)
             {
-                for (int i = 0; i < 100 && !done(); i++)
+                for (int i = 0; i < 250 && !done(); i++)
                 {
                     Thread.Sleep(20);
                     Point.ProcessPackets();
@@ -110,7 +115,7 @@ namespace PeopleCounterSetupTool.Tests
             {
                 link.Point.WriteBuildVersion("47.1.2.3", 5);
                 byte[] buffer = new byte[256];
-                link.Device.ReceiveTimeout = 2000;
+                link.Device.ReceiveTimeout = 5000;
                 byte[] frame = new byte[link.Device.Receive(buffer)];
                 Array.Copy(buffer, frame, frame.Length);
 

@@ -16,6 +16,14 @@ namespace PeopleCounterSetupTool.Tests
     public class BlackfinTests
     {
         /// <summary>
+        /// The CRC table is filled once, as BlackfinEngine's constructor does in the program.
+        /// </summary>
+        static BlackfinTests()
+        {
+            CRC.CRC8.InitTable();
+        }
+
+        /// <summary>
         /// Unframes bytes as sent on the wire (AA BB | escaped header, payload, CRC | AA CC) and
         /// decrypts them the way BlackfinConnectionPoint.GotPacket does.
         /// </summary>
