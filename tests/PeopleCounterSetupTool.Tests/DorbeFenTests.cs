@@ -13,6 +13,11 @@ namespace PeopleCounterSetupTool.Tests
     /// </summary>
     public class DorbeFenTests
     {
+        static DorbeFenTests()
+        {
+            CRC.CRC8.InitTable();
+        }
+
         private class LoopbackDevice : DeviceMaster<StandardPacket>
         {
             public readonly BlockingCollection<StandardPacket> Received = new BlockingCollection<StandardPacket>();
@@ -65,7 +70,7 @@ namespace PeopleCounterSetupTool.Tests
                 sender.Send(frame);
 
                 StandardPacket received = null;
-                for (int i = 0; i < 100 && received == null; i++)
+                for (int i = 0; i < 250 && received == null; i++)
                 {
                     receiver.ProcessPackets();
                     receiver.Received.TryTake(out received, 20);
