@@ -158,22 +158,22 @@ namespace PeopleCounterUserControlsPort
             {
                 switch(result)
                 {
-                    case PeopleCounterModel.PeopleCounterModelMain.VALIDATION_RESULT.ERROR_SAME_ID:
+                    case PeopleCounterModel.PeopleCounterModelMain.VALIDATION_RESULT.FAIL_UNIQUE:
                         modal.Visibility = Visibility.Collapsed;
                         VisualStateManager.GoToState(uploadAlertControl, "ProgramRulesID", false);
                         Close.IsEnabled = false;
                         break;
-                    case PeopleCounterModel.PeopleCounterModelMain.VALIDATION_RESULT.ERROR_127_MHZ:
+                    case PeopleCounterModel.PeopleCounterModelMain.VALIDATION_RESULT.FAIL_UNCONFIGURED:
                         modal.Visibility = Visibility.Collapsed;
                         VisualStateManager.GoToState(uploadAlertControl, "ProgramRules127", false);
                         Close.IsEnabled = false;
                         break;
-                    case PeopleCounterModel.PeopleCounterModelMain.VALIDATION_RESULT.ERROR_UNITS_FAR_APART:
+                    case PeopleCounterModel.PeopleCounterModelMain.VALIDATION_RESULT.FAIL_POSITION:
                         modal.Visibility = Visibility.Collapsed;
                         VisualStateManager.GoToState(uploadAlertControl, "ProgramRulesFarApart", false);
                         Close.IsEnabled = false;
                         break;
-                    case PeopleCounterModel.PeopleCounterModelMain.VALIDATION_RESULT.ERROR_UNITS_TOO_CLOSE:
+                    case PeopleCounterModel.PeopleCounterModelMain.VALIDATION_RESULT.FAIL_MINOVERLAP:
                         modal.Visibility = Visibility.Collapsed;
                         VisualStateManager.GoToState(uploadAlertControl, "ProgramRulesTooClose", false);
                         Close.IsEnabled = false;

@@ -3,10 +3,6 @@ using System.Windows;
 using System.Windows.Controls;
 using Global;
 using System.Windows.Media;
-using Blackfin.PowerUps.BaseDataObjects;
-using Blackfin.PowerUps.BaseNetworkLibrary;
-using Blackfin.PowerUps.PowerUpDataLibrary;
-using Blackfin.PowerUps.Utilities;
 using PeopleCounterModel;
 
 namespace PeopleCounterUserControlsPort

@@ -111,7 +111,7 @@ namespace PeopleCounterUserControlsPort
 
                 // A rule failure keeps the dimming layer visible behind the node dialog; otherwise
                 // it is removed.
-                if(m_viewModel.Model.CheckRelayRulesCurrentGroup() != PeopleCounterModel.PeopleCounterModelMain.RELAY_CHECK_RESULT.OK)
+                if(m_viewModel.Model.CheckRelayRulesCurrentGroup() != PeopleCounterModel.PeopleCounterModelMain.RELAY_CHECK_RESULT.PASS)
                 {
                     modal.Visibility = Visibility.Visible;
                     relayNodeConfigDialog.OpenRelayNodeConfigDialog(m_viewModel.Model.CurrentVirtualBlackfinGroup.AllVirtualBlackfins);

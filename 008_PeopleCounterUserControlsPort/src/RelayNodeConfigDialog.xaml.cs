@@ -3,7 +3,6 @@ using System.Windows.Controls;
 using System.Windows.Media.Animation;
 using System.Collections.Generic;
 using DorlaTia.BlackfinCore;
-using DorlaTia.Devices;
 
 namespace PeopleCounterUserControlsPort
 {

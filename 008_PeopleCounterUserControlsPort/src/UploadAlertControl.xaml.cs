@@ -4,8 +4,6 @@ using System.Windows.Controls;
 using System.Windows.Media.Animation;
 using DorlaTia;
 using DorlaTia.BlackfinCore;
-using DorlaTia.Devices;
-using DorlaTia.Relays;
 
 namespace PeopleCounterUserControlsPort
 {

@@ -235,7 +235,7 @@ namespace PeopleCounterUserControlsPort
             {
                 VisualStateManager.GoToState(this, "MixedTypeNetworkFail", false);
             }
-            else if ((m_viewModel.Model.Counter.VirtualBlackfins[0].Board == "Relay" && m_viewModel.Model.CheckRelayRulesAllUnits() != PeopleCounterModelMain.RELAY_CHECK_RESULT.VALID))
+            else if ((m_viewModel.Model.Counter.VirtualBlackfins[0].Board == "Relay" && m_viewModel.Model.CheckRelayRulesAllUnits() != PeopleCounterModelMain.RELAY_CHECK_RESULT.PASS))
             {
                 // When relay rules fail, the wizard moves to the relay node screen. From then on,
                 // Next is enabled only through the CanContinue binding, not by the validation
@@ -627,19 +627,19 @@ namespace PeopleCounterUserControlsPort
                         PeopleCounterModelMain.VALIDATION_RESULT result = m_viewModel.ValidateIDs;
                         switch (result)
                         {
-                            case (PeopleCounterModelMain.VALIDATION_RESULT.TOO_MANY_UNITS):
+                            case (PeopleCounterModelMain.VALIDATION_RESULT.FAIL_UNCONFIGURED):
                                 VisualStateManager.GoToState(this, "VerifyFailed127", false);
                                 m_initialIDCheckPassed = false;
                                 m_verifyPassed = false;
                                 m_currentState = WizardState.INITIAL_CHECK;
                                 break;
-                            case (PeopleCounterModelMain.VALIDATION_RESULT.DUPLICATE_UNIT):
+                            case (PeopleCounterModelMain.VALIDATION_RESULT.FAIL_UNIQUE):
                                 VisualStateManager.GoToState(this, "VerifyFailedUniqueIDs", false);
                                 m_initialIDCheckPassed = false;
                                 m_verifyPassed = false;
                                 m_currentState = WizardState.INITIAL_CHECK;
                                 break;
-                            case (PeopleCounterModelMain.VALIDATION_RESULT.VALID):
+                            case (PeopleCounterModelMain.VALIDATION_RESULT.PASS):
                                 VisualStateManager.GoToState(this, "VerifyPassed", false);
                                 // With this flag set, the next Next in ALL_UNIQUE_IDS continues to
                                 // the device log check instead of moving between units.
@@ -1238,14 +1238,14 @@ namespace PeopleCounterUserControlsPort
             PeopleCounterModelMain.VALIDATION_RESULT result = m_viewModel.ValidateIDs;
             switch (result)
             {
-                case (PeopleCounterModelMain.VALIDATION_RESULT.TOO_MANY_UNITS):
+                case (PeopleCounterModelMain.VALIDATION_RESULT.FAIL_UNCONFIGURED):
                     if (m_currentState == WizardState.INITIAL_CHECK)
                     {
                         VisualStateManager.GoToState(this, "InitialCheckIDFail", false);
                         passNetworkValidation = false;
                     }
                     break;
-                case (PeopleCounterModelMain.VALIDATION_RESULT.DUPLICATE_UNIT):
+                case (PeopleCounterModelMain.VALIDATION_RESULT.FAIL_UNIQUE):
                     if (m_currentState == WizardState.INITIAL_CHECK)
                     {
                         VisualStateManager.GoToState(this, "InitialCheckIDFail", false);
@@ -1277,7 +1277,7 @@ namespace PeopleCounterUserControlsPort
 
             switch (result)
             {
-                case (PeopleCounterModelMain.VALIDATION_RESULT.OUT_OF_3Dv2_RANGE_NOT_INDICATOR_BAR):
+                case (PeopleCounterModelMain.VALIDATION_RESULT.FAIL_POSITION):
                     switch (m_currentState)
                     {
                         case (WizardState.ALL_TOPOLOGY):
@@ -1289,7 +1289,7 @@ namespace PeopleCounterUserControlsPort
                     }
                     m_verifyPassed = false;
                     return false;
-                case (PeopleCounterModelMain.VALIDATION_RESULT.TOO_CLOSE_TOGETHER):
+                case (PeopleCounterModelMain.VALIDATION_RESULT.FAIL_MINOVERLAP):
                     switch (m_currentState)
                     {
                         case (WizardState.ALL_TOPOLOGY):
@@ -1301,7 +1301,7 @@ namespace PeopleCounterUserControlsPort
                     }
                     m_verifyPassed = false;
                     return false;
-                case (PeopleCounterModelMain.VALIDATION_RESULT.VALID):
+                case (PeopleCounterModelMain.VALIDATION_RESULT.PASS):
                     switch (m_currentState)
                     {
                         case (WizardState.ALL_TOPOLOGY):
