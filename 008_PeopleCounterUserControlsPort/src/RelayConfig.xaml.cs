@@ -73,7 +73,7 @@ namespace PeopleCounterUserControlsPort
                 {
                     if(CloseOnNodeConfig)
                     {
-                        this.Visibility = Visibility.Visible;
+                        this.Visibility = Visibility.Collapsed;
                         this.uploadAlertControl.Visibility = Visibility.Collapsed;
                         this.Config.Visibility = Visibility.Collapsed;
 
@@ -331,9 +331,7 @@ namespace PeopleCounterUserControlsPort
             switch (m_currentUploadAlertState)
             {
                 case UploadAlertState.OPENING:
-                    // This state name differs from the "OpeningDialogState" used when first
-                    // opening.
-                    VisualStateManager.GoToState(uploadAlertControl, "OpeningDialog", false);
+                    VisualStateManager.GoToState(uploadAlertControl, "OpeningDialogState", false);
                     m_viewModel.GetFlashSettings();
                     break;
                 case UploadAlertState.PROGRAM:

@@ -61,7 +61,7 @@ namespace PeopleCounterUserControlsPort
                 m_viewModel.GetGroupFlashSettingsCompleteEvent += GetGroupFlashSettingsCompleteEvent;
                 m_viewModel.GetGroupFlashSettingsProgressEvent += GetGroupFlashSettingsProgressEvent;
                 m_viewModel.GetAllBuildVersionsCompleteEvent += GetAllBuildVersionsComplete;
-                m_viewModel.GetAllFlashTableProgressEvent += GetAllBuildVersionsProgress;
+                m_viewModel.GetAllBuildVersionsProgressEvent += GetAllBuildVersionsProgress;
                 m_viewModel.GetAllDeviceLogsCompleteEvent += GetAllDeviceLogsCompleteEvent;
                 m_viewModel.GetAllDeviceLogsProgressEvent += GetAllDeviceLogsProgressEvent;
             }
