@@ -209,7 +209,8 @@ namespace DeviceStandIn
 
         /// <summary>
         /// Each unit below the asked unit reports itself under it; the unit on the link also asks
-        /// the program (locally) to report itself, which places the program in the tree.
+        /// the program (locally) to report itself, which places the program in the tree. Units
+        /// hang on a unit's network sides 2 and 3 (masks 4 and 8), the program on side 0 (mask 1).
         /// </summary>
         private void Discover(CounterUnit unit, PacketHeader request)
         {
@@ -217,7 +218,7 @@ namespace DeviceStandIn
             for (int i = 0; i < children.Count; i++)
             {
                 CounterUnit child = children[i];
-                byte slot = (byte)(1 << i);
+                byte slot = (byte)(4 << i);
                 Reply(child, request, Commands.REPORT_EXISTENCE, w =>
                 {
                     w.Write((byte)3);
@@ -233,7 +234,7 @@ namespace DeviceStandIn
                 {
                     w.Write(unit.RandomId);
                     w.Write((byte)1);
-                    w.Write((byte)(1 << children.Count));
+                    w.Write((byte)1);
                 });
             }
         }
