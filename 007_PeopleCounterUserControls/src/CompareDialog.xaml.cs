@@ -3,7 +3,6 @@ using System.Windows.Controls;
 using System.Windows.Media.Animation;
 using DorlaTia;
 using PeopleCounterModel;
-using PeopleCounterControls;
 using DorlaTia.BlackfinCore;
 
 

@@ -89,7 +89,7 @@ namespace PeopleCounterUserControls {
 
             if (vbf != null)
             {
-                if (VirtualBlackfin.WarmupState.COOKING == vbf.InWarmup)
+                if (VirtualBlackfin.WarmupState.WARMING_UP == vbf.InWarmup)
                 {
                     if (false == WarmupHourGlass.AnimationRunning())
                     {
@@ -98,13 +98,13 @@ namespace PeopleCounterUserControls {
                         WarmupHourGlass.StartAnimation();
                     }
                 }
-                else if (VirtualBlackfin.WarmupState.READY == vbf.InWarmup)
+                else if (VirtualBlackfin.WarmupState.WARMED_UP == vbf.InWarmup)
                 {
                     m_dispTimer.Stop();
                     WarmupHourGlass.StopAnimation();
                     WarmupCover.Visibility = System.Windows.Visibility.Collapsed;
                     WarmupHourGlass.Visibility = System.Windows.Visibility.Collapsed;
-                    vbf.ToggleStream(Commands.CROSS_LINE_3D_SCAN, false);
+                    vbf.ToggleStream(Commands.VIDEO, false);
                 }
             }
         }

@@ -228,8 +228,8 @@ namespace PeopleCounterUserControls
                         // Both flags start false and are only set by the view model, so if it
                         // reports no clash at all the restore still goes ahead after the notice.
                         m_viewModel.DoesCounterAlreadyExits(
-                            ref duplicateMacs, 
-                            ref duplicateLocations);
+                            out duplicateMacs, 
+                            out duplicateLocations);
 
                         // A unit whose MAC and location both match is refused with the clash
                         // message and nothing is restored; a MAC match at a new location, or no
@@ -345,8 +345,8 @@ namespace PeopleCounterUserControls
                 int nrCountersOnCeiling = 0;
 
                 if (m_viewModel.OpenRestoreFile(
-                        ref nrCountersInFile,
-                        ref nrCountersOnCeiling))
+                        out nrCountersInFile,
+                        out nrCountersOnCeiling))
                 {
                     ConfirmGrid.Visibility = Visibility.Visible;
                     CountersInFileLabel.Text = nrCountersInFile.ToString();

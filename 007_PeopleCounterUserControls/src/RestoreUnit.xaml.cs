@@ -28,28 +28,28 @@ namespace PeopleCounterUserControls
         }
 
 		/// <summary>
-		/// Any lens other than CM20S or C20D9 reads back as C20DM, but the setter rejects C20DM, so
-		/// that value cannot be round-tripped.
+		/// Any lens other than TRK_LENS_40 or TRK_LENS_60 reads back as the default (no lens), but
+		/// the setter rejects it, so that value cannot be round-tripped.
 		/// </summary>
 		public LensType Lens
 		{
 			get
 			{
 				if (deg40.Visibility == System.Windows.Visibility.Visible)
-					return LensType.CM20S;
+					return LensType.TRK_LENS_40;
 				else if (deg60.Visibility == System.Windows.Visibility.Visible)
-					return LensType.C20D9;
+					return LensType.TRK_LENS_60;
 				else
-					return LensType.C20DM;
+					return default(LensType);
 			}
 			set
 			{
-                if (value == LensType.CM20S)
+                if (value == LensType.TRK_LENS_40)
                 {
                     deg40.Visibility = System.Windows.Visibility.Visible;
                     deg60.Visibility = System.Windows.Visibility.Collapsed;
                 }
-                else if (value == LensType.C20D9)
+                else if (value == LensType.TRK_LENS_60)
                 {
                     deg40.Visibility = System.Windows.Visibility.Collapsed;
                     deg60.Visibility = System.Windows.Visibility.Visible;

@@ -184,13 +184,13 @@ namespace PeopleCounterUserControls {
             uploadAlertControl.Visibility = System.Windows.Visibility.Collapsed;
             switch (m_viewModel.SaveErrorAndWarningLog())
             {
-                case PeopleCounterModel.WarningsAndErrorsViewModel.ErrorAndWarningFileSaveResult.FAIL:
+                case PeopleCounterModel.WarningsAndErrorsViewModel.ErrorAndWarningFileSaveResult.FAIL_SAVE_ERROR:
                     {
                         String fileErrorEW = Translations.Resources.Translations.ERRORS_WARNINGS_FILE_ERROR_SAVING;
                         MessageBox.Show(fileErrorEW);
                         break;
                     }
-                case PeopleCounterModel.WarningsAndErrorsViewModel.ErrorAndWarningFileSaveResult.SUCCESS:
+                case PeopleCounterModel.WarningsAndErrorsViewModel.ErrorAndWarningFileSaveResult.PASS:
                     {
                         String fileCompletedEW = Translations.Resources.Translations.ERRORS_WARNINGS_FILE_SAVE_PASSED;
                         MessageBox.Show(fileCompletedEW);
