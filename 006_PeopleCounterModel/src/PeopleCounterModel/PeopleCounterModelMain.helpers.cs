@@ -31,8 +31,8 @@ namespace PeopleCounterModel
             {
                 if (Counter.VirtualBlackfins[i].BoardByte != firstVBFBoardByteType)
                 {
-                    if (firstVBFBoardByteType   == (Byte)BoardBytes.IP
-                        || Counter.VirtualBlackfins[i].BoardByte == (Byte)BoardBytes.IP)
+                    if (firstVBFBoardByteType   == (Byte)BoardBytes.Relay
+                        || Counter.VirtualBlackfins[i].BoardByte == (Byte)BoardBytes.Relay)
                     {
                         return true;
                     }
