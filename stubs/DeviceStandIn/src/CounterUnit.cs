@@ -203,11 +203,16 @@ namespace DeviceStandIn
         }
 
         /// <summary>
-        /// A unit whose detect flag says MASTER is the master of its network.
+        /// A unit runs as the master of its network when the detect flag it last made permanent
+        /// says MASTER; a flag written but not made permanent shows only in its flash table.
         /// </summary>
         public bool IsMaster
         {
-            get { return Get(KEY_DETECT_FLAG).FirstOrDefault() == 1; }
+            get
+            {
+                byte[] flag;
+                return Committed.TryGetValue(KEY_DETECT_FLAG, out flag) && flag.FirstOrDefault() == 1;
+            }
         }
 
         public short X
