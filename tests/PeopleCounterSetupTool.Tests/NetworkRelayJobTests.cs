@@ -118,5 +118,73 @@ namespace PeopleCounterSetupTool.Tests
                 Assert.False(vm.NeedsProgramming);
             }
         }
+
+        [Fact]
+        public void RelaySettingsAreReadWrittenAndMadePermanentOnTheMaster()
+        {
+            using (ModelFixture f = new ModelFixture().ConnectToGroup())
+            {
+                RelayViewModel vm = f.Relay;
+                Completion got = new Completion();
+                Completion written = new Completion();
+                Completion permanent = new Completion();
+                vm.GetFlashTableCompleteEvent += got.Set;
+                vm.WriteFlashTableCompleteEvent += written.Set;
+                vm.MakePermanentCompleteEvent += permanent.Set;
+                CounterUnit master = f.Device.StandIn.Units[0];
+
+                Assert.True(got.Await(vm.GetFlashSettings));
+                Assert.Equal(PeopleCounterModelMain.RELAY_CHECK_RESULT.PASS, f.Main.CheckRelayRulesCurrentGroup());
+                Assert.True(vm.Line1UsesRelay1);
+                Assert.Equal("100", vm.Line1PulseWidth);
+
+                vm.Line1PulseWidth = "250";
+                vm.Line2UsesRelay1 = false;
+                vm.Line2PulseWidth = "120";
+                vm.Relay2Polarity = true;
+                vm.HeartbeatRelay1Enabled = true;
+                vm.HeartbeatRelay1Period = "60";
+                vm.HeartbeatRelay1Pulsewidth = "400";
+                Assert.True(written.Await(vm.WriteFlashSettings));
+                Assert.Equal(new byte[] { 250, 0, 0, 0 }, master.Flash[0x2C01]);
+                Assert.Equal(new byte[] { 0, 0, 120, 0 }, master.Flash[0x2C05]);
+                Assert.Equal(new byte[] { 1 }, master.Flash[0x2C04]);
+                Assert.Equal(BitConverter.GetBytes((short)60), master.Flash[0x2C02]);
+                Assert.Equal(BitConverter.GetBytes((ushort)(0x8000 | 400)), master.Flash[0x2C03]);
+                Assert.NotEqual(master.Flash[0x2C01], master.Committed[0x2C01]);
+
+                Assert.True(permanent.Await(vm.MakePermanent));
+                Assert.Equal(master.Flash[0x2C01], master.Committed[0x2C01]);
+                Assert.Equal(master.Flash[0x2C03], master.Committed[0x2C03]);
+            }
+        }
+
+        [Fact]
+        public void AGroupWithTwoMastersFailsTheRulesUntilOneIsMadeRelayMaster()
+        {
+            using (ModelFixture f = new ModelFixture())
+            {
+                // The node's table says MASTER but was not made permanent, so it runs as a node.
+                CounterUnit master = f.Device.StandIn.Units[0];
+                CounterUnit node = f.Device.StandIn.Units[1];
+                node.Flash[CounterUnit.KEY_DETECT_FLAG] = new byte[] { 1 };
+                f.ConnectToGroup();
+                RelayViewModel vm = f.Relay;
+                Completion got = new Completion();
+                Completion configured = new Completion();
+                vm.GetFlashTableCompleteEvent += got.Set;
+                vm.NodeConfigCompleteEvent += configured.Set;
+
+                Assert.True(got.Await(vm.GetFlashSettings));
+                Assert.Equal(PeopleCounterModelMain.RELAY_CHECK_RESULT.FAIL_TOO_MANY_MASTERS, f.Main.CheckRelayRulesCurrentGroup());
+
+                // The unit picked in the node dialog becomes the group's relay master.
+                Assert.True(configured.Await(() => vm.SetRelayMasterCurrentGroup(f.Main.CurrentVirtualBlackfinGroup.AllVirtualBlackfins[0])));
+                Assert.Equal(PeopleCounterModelMain.RELAY_CHECK_RESULT.PASS, f.Main.CheckRelayRulesCurrentGroup());
+                Assert.Equal(new byte[] { 1 }, master.Committed[CounterUnit.KEY_DETECT_FLAG]);
+                Assert.Equal(new byte[] { 2 }, node.Committed[CounterUnit.KEY_DETECT_FLAG]);
+                Assert.Equal(new byte[] { node.Address }, master.Slaves.ToArray());
+            }
+        }
     }
 }
