@@ -90,6 +90,10 @@ namespace DeviceStandIn
         public readonly RecordLog CountLog = new RecordLog();
         public readonly RecordLog DeviceLog = new RecordLog();
         public string NetworkSettings = "";
+        /// <summary>
+        /// False for a unit whose link went down: it answers no request.
+        /// </summary>
+        public bool Answering = true;
         public readonly HashSet<ushort> ActiveDiagnostics = new HashSet<ushort>();
         public readonly byte[] PathMap = new byte[16 * 16];
         public readonly byte[] InitNMap = new byte[16 * 16];
@@ -169,7 +173,8 @@ namespace DeviceStandIn
             Committed = Copy(Defaults);
 
             DeviceLog.Add(0x000001, Clock - 3600, new byte[0]);
-            DeviceLog.Add(0x400004, Clock - 1800, new byte[] { 1, 0 });
+            // A warning's data is its reason, a 32-bit code (1: ID not configured).
+            DeviceLog.Add(0x400004, Clock - 1800, BitConverter.GetBytes(1));
         }
 
         /// <summary>

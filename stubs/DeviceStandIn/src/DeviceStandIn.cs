@@ -194,7 +194,7 @@ namespace DeviceStandIn
                 case Commands.REPORT_EXISTENCE:
                     return;
             }
-            foreach (CounterUnit unit in m_owner.Targets(request.To))
+            foreach (CounterUnit unit in m_owner.Targets(request.To).Where(u => u.Answering))
             {
                 BinaryReader reader = new BinaryReader(new MemoryStream(payload, start, payload.Length - start));
                 try
