@@ -1,0 +1,180 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Threading;
+using System.Windows;
+using DeviceStandIn;
+using DorlaTia.BlackfinCore;
+using PeopleCounterModel;
+using Xunit;
+
+namespace PeopleCounterSetupTool.Tests
+{
+    /// <summary>
+    /// Jobs 10 (the advanced panel) and 11 (the ground plane) as their windows run them.
+    /// CountLineControlHelper draws with Line and PointCollection (PresentationFramework and
+    /// PresentationCore) and PathMapModel with WriteableBitmap, which Mono lacks: the tests stop
+    /// at the count line's flash entry and at the path maps handed to the model.
+    /// </summary>
+    public class AdvancedGroundPlaneJobTests
+    {
+        private static bool Until(Func<bool> condition)
+        {
+            for (int i = 0; i < 100 && !condition(); i++)
+            {
+                Thread.Sleep(50);
+            }
+            return condition();
+        }
+
+        private static short Short(CounterUnit unit, ushort key)
+        {
+            return BitConverter.ToInt16(unit.Flash[key], 0);
+        }
+
+        /// <summary>
+        /// Page's timer: while path mapping is on, asks the master for one unit's maps a tick.
+        /// </summary>
+        private static void PathMapTick(ModelFixture f, int tick)
+        {
+            if (f.Main.PathMapping)
+            {
+                VirtualBlackfinGroup group = f.Main.CurrentVirtualBlackfinGroup;
+                group.Master.WriteWorldInfoPathMapAsync(RTCCMapType.BOTH, group.AllVirtualBlackfins[tick % group.AllVirtualBlackfins.Count].CanID);
+            }
+        }
+
+        [Fact]
+        public void AdvancedSettingsReadFromTheMasterAndSetAreWrittenToTheUnits()
+        {
+            using (ModelFixture f = new ModelFixture())
+            {
+                f.Device.StandIn.Units[0].Flash[0x1807] = new byte[] { 1 };
+                f.Device.StandIn.Units[0].Flash[0x1809] = BitConverter.GetBytes((short)3);
+                f.Connect();
+                PageSteps.ReadNetwork(f);
+
+                // buttonAdvanced_Click: Opening refreshes the bound values from the master.
+                AdvancedViewModel advanced = f.Advanced;
+                advanced.Opening();
+                Assert.True(advanced.CoupleDetect);
+                Assert.Equal(3, advanced.DiscPreset);
+                Assert.False(advanced.Ghost);
+
+                // The bound check boxes, slider and count mode change the values; each click
+                // (WriteData) starts the write.
+                advanced.Ghost = true;
+                advanced.CoupleDetect = false;
+                advanced.DiscPreset = 5;
+                advanced.CountMode = 0x201;
+                bool pass = false;
+                ManualResetEvent done = new ManualResetEvent(false);
+                advanced.SetSettingsCompleteEvent += p => { pass = p; done.Set(); };
+                advanced.SetSettings();
+                Assert.True(done.WaitOne(PageSteps.WAIT) && pass);
+
+                CounterUnit master = f.Device.StandIn.Units[0];
+                Assert.Equal(new byte[] { 1 }, master.Flash[0x1402]);
+                Assert.Equal(new byte[] { 0 }, master.Flash[0x1807]);
+                Assert.Equal(5, Short(master, 0x1809));
+                Assert.Equal(0x201, Short(master, 0x1C09));
+                Assert.Equal(new byte[] { 1 }, f.Device.StandIn.Units[1].Flash[0x1402]);
+            }
+        }
+
+        [Fact]
+        public void AdvancedSettingsSetBeforeANetworkIsChosenAreNotTakenAndReportFailed()
+        {
+            using (ModelFixture f = new ModelFixture())
+            {
+                f.Advanced.Ghost = true;
+                bool pass = true;
+                ManualResetEvent done = new ManualResetEvent(false);
+                f.Advanced.SetSettingsCompleteEvent += p => { pass = p; done.Set(); };
+                f.Advanced.SetSettings();
+
+                Assert.True(done.WaitOne(PageSteps.WAIT));
+                Assert.False(pass);
+                Assert.False(f.Advanced.Ghost);
+            }
+        }
+
+        [Fact]
+        public void ResettingThePathMapClearsTheUnitsMaps()
+        {
+            using (ModelFixture f = new ModelFixture())
+            {
+                f.Device.StandIn.Units[0].PathMap[17] = 90;
+                f.Device.StandIn.Units[1].InitNMap[40] = 12;
+                f.Connect();
+                PageSteps.ReadNetwork(f);
+                VirtualBlackfin master = f.Main.CurrentVirtualBlackfinGroup.Master;
+                f.Advanced.PathMapping = true;
+                PathMapTick(f, 0);
+                Assert.True(Until(() => master.WorldPosition.PathMaps.Any(m => m.PathMap != null && m.PathMap[17] == 90)));
+
+                // btnResetPathMap_Click once the message box is confirmed.
+                master.WriteWorldInfoReset();
+                master.WorldPosition.PathMaps.Clear();
+
+                Assert.True(Until(() => f.Device.StandIn.Units.All(u => u.PathMap.All(b => b == 0) && u.InitNMap.All(b => b == 0))));
+            }
+        }
+
+        [Fact]
+        public void ACountLineMovedOnTheGroundPlaneIsWrittenToTheMaster()
+        {
+            using (ModelFixture f = new ModelFixture().Connect())
+            {
+                PageSteps.ReadNetwork(f);
+                GroundPlaneViewModel groundPlane = f.GroundPlane;
+                FlashCountline line = groundPlane.Master.FlashTable.FlashCountlines[0];
+                Assert.Equal(2, line.PointList.Count);
+
+                // CounterLine.UpdateLine after a drag, then GroundPlane's mouse-up.
+                line.PointList[0].ThePoint = new Point(-90, -10);
+                line.PointList[1].ThePoint = new Point(120, 80);
+                line.Status |= 1;
+                line.NumVertices = (byte)line.PointList.Count;
+                line.DataUpdated();
+                List<string> messages = new List<string>();
+                bool pass = false;
+                ManualResetEvent done = new ManualResetEvent(false);
+                groundPlane.CountlineUpdateProgressEvent += (percent, message) => messages.Add(message);
+                groundPlane.CountlineUpdateCompleteEvent += p => { pass = p; done.Set(); };
+                groundPlane.UpdateCountLines();
+                Assert.True(done.WaitOne(PageSteps.WAIT) && pass);
+
+                byte[] expected = new byte[] { 1, 2 }
+                    .Concat(BitConverter.GetBytes((short)-90)).Concat(BitConverter.GetBytes((short)-10))
+                    .Concat(BitConverter.GetBytes((short)120)).Concat(BitConverter.GetBytes((short)80)).ToArray();
+                Assert.Equal(expected, f.Device.StandIn.Units[0].Flash[0x1C00]);
+                Assert.Equal(Translations.Resources.Translations.APPLIED, messages.Last());
+            }
+        }
+
+        [Fact]
+        public void ACountLineTheMasterDoesNotTakeIsReportedFailed()
+        {
+            using (ModelFixture f = new ModelFixture().Connect())
+            {
+                PageSteps.ReadNetwork(f);
+                f.Main.Counter.SetTimeout(1500);
+                lock (f.Device.StandIn.SyncRoot)
+                {
+                    f.Device.StandIn.Units.RemoveAt(0);
+                }
+                List<string> messages = new List<string>();
+                bool pass = true;
+                ManualResetEvent done = new ManualResetEvent(false);
+                f.GroundPlane.CountlineUpdateProgressEvent += (percent, message) => messages.Add(message);
+                f.GroundPlane.CountlineUpdateCompleteEvent += p => { pass = p; done.Set(); };
+                f.GroundPlane.UpdateCountLines();
+
+                Assert.True(done.WaitOne(PageSteps.WAIT));
+                Assert.False(pass);
+                Assert.Equal(Translations.Resources.Translations.UPDATE_FAILED, messages.Last());
+            }
+        }
+    }
+}
