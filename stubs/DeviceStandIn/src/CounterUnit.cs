@@ -17,6 +17,16 @@ namespace DeviceStandIn
     }
 
     /// <summary>
+    /// Stand-in for the counter: a person the unit tracks in its view (id and position).
+    /// </summary>
+    public class TrackedTarget
+    {
+        public ushort Id;
+        public short X;
+        public short Y;
+    }
+
+    /// <summary>
     /// Stand-in for the counter: a numbered log. Entries are numbered on from Base; a reset moves
     /// Base past the last entry, so the numbers go on and the log reads empty.
     /// </summary>
@@ -95,6 +105,10 @@ namespace DeviceStandIn
         /// </summary>
         public bool Answering = true;
         public readonly HashSet<ushort> ActiveDiagnostics = new HashSet<ushort>();
+        /// <summary>
+        /// The people in view, sent on the target stream.
+        /// </summary>
+        public readonly List<TrackedTarget> Targets = new List<TrackedTarget>();
         public readonly byte[] PathMap = new byte[16 * 16];
         public readonly byte[] InitNMap = new byte[16 * 16];
         public readonly List<byte[]> VideoSchedule = new List<byte[]>();

@@ -543,8 +543,19 @@ namespace DeviceStandIn
             }
             else if (command == Commands.RETRACKER_TGT && sub == (byte)RetrackerTgtSubCommands.POSLIST)
             {
-                // No people are in view, so no targets are tracked.
-                Reply(unit, request, command, w => { w.Write(sub); w.Write((ushort)0); });
+                // Count, then status, id, X and Y of each target.
+                Reply(unit, request, command, w =>
+                {
+                    w.Write(sub);
+                    w.Write((ushort)unit.Targets.Count);
+                    foreach (TrackedTarget target in unit.Targets)
+                    {
+                        w.Write((byte)0);
+                        w.Write(target.Id);
+                        w.Write(target.X);
+                        w.Write(target.Y);
+                    }
+                });
             }
             else if (command == Commands.DIAGNOSTICS && sub == (byte)DiagnosticTableSubCommands.TABLE_STREAM)
             {
