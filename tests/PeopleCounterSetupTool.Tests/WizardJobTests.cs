@@ -125,6 +125,9 @@ namespace PeopleCounterSetupTool.Tests
                 Assert.Equal(new byte[] { 2, 0 }, node.Committed[CounterUnit.KEY_COMMS_ID]);
                 Assert.Equal(2, node.Address);
                 Assert.True((bool)done.Run("logs", w.GetAllDeviceLogs)[0]);
+                Assert.Equal(
+                    f.Device.StandIn.Units.Select(u => u.DeviceLog.Records.Count + ":" + u.BuildMajor + ".0." + u.BuildMinor + "." + u.BuildTest),
+                    f.Main.Counter.VirtualBlackfins.Select(v => v.DeviceLog.Entries.Count + ":" + v.Build));
                 Assert.False(w.CheckFullNetworkForErrors());
                 Assert.False(PeopleCounterModelMain.IsMixedTypeNetwork(f.Main.Counter));
                 Assert.True((bool)done.Run("topology", w.GetTopology)[0]);
