@@ -18,13 +18,26 @@ namespace PeopleCounterSetupTool.Tests
     /// </summary>
     public class AdvancedGroundPlaneJobTests
     {
+        /// <summary>
+        /// Waits up to 5 s for a condition on state the clock thread changes.
+        /// </summary>
         private static bool Until(Func<bool> condition)
         {
-            for (int i = 0; i < 100 && !condition(); i++)
+            for (int i = 0; i < 100; i++)
             {
+                try
+                {
+                    if (condition())
+                    {
+                        return true;
+                    }
+                }
+                catch (InvalidOperationException)
+                {
+                }
                 Thread.Sleep(50);
             }
-            return condition();
+            return false;
         }
 
         private static short Short(CounterUnit unit, ushort key)
@@ -118,6 +131,51 @@ namespace PeopleCounterSetupTool.Tests
                 master.WorldPosition.PathMaps.Clear();
 
                 Assert.True(Until(() => f.Device.StandIn.Units.All(u => u.PathMap.All(b => b == 0) && u.InitNMap.All(b => b == 0))));
+            }
+        }
+
+        [Fact]
+        public void LiveTargetsAndPathMapsComeWhileTheStreamsAreOnAndStopWhenTurnedOff()
+        {
+            using (ModelFixture f = new ModelFixture())
+            {
+                f.Device.StandIn.Units[1].Targets.Add(new TrackedTarget { Id = 7, X = 40, Y = -25 });
+                f.Device.StandIn.Units[0].PathMap[33] = 60;
+                f.Device.StandIn.Units[0].InitNMap[5] = 8;
+                f.Connect();
+                PageSteps.ReadNetwork(f);
+                VirtualBlackfin master = f.Main.CurrentVirtualBlackfinGroup.Master;
+                VirtualBlackfin node = f.Main.CurrentVirtualBlackfinGroup.AllVirtualBlackfins[1];
+                Func<bool> targetAt40 = () => node.TargetList.Any(t => t.Data.TargetId == 7 && t.Data.TargetX == 40 && t.Data.TargetY == -25);
+
+                // Page once the wizard has finished, and the advanced panel's path map check box;
+                // Page's PathMapReceivedEvent handler hands the master's maps to the model.
+                f.Main.TurnOnGroupStreams();
+                Assert.True(Until(targetAt40));
+                List<int> handed = new List<int>();
+                f.Main.Counter.PathMapReceivedEvent += (unit, d) =>
+                {
+                    PathMapData held = master.WorldPosition.PathMaps.FirstOrDefault(m => m.ID == d.ID);
+                    byte[] map = held == null ? null : d.PathMap != null ? held.PathMap : held.InitNMap;
+                    handed.Add(map == null ? -1 : map[d.PathMap != null ? 33 : 5]);
+                };
+                f.Advanced.PathMapping = true;
+                PathMapTick(f, 0);
+                Assert.True(Until(() => handed.Count == 2));
+                Assert.Equal(new[] { 60, 8 }, handed);
+
+                // Page opening a dialog: streams and path mapping off; the target moves.
+                f.Main.TurnOffGroupStreams();
+                f.Advanced.PathMapping = false;
+                Thread.Sleep(300);
+                lock (f.Device.StandIn.SyncRoot)
+                {
+                    f.Device.StandIn.Units[1].Targets[0].X = 90;
+                }
+                PathMapTick(f, 1);
+                Thread.Sleep(1500);
+                Assert.True(targetAt40());
+                Assert.Equal(2, handed.Count);
             }
         }
 
