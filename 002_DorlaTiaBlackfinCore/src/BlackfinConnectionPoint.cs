@@ -568,9 +568,9 @@ namespace DorlaTia.BlackfinCore
                                     d.InitNMap = Path;
                                     d.InitNFmax = scale;
                                 }
+                                unit.WorldPosition.AddPathMapData(d);
                                 if (PathMapReceivedEvent != null)
                                     PathMapReceivedEvent(unit, d);
-                                unit.WorldPosition.AddPathMapData(d);
                             }
                         break;  
                 }
