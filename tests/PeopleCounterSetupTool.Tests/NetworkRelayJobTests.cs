@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Concurrent;
 using System.Linq;
 using System.Threading;
 using DeviceStandIn;
@@ -8,17 +9,19 @@ using Xunit;
 namespace PeopleCounterSetupTool.Tests
 {
     /// <summary>
-    /// What a dialog waits for: the pass flag of one completion event.
+    /// What a dialog waits for: the pass flag of one completion event. Like the window's
+    /// dispatcher, the waiting thread runs the callbacks of the workers it starts, so the whole
+    /// completion handler has run when Await returns.
     /// </summary>
     internal sealed class Completion
     {
-        private readonly AutoResetEvent m_done = new AutoResetEvent(false);
+        private bool m_done;
         private bool m_pass;
 
         public void Set(bool pass)
         {
             m_pass = pass;
-            m_done.Set();
+            m_done = true;
         }
 
         /// <summary>
@@ -26,9 +29,46 @@ namespace PeopleCounterSetupTool.Tests
         /// </summary>
         public bool Await(Action start)
         {
-            start();
-            Assert.True(m_done.WaitOne(30000), "the job did not complete");
+            CallbackQueue queue = new CallbackQueue();
+            SynchronizationContext caller = SynchronizationContext.Current;
+            SynchronizationContext.SetSynchronizationContext(queue);
+            try
+            {
+                m_done = false;
+                start();
+                Assert.True(queue.RunUntil(() => m_done, 30000), "the job did not complete");
+            }
+            finally
+            {
+                SynchronizationContext.SetSynchronizationContext(caller);
+            }
             return m_pass;
+        }
+
+        private sealed class CallbackQueue : SynchronizationContext
+        {
+            private readonly BlockingCollection<Action> m_callbacks = new BlockingCollection<Action>();
+
+            public override void Post(SendOrPostCallback callback, object state)
+            {
+                m_callbacks.Add(() => callback(state));
+            }
+
+            public bool RunUntil(Func<bool> done, int timeout)
+            {
+                DateTime end = DateTime.UtcNow.AddMilliseconds(timeout);
+                Action callback;
+                while (!done())
+                {
+                    TimeSpan left = end - DateTime.UtcNow;
+                    if (left < TimeSpan.Zero || !m_callbacks.TryTake(out callback, left))
+                    {
+                        return false;
+                    }
+                    callback();
+                }
+                return true;
+            }
         }
     }
 
@@ -184,6 +224,28 @@ namespace PeopleCounterSetupTool.Tests
                 Assert.Equal(new byte[] { 1 }, master.Committed[CounterUnit.KEY_DETECT_FLAG]);
                 Assert.Equal(new byte[] { 2 }, node.Committed[CounterUnit.KEY_DETECT_FLAG]);
                 Assert.Equal(new byte[] { node.Address }, master.Slaves.ToArray());
+            }
+        }
+
+        [Fact]
+        public void RelaySettingsTheMasterDoesNotTakeAreReportedAsFailed()
+        {
+            using (ModelFixture f = new ModelFixture().ConnectToGroup())
+            {
+                RelayViewModel vm = f.Relay;
+                Completion got = new Completion();
+                Completion written = new Completion();
+                Completion permanent = new Completion();
+                vm.GetFlashTableCompleteEvent += got.Set;
+                vm.WriteFlashTableCompleteEvent += written.Set;
+                vm.MakePermanentCompleteEvent += permanent.Set;
+                Assert.True(got.Await(vm.GetFlashSettings));
+                f.Device.StandIn.Units[0].Answering = false;
+                f.Main.Counter.SetTimeout(1000);
+
+                vm.Line1PulseWidth = "250";
+                Assert.False(written.Await(vm.WriteFlashSettings));
+                Assert.False(permanent.Await(vm.MakePermanent));
             }
         }
     }

@@ -513,12 +513,12 @@ namespace PeopleCounterModel
             }
         }
         /// <summary>
-        /// Listeners get the completion event only when the result is non-null. Permanent and
-        /// Programmed are raised in both cases because both are read from the flash table.
+        /// Permanent and Programmed are raised in both cases because both are read from the flash
+        /// table.
         /// </summary>
         private void WriteFlashTableComplete(object sender, RunWorkerCompletedEventArgs e)
         {
-            if (e.Result != null && WriteFlashTableCompleteEvent != null)
+            if (WriteFlashTableCompleteEvent != null)
             {
                 WriteFlashTableCompleteEvent(e.Result != null);
             }
@@ -535,7 +535,7 @@ namespace PeopleCounterModel
         private void MakePermanentComplete(object sender, RunWorkerCompletedEventArgs e)
         {
 
-            if (e.Result != null && MakePermanentCompleteEvent != null)
+            if (MakePermanentCompleteEvent != null)
             {
                 MakePermanentCompleteEvent(e.Result != null);
             }
