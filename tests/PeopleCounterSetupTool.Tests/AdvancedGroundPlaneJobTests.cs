@@ -218,10 +218,7 @@ namespace PeopleCounterSetupTool.Tests
             {
                 PageSteps.ReadNetwork(f);
                 f.Main.Counter.SetTimeout(1500);
-                lock (f.Device.StandIn.SyncRoot)
-                {
-                    f.Device.StandIn.Units.RemoveAt(0);
-                }
+                f.Device.StandIn.Units[0].Answering = false;
                 List<string> messages = new List<string>();
                 bool pass = true;
                 ManualResetEvent done = new ManualResetEvent(false);
