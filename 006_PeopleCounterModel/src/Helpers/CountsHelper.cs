@@ -85,10 +85,8 @@ namespace Helpers
 
             if (vbf != null)
             {
-                e.Result = vbf;
-                // The return value of the reset write is ignored, so Result stays non-null even if
-                // the write fails.
-                vbf.WriteResetStreamCounts();
+                // Result stays null when the unit does not confirm the reset.
+                e.Result = vbf.WriteResetStreamCounts() ? vbf : null;
             }
         }
 
