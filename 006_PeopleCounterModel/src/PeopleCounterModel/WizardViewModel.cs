@@ -829,7 +829,7 @@ namespace PeopleCounterModel
         {
             IEnumerable<VirtualBlackfin> vbfs = Model.Counter.VirtualBlackfins.Where(vbf => vbf.Board != "ValCam");
 
-            if (m_VirtualBlackfinIndex >= 1)
+            if (m_VirtualBlackfinIndex > 1)
             {
                 m_VirtualBlackfinIndex -= 1;
 
@@ -878,7 +878,7 @@ namespace PeopleCounterModel
         public bool MoveToPreviousVirtualBlackfinInGroup()
         {
 
-            if (m_VirtualBlackfinIndex >= 1)
+            if (m_VirtualBlackfinIndex > 1)
             {
                 m_VirtualBlackfinIndex -= 1;
                 

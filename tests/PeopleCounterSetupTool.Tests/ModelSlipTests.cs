@@ -1,0 +1,33 @@
+using System;
+using DorlaTia.BlackfinCore;
+using PeopleCounterModel;
+using Xunit;
+
+namespace PeopleCounterSetupTool.Tests
+{
+    /// <summary>
+    /// Slips in the model (006) shown through its own code, each mended in place.
+    /// </summary>
+    public class ModelSlipTests
+    {
+        /// <summary>
+        /// Back on the wizard's first unit stays there (index 1 is the first unit).
+        /// </summary>
+        [Fact]
+        public void BackFromTheFirstUnitStaysOnIt()
+        {
+            VirtualBlackfin first = ModelRulesTests.Unit(1, 0, true);
+            PeopleCounterModelMain model = ModelRulesTests.Model(first, ModelRulesTests.Unit(2, 30));
+            WizardViewModel wizard = new WizardViewModel();
+            model.RegisterViewModel(wizard);
+            wizard.Index = 0;
+            Assert.True(wizard.MoveToNextVirtualBlackfin());
+
+            Assert.False(wizard.MoveToPreviousVirtualBlackfin());
+            wizard.Index = 1;
+            Assert.False(wizard.MoveToPreviousVirtualBlackfinInGroup());
+            Assert.Same(first, model.CurrentVirtualBlackfin);
+            Assert.Equal(1, wizard.Index);
+        }
+    }
+}
