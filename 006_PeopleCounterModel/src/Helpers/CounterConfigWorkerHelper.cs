@@ -364,19 +364,18 @@ namespace Helpers
                 e.Result = blackfin;
                 foreach (BlackfinFlashEntry entry in blackfin.FlashTable.FlashEntries)
                 {
-                    // Only entries flagged as updated are sent; the flag stays set after a
-                    // successful write, so a later run sends them again.
+                    // Only entries flagged as updated are sent; the flag is cleared after a
+                    // successful write, so a later run does not send them again.
                     if (entry.updated)
                     {
                         if (!blackfin.WriteSetFlashTableEntry(entry))
                         {
                             e.Result = null;
-                            // On a failed write the entry is marked not updated and the rest of
-                            // the table is skipped, so a retry will not resend this entry.
-                            entry.updated = false;
+                            // On a failed write the entry stays marked and the rest of the table
+                            // is skipped, so a retry resends it.
                             return;
                         }
-                        entry.updated = true;
+                        entry.updated = false;
                     }
                     if (this.m_programWorker.WorkerReportsProgress)
                     {
@@ -519,19 +518,18 @@ namespace Helpers
                 foreach (VirtualBlackfin blackfin in list)
                 {
                     // Any failed entry write for any unit returns at once, with a null result and
-                    // that entry's flag cleared; units already written are not undone.
+                    // that entry still marked; units already written are not undone.
                     foreach (BlackfinFlashEntry entry in blackfin.FlashTable.FlashEntries)
                     {
                         if (entry.updated)
                         {
                             if (blackfin.WriteSetFlashTableEntry(entry))
                             {
-                                entry.updated = true;
+                                entry.updated = false;
                             }
                             else
                             {
                                 e.Result = null;
-                                entry.updated = false;
                                 return;
                             }
                         }

@@ -461,14 +461,11 @@ namespace Helpers {
                             // marker is sent for this unit.
                             if ((virtualBF.WriteSetFlashTableEntry(flashEntry) == false)) {
                                 e.Result = null;
-                                flashEntry.updated = false;
                                 return;
                             }
-                            // The updated flag is left set after a successful write, and it is
-                            // cleared only on the failing entry. This is unlike the
-                            // specific-settings worker, which clears the flags after all writes
-                            // succeed.
-                            flashEntry.updated = true;
+                            // The updated flag is cleared after a successful write and left set
+                            // on the failing entry.
+                            flashEntry.updated = false;
                         }
                     }
                     // Each unit's writes are followed by an entry with KeyID 65535, the same value

@@ -846,8 +846,7 @@ namespace PeopleCounterModel
                 // validate the grouping
                 validationResult = Model.ValidateGroupingModel();
 
-                // On success the complete event is raised here and raised again further down, so
-                // subscribers see it twice with the same arguments.
+                // On success the complete event is raised here, before the node list is saved.
                 if (m_programWorkerCompleteEvent != null)
                 {
                     m_programWorkerCompleteEvent(true, validationResult);
@@ -887,11 +886,6 @@ namespace PeopleCounterModel
                     // When grouping validation fails, Permanent is set to true and the node list
                     // is not saved.
                     Model.CurrentVirtualBlackfin.FlashTable.Permanent = true;
-                }
-
-                if (m_programWorkerCompleteEvent != null)
-                {
-                    m_programWorkerCompleteEvent(true, validationResult);
                 }
             }
             else
