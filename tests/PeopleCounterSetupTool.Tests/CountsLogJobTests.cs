@@ -57,7 +57,7 @@ namespace PeopleCounterSetupTool.Tests
             }
         }
 
-        [Fact(Skip = "CountsHelper ignores WriteResetStreamCounts' result (GAPS.md slip, mended by the model helper)")]
+        [Fact]
         public void ACountResetTheMasterDoesNotAnswerIsReportedAsFailed()
         {
             using (ModelFixture f = new ModelFixture().ConnectToGroup())
