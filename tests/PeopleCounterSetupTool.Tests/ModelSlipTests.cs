@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
 using DorlaTia.BlackfinCore;
@@ -57,6 +58,50 @@ namespace PeopleCounterSetupTool.Tests
 
                 Assert.Equal(1, reports);
                 Assert.DoesNotContain(unit.FlashTable.FlashEntries, e => e.updated);
+            }
+        }
+        /// <summary>
+        /// Turning daylight saving on or off does not clear an error standing in another field: the
+        /// status is not re-announced as all valid while the locale is empty.
+        /// </summary>
+        [Fact]
+        public void DaylightSavingLeavesTheLocaleErrorStanding()
+        {
+            using (ModelFixture f = new ModelFixture().Connect())
+            {
+                WizardJobTests.Scan(f);
+                GlobalConfigViewModel g = f.GlobalConfig;
+                Completions done = new Completions();
+                g.GetFlashTableCompleteEvent += pass => done.Done("get", pass);
+                Assert.True((bool)done.Run("get", g.GetUnitSettings)[0]);
+                Assert.Throws<Exception>(() => g.LocaleDescription = "");
+                List<string> announced = new List<string>();
+                g.PropertyChanged += (sender, e) => announced.Add(e.PropertyName);
+
+                g.DaylightSavings = !g.DaylightSavings;
+
+                Assert.Equal(new[] { "DaylightSavings" }, announced);
+            }
+        }
+
+        /// <summary>
+        /// The full device-log fetch brings in every entry, here the one entry each unit holds.
+        /// </summary>
+        [Fact]
+        public void TheFullDeviceLogFetchBringsInTheLastEntry()
+        {
+            using (ModelFixture f = new ModelFixture().Connect())
+            {
+                WizardJobTests.Scan(f);
+                foreach (DeviceStandIn.CounterUnit held in f.Device.StandIn.Units)
+                {
+                    held.DeviceLog.Records.RemoveAt(1);
+                }
+                Completions done = new Completions();
+                f.WarningsAndErrors.GetAllUnitsFullDiagnosticsCompletedEvent += pass => done.Done("logs", pass);
+
+                Assert.True((bool)done.Run("logs", f.WarningsAndErrors.GetAllUnitsFullDiagnostics)[0]);
+                Assert.All(f.Main.CurrentVirtualBlackfinGroup.AllVirtualBlackfins, unit => Assert.Single(unit.DeviceLog.Entries));
             }
         }
     }

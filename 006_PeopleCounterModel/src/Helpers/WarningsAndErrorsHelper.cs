@@ -161,11 +161,11 @@ namespace Helpers
                         // run brought in.
                         vb.DeviceLog.Entries.Clear();
                         uint firstEntry = vb.DeviceLog.OldestEntry;
-                        // Entry numbers are unsigned; if NextEntry is 0, or smaller than the start
+                        // Entry numbers are unsigned; if NextEntry is smaller than the start
                         // entry, the subtraction wraps around to a huge count.
-                        uint lastEntry = vb.DeviceLog.NextEntry - 1;
-                        // Example: OldestEntry 10 and NextEntry 260 give last 259, a span of 249,
-                        // so 2 full requests (10-109, 110-209) and a remainder of 49.
+                        uint lastEntry = vb.DeviceLog.NextEntry;
+                        // Example: OldestEntry 10 and NextEntry 260 give 250 entries, so 2 full
+                        // requests (10-109, 110-209) and a remainder of 50.
                         uint nbCmdsExpected = (uint)(lastEntry - firstEntry) / 100;
                         uint reminder = (uint)(lastEntry - firstEntry) % 100;
 
@@ -204,9 +204,9 @@ namespace Helpers
                             entry = to + 1;
                             nbCmdsExpected--;
                         }
-                        // The last request covers entry to entry + reminder. In the example that
-                        // is 210-259, which is reminder + 1 entries, ending exactly at lastEntry.
-                        if ((reminder != 0) && (vb.WriteGetDiagnosticsLog(entry, entry + reminder) == false))
+                        // The last request covers the remaining entries, 210-259 in the example,
+                        // ending just before NextEntry.
+                        if ((reminder != 0) && (vb.WriteGetDiagnosticsLog(entry, entry + reminder - 1) == false))
                         {
                             e.Result = null;
                         }

@@ -137,7 +137,7 @@ namespace PeopleCounterModel
                     // the same.
                     Model.CurrentVirtualBlackfinGroup.Master.FlashTable.TimeZone = TimeZone.ToFlashTable(value);
                     Model.CurrentVirtualBlackfinGroup.Master.FlashTable.Programmed = false;
-                    UpdateProgrammedStatus(INVALID_FIELDS.LOCALE_DESCRIPTION);
+                    UpdateProgrammedStatus(INVALID_FIELDS.TIME_ZONE);
                     NotifyPropertyChanged("DaylightSavings");
                 }
             }
