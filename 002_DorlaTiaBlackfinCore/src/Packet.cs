@@ -90,7 +90,6 @@ namespace DorlaTia.BlackfinCore
                     if (header.Command != (byte)Commands.PING)
                     {
                         WriteByte(header.Command);
-                        header.m_CommsID &= ~(0x3Fu << 17);
                         header.Command = (byte)Commands.NESTED_COMMAND;
                         m_Header = header.GetHeader();
                         packetData = GetPacket();

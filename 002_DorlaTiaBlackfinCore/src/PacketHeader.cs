@@ -85,6 +85,7 @@ namespace DorlaTia.BlackfinCore
             set
             {
                 uint mask = (UInt32)(value & (uint)COMMAND_MASK) << COMMAND_SHIFT;
+                m_CommsID &= ~((uint)COMMAND_MASK << COMMAND_SHIFT);
                 m_CommsID |= mask;
             }
         }
