@@ -64,8 +64,7 @@ namespace PeopleCounterSetupTool.Tests
             {
                 f.Device.StandIn.Units[0].Flash[0x1807] = new byte[] { 1 };
                 f.Device.StandIn.Units[0].Flash[0x1809] = BitConverter.GetBytes((short)3);
-                f.Connect();
-                PageSteps.ReadNetwork(f);
+                f.ConnectToGroup();
 
                 // buttonAdvanced_Click: Opening refreshes the bound values from the master.
                 AdvancedViewModel advanced = f.Advanced;
@@ -119,8 +118,7 @@ namespace PeopleCounterSetupTool.Tests
             {
                 f.Device.StandIn.Units[0].PathMap[17] = 90;
                 f.Device.StandIn.Units[1].InitNMap[40] = 12;
-                f.Connect();
-                PageSteps.ReadNetwork(f);
+                f.ConnectToGroup();
                 VirtualBlackfin master = f.Main.CurrentVirtualBlackfinGroup.Master;
                 f.Advanced.PathMapping = true;
                 PathMapTick(f, 0);
@@ -142,8 +140,7 @@ namespace PeopleCounterSetupTool.Tests
                 f.Device.StandIn.Units[1].Targets.Add(new TrackedTarget { Id = 7, X = 40, Y = -25 });
                 f.Device.StandIn.Units[0].PathMap[33] = 60;
                 f.Device.StandIn.Units[0].InitNMap[5] = 8;
-                f.Connect();
-                PageSteps.ReadNetwork(f);
+                f.ConnectToGroup();
                 VirtualBlackfin master = f.Main.CurrentVirtualBlackfinGroup.Master;
                 VirtualBlackfin node = f.Main.CurrentVirtualBlackfinGroup.AllVirtualBlackfins[1];
                 Func<bool> targetAt40 = () => node.TargetList.Any(t => t.Data.TargetId == 7 && t.Data.TargetX == 40 && t.Data.TargetY == -25);
@@ -182,9 +179,8 @@ namespace PeopleCounterSetupTool.Tests
         [Fact]
         public void ACountLineMovedOnTheGroundPlaneIsWrittenToTheMaster()
         {
-            using (ModelFixture f = new ModelFixture().Connect())
+            using (ModelFixture f = new ModelFixture().ConnectToGroup())
             {
-                PageSteps.ReadNetwork(f);
                 GroundPlaneViewModel groundPlane = f.GroundPlane;
                 FlashCountline line = groundPlane.Master.FlashTable.FlashCountlines[0];
                 Assert.Equal(2, line.PointList.Count);
@@ -214,9 +210,8 @@ namespace PeopleCounterSetupTool.Tests
         [Fact]
         public void ACountLineTheMasterDoesNotTakeIsReportedFailed()
         {
-            using (ModelFixture f = new ModelFixture().Connect())
+            using (ModelFixture f = new ModelFixture().ConnectToGroup())
             {
-                PageSteps.ReadNetwork(f);
                 f.Main.Counter.SetTimeout(1500);
                 f.Device.StandIn.Units[0].Answering = false;
                 List<string> messages = new List<string>();

@@ -10,27 +10,12 @@ using Xunit;
 namespace PeopleCounterSetupTool.Tests
 {
     /// <summary>
-    /// Steps the windows take before a job: the wizard's full read and topology, with the single
-    /// group made current as Wizard.GetTopologyComplete does.
+    /// What the tests do on the counter before a job: how long a job is waited for, and a flash
+    /// key changed on the counter behind the program's back.
     /// </summary>
     internal static class PageSteps
     {
         public const int WAIT = 20000;
-
-        public static void ReadNetwork(ModelFixture f)
-        {
-            bool pass = false;
-            ManualResetEvent done = new ManualResetEvent(false);
-            f.Wizard.GetAllFlashTableCompleteEvent += (p, v) => { pass = p; done.Set(); };
-            f.Wizard.GetAllFlashTable();
-            Assert.True(done.WaitOne(WAIT) && pass, "read all settings");
-
-            done.Reset();
-            f.Wizard.GetTopologyCompleteEvent += (c, t) => { pass = c && t; done.Set(); };
-            f.Wizard.GetTopology();
-            Assert.True(done.WaitOne(WAIT) && pass, "topology");
-            f.Main.SetCurrentActiveVirtualBlackfinInfo(f.Main.AllVirtualBlackfinGroups[0]);
-        }
 
         /// <summary>
         /// Changes a flash key of a unit on the counter, as held and as made permanent.
@@ -86,9 +71,8 @@ namespace PeopleCounterSetupTool.Tests
         [Fact]
         public void BackupThenCompareShowsTheUnitChangedSinceAsNotMatching()
         {
-            using (ModelFixture f = new ModelFixture().Connect())
+            using (ModelFixture f = new ModelFixture().ConnectToGroup())
             {
-                PageSteps.ReadNetwork(f);
                 PageSteps.SetOnCounter(f, 1, CounterUnit.KEY_Y, BitConverter.GetBytes((short)-120));
 
                 // Menu backup: the pre-check reads every unit again before the file is written.
@@ -117,9 +101,8 @@ namespace PeopleCounterSetupTool.Tests
         [Fact]
         public void RestoringAUnitFromTheFileWritesItsGroundPlaneBackToTheCounter()
         {
-            using (ModelFixture f = new ModelFixture().Connect())
+            using (ModelFixture f = new ModelFixture().ConnectToGroup())
             {
-                PageSteps.ReadNetwork(f);
                 List<VirtualBlackfin> units = f.Main.CurrentVirtualBlackfinGroup.AllVirtualBlackfins;
                 VirtualBlackfin fileNode = AsInFile(units[1]);
                 PageSteps.SetOnCounter(f, 1, CounterUnit.KEY_X, BitConverter.GetBytes((short)410));
@@ -154,9 +137,8 @@ namespace PeopleCounterSetupTool.Tests
         [Fact]
         public void AFileMasterCannotBePickedForACeilingNode()
         {
-            using (ModelFixture f = new ModelFixture().Connect())
+            using (ModelFixture f = new ModelFixture().ConnectToGroup())
             {
-                PageSteps.ReadNetwork(f);
                 List<VirtualBlackfin> units = f.Main.CurrentVirtualBlackfinGroup.AllVirtualBlackfins;
                 RestoreGroundPlaneDialogViewModel restore = f.RestoreGroundPlane;
                 restore.InitViewModel();

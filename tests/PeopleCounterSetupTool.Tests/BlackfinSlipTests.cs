@@ -42,18 +42,7 @@ namespace PeopleCounterSetupTool.Tests
 
             public void FromUnit(Commands command, params byte[] payload)
             {
-                PacketHeader header = new PacketHeader();
-                header.Command = (byte)command;
-                header.From = 5;
-                header.Priority = 1;
-                Packet packet = new Packet();
-                packet.WriteHeader(header, 21);
-                foreach (byte b in payload)
-                {
-                    packet.WriteByte(b);
-                }
-                packet.WriteFooter();
-                Device.Send(packet.GetPacket());
+                Device.Send(BlackfinTests.Send((byte)command, payload, 5));
             }
 
             public bool Pump(Func<bool> done)

@@ -47,11 +47,14 @@ namespace PeopleCounterSetupTool.Tests
             return packet;
         }
 
-        internal static byte[] Send(byte command, byte[] payload)
+        /// <summary>
+        /// A frame as the program (address 126) or a unit sends it, built by the core's Packet.
+        /// </summary>
+        internal static byte[] Send(byte command, byte[] payload, byte from = 126)
         {
             PacketHeader header = new PacketHeader();
             header.Command = command;
-            header.From = 126;
+            header.From = from;
             header.To = 3;
             header.Priority = 1;
             Packet packet = new Packet();

@@ -20,9 +20,8 @@ namespace PeopleCounterSetupTool.Tests
         [Fact]
         public void AUnitsSettingsAreReadProgrammedMadePermanentAndDefaulted()
         {
-            using (ModelFixture f = new ModelFixture().Connect())
+            using (ModelFixture f = new ModelFixture().ConnectToGroup())
             {
-                WizardJobTests.Scan(f);
                 CounterConfigViewModel c = f.CounterConfig;
                 Completions done = new Completions();
                 c.GetFlashTableCompleteEvent += pass => done.Done("get", pass);
@@ -71,9 +70,8 @@ namespace PeopleCounterSetupTool.Tests
         [Fact]
         public void SiteWideSettingsAreProgrammedToAllUnitsAndMadePermanent()
         {
-            using (ModelFixture f = new ModelFixture().Connect())
+            using (ModelFixture f = new ModelFixture().ConnectToGroup())
             {
-                WizardJobTests.Scan(f);
                 GlobalConfigViewModel g = f.GlobalConfig;
                 Completions done = new Completions();
                 g.GetFlashTableCompleteEvent += pass => done.Done("get", pass);

@@ -39,8 +39,7 @@ namespace PeopleCounterSetupTool.Tests
                 master.Flash[0x1C00] = Line(0, -100, 0, -30, 20, 30, -20, 100, 0);
                 master.Flash[0x1C01] = Line(1, 0, -50, 0, 50);
                 node.Flash[0x0000] = new byte[] { (byte)'N', 0 };
-                f.Connect();
-                WizardJobTests.Scan(f);
+                f.ConnectToGroup();
                 MenuBarViewModel m = f.MenuBar;
                 Completions done = new Completions();
                 m.WriteCountLinesCompleteEvent += pass => done.Done("lines", pass);

@@ -54,11 +54,7 @@ namespace PeopleCounterSetupTool.Tests
         /// </summary>
         public ModelFixture Connect()
         {
-            Main.Counter = Device.Connect();
-            if (Main.Counter == null || !StandInFixture.WaitForComplete(Main.Counter))
-            {
-                throw new TimeoutException("the connection did not complete");
-            }
+            Main.Counter = Device.ConnectAndWait();
             return this;
         }
 

@@ -39,9 +39,8 @@ namespace PeopleCounterSetupTool.Tests
         [Fact]
         public void ProgrammingAUnitReportsOnceAndClearsTheWrittenEntries()
         {
-            using (ModelFixture f = new ModelFixture().Connect())
+            using (ModelFixture f = new ModelFixture().ConnectToGroup())
             {
-                WizardJobTests.Scan(f);
                 CounterConfigViewModel c = f.CounterConfig;
                 Completions done = new Completions();
                 int reports = 0;
@@ -67,9 +66,8 @@ namespace PeopleCounterSetupTool.Tests
         [Fact]
         public void DaylightSavingLeavesTheLocaleErrorStanding()
         {
-            using (ModelFixture f = new ModelFixture().Connect())
+            using (ModelFixture f = new ModelFixture().ConnectToGroup())
             {
-                WizardJobTests.Scan(f);
                 GlobalConfigViewModel g = f.GlobalConfig;
                 Completions done = new Completions();
                 g.GetFlashTableCompleteEvent += pass => done.Done("get", pass);
@@ -90,9 +88,8 @@ namespace PeopleCounterSetupTool.Tests
         [Fact]
         public void TheFullDeviceLogFetchBringsInTheLastEntry()
         {
-            using (ModelFixture f = new ModelFixture().Connect())
+            using (ModelFixture f = new ModelFixture().ConnectToGroup())
             {
-                WizardJobTests.Scan(f);
                 foreach (DeviceStandIn.CounterUnit held in f.Device.StandIn.Units)
                 {
                     held.DeviceLog.Records.RemoveAt(1);

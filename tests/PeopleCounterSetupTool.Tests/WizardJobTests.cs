@@ -61,22 +61,6 @@ namespace PeopleCounterSetupTool.Tests
     /// </summary>
     public class WizardJobTests
     {
-        /// <summary>
-        /// The wizard's scan up to the group it makes current (OpenWizard, GetAllFlashTable,
-        /// GetTopology, the single group set active): where the other dialogs start from.
-        /// </summary>
-        internal static void Scan(ModelFixture f)
-        {
-            Completions done = new Completions();
-            f.Wizard.GetAllFlashTableCompleteEvent += (pass, result) => done.Done("flash", pass);
-            f.Wizard.GetTopologyCompleteEvent += (comms, topology) => done.Done("topology", comms && topology);
-            f.Wizard.Index = 1;
-            f.Wizard.TurnOffAllLEDs();
-            Assert.True((bool)done.Run("flash", f.Wizard.GetAllFlashTable)[0]);
-            Assert.True((bool)done.Run("topology", f.Wizard.GetTopology)[0]);
-            f.Main.SetCurrentActiveVirtualBlackfinInfo(f.Main.AllVirtualBlackfinGroups.Single());
-        }
-
         [Fact]
         public void TheWizardGivesIDsChecksTheNetworkTakesEditedPositionsAndSavesTheGroup()
         {
