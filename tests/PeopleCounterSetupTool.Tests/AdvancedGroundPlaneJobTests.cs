@@ -79,11 +79,9 @@ namespace PeopleCounterSetupTool.Tests
                 advanced.CoupleDetect = false;
                 advanced.DiscPreset = 5;
                 advanced.CountMode = 0x201;
-                bool pass = false;
-                ManualResetEvent done = new ManualResetEvent(false);
-                advanced.SetSettingsCompleteEvent += p => { pass = p; done.Set(); };
-                advanced.SetSettings();
-                Assert.True(done.WaitOne(PageSteps.WAIT) && pass);
+                Completion set = new Completion();
+                advanced.SetSettingsCompleteEvent += set.Set;
+                Assert.True(set.Await(advanced.SetSettings));
 
                 CounterUnit master = f.Device.StandIn.Units[0];
                 Assert.Equal(new byte[] { 1 }, master.Flash[0x1402]);
@@ -100,13 +98,10 @@ namespace PeopleCounterSetupTool.Tests
             using (ModelFixture f = new ModelFixture())
             {
                 f.Advanced.Ghost = true;
-                bool pass = true;
-                ManualResetEvent done = new ManualResetEvent(false);
-                f.Advanced.SetSettingsCompleteEvent += p => { pass = p; done.Set(); };
-                f.Advanced.SetSettings();
+                Completion set = new Completion();
+                f.Advanced.SetSettingsCompleteEvent += set.Set;
 
-                Assert.True(done.WaitOne(PageSteps.WAIT));
-                Assert.False(pass);
+                Assert.False(set.Await(f.Advanced.SetSettings));
                 Assert.False(f.Advanced.Ghost);
             }
         }
@@ -192,12 +187,10 @@ namespace PeopleCounterSetupTool.Tests
                 line.NumVertices = (byte)line.PointList.Count;
                 line.DataUpdated();
                 List<string> messages = new List<string>();
-                bool pass = false;
-                ManualResetEvent done = new ManualResetEvent(false);
+                Completion updated = new Completion();
                 groundPlane.CountlineUpdateProgressEvent += (percent, message) => messages.Add(message);
-                groundPlane.CountlineUpdateCompleteEvent += p => { pass = p; done.Set(); };
-                groundPlane.UpdateCountLines();
-                Assert.True(done.WaitOne(PageSteps.WAIT) && pass);
+                groundPlane.CountlineUpdateCompleteEvent += updated.Set;
+                Assert.True(updated.Await(groundPlane.UpdateCountLines));
 
                 byte[] expected = new byte[] { 1, 2 }
                     .Concat(BitConverter.GetBytes((short)-90)).Concat(BitConverter.GetBytes((short)-10))
@@ -215,14 +208,11 @@ namespace PeopleCounterSetupTool.Tests
                 f.Main.Counter.SetTimeout(1500);
                 f.Device.StandIn.Units[0].Answering = false;
                 List<string> messages = new List<string>();
-                bool pass = true;
-                ManualResetEvent done = new ManualResetEvent(false);
+                Completion updated = new Completion();
                 f.GroundPlane.CountlineUpdateProgressEvent += (percent, message) => messages.Add(message);
-                f.GroundPlane.CountlineUpdateCompleteEvent += p => { pass = p; done.Set(); };
-                f.GroundPlane.UpdateCountLines();
+                f.GroundPlane.CountlineUpdateCompleteEvent += updated.Set;
 
-                Assert.True(done.WaitOne(PageSteps.WAIT));
-                Assert.False(pass);
+                Assert.False(updated.Await(f.GroundPlane.UpdateCountLines));
                 Assert.Equal(Translations.Resources.Translations.UPDATE_FAILED, messages.Last());
             }
         }

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Threading;
 using DeviceStandIn;
 using DorlaTia.BlackfinCore;
 using PeopleCounterModel;
@@ -10,13 +9,10 @@ using Xunit;
 namespace PeopleCounterSetupTool.Tests
 {
     /// <summary>
-    /// What the tests do on the counter before a job: how long a job is waited for, and a flash
-    /// key changed on the counter behind the program's back.
+    /// A flash key changed on the counter behind the program's back.
     /// </summary>
     internal static class PageSteps
     {
-        public const int WAIT = 20000;
-
         /// <summary>
         /// Changes a flash key of a unit on the counter, as held and as made permanent.
         /// </summary>
@@ -61,11 +57,9 @@ namespace PeopleCounterSetupTool.Tests
 
         private static bool Wait(Action<Action<bool>> subscribe, Action start)
         {
-            bool pass = false;
-            ManualResetEvent done = new ManualResetEvent(false);
-            subscribe(p => { pass = p; done.Set(); });
-            start();
-            return done.WaitOne(PageSteps.WAIT) && pass;
+            Completion done = new Completion();
+            subscribe(done.Set);
+            return done.Await(start);
         }
 
         [Fact]
