@@ -68,6 +68,25 @@ namespace PeopleCounterSetupTool.Tests
         }
 
         [Fact]
+        public void AUnitsSettingsTheUnitDoesNotMakePermanentAreReportedAsFailed()
+        {
+            using (ModelFixture f = new ModelFixture().ConnectToGroup())
+            {
+                CounterConfigViewModel c = f.CounterConfig;
+                Completion got = new Completion();
+                Completion permanent = new Completion();
+                c.GetFlashTableCompleteEvent += got.Set;
+                c.PermanentWorkerCompleteEvent += permanent.Set;
+                f.Main.SetCurrentActiveVirtualBlackfinInfo(f.Main.CurrentVirtualBlackfinGroup.Nodes.Single());
+                Assert.True(got.Await(c.GetUnitSettings));
+                f.Device.StandIn.Units[1].Answering = false;
+                f.Main.Counter.SetTimeout(1000);
+
+                Assert.False(permanent.Await(c.PermanentUnit));
+            }
+        }
+
+        [Fact]
         public void SiteWideSettingsAreProgrammedToAllUnitsAndMadePermanent()
         {
             using (ModelFixture f = new ModelFixture().ConnectToGroup())

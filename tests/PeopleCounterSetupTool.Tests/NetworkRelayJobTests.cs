@@ -228,7 +228,7 @@ namespace PeopleCounterSetupTool.Tests
         }
 
         [Fact]
-        public void RelaySettingsTheMasterDoesNotTakeAreReportedAsFailed()
+        public void RelaySettingsAndARelayMasterTheMasterDoesNotTakeAreReportedAsFailed()
         {
             using (ModelFixture f = new ModelFixture().ConnectToGroup())
             {
@@ -239,6 +239,8 @@ namespace PeopleCounterSetupTool.Tests
                 vm.GetFlashTableCompleteEvent += got.Set;
                 vm.WriteFlashTableCompleteEvent += written.Set;
                 vm.MakePermanentCompleteEvent += permanent.Set;
+                Completion configured = new Completion();
+                vm.NodeConfigCompleteEvent += configured.Set;
                 Assert.True(got.Await(vm.GetFlashSettings));
                 f.Device.StandIn.Units[0].Answering = false;
                 f.Main.Counter.SetTimeout(1000);
@@ -246,6 +248,7 @@ namespace PeopleCounterSetupTool.Tests
                 vm.Line1PulseWidth = "250";
                 Assert.False(written.Await(vm.WriteFlashSettings));
                 Assert.False(permanent.Await(vm.MakePermanent));
+                Assert.False(configured.Await(() => vm.SetRelayMasterCurrentGroup(f.Main.CurrentVirtualBlackfinGroup.AllVirtualBlackfins[0])));
             }
         }
     }

@@ -156,5 +156,23 @@ namespace PeopleCounterSetupTool.Tests
                 Assert.Empty(node.DeviceLog.Records);
             }
         }
+
+        [Fact]
+        public void AWizardSaveTheUnitsDoNotTakeIsReportedAsFailed()
+        {
+            using (ModelFixture f = new ModelFixture().ConnectToGroup())
+            {
+                WizardViewModel w = f.Wizard;
+                Completion written = new Completion();
+                Completion permanent = new Completion();
+                w.WriteSpecificSettingsCompleteEvent += written.Set;
+                w.MakeAllPermenantCompleteEvent += permanent.Set;
+                f.Device.StandIn.Units[0].Answering = false;
+                f.Main.Counter.SetTimeout(1000);
+
+                Assert.False(written.Await(w.WriteSpecificFlashSettings));
+                Assert.False(permanent.Await(w.MakeAllPermenant));
+            }
+        }
     }
 }

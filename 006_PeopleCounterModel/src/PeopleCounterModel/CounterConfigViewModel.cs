@@ -953,13 +953,19 @@ namespace PeopleCounterModel
         }
 
         /// <summary>
-        /// Making the unit permanent always continues into making the video IDs permanent, whatever
-        /// this worker's result. Success or failure is only reported once PermVideoIDsComplete
-        /// runs.
+        /// Making the unit permanent continues into making the video IDs permanent; a failed
+        /// write is reported here and stops the chain.
         /// </summary>
         private void PermanentWorkerComplete(object sender, RunWorkerCompletedEventArgs e)
         {
-
+            if (e.Result == null)
+            {
+                if (m_permanentWorkerCompleteEvent != null)
+                {
+                    m_permanentWorkerCompleteEvent(false);
+                }
+                return;
+            }
             PermVideoIDs();
         }
 

@@ -565,8 +565,7 @@ namespace PeopleCounterModel
             Model.Counter.VirtualBlackfinUpdate();
             Model.CurrentVirtualBlackfinGroup.Master.ToggleStream(Commands.PEOPLE_COUNTER, true);
             Model.CurrentVirtualBlackfinGroup.Master.ToggleStream(Commands.RETRACKER_TGT, true);
-            // The completion event is raised only when the result is non-null.
-            if (e.Result != null && NodeConfigCompleteEvent != null)
+            if (NodeConfigCompleteEvent != null)
             {
                 NodeConfigCompleteEvent(e.Result != null);
             }

@@ -587,11 +587,19 @@ namespace PeopleCounterModel
 
         /// <summary>
         /// Writing settings is a two-stage chain. Once the flash entries are written, the video IDs
-        /// are derived from the group and a second worker is started. Subscribers only get
-        /// WriteSpecificSettingsCompleteEvent from SaveVideoIDsComplete, so they see one operation.
+        /// are derived from the group and a second worker is started, whose SaveVideoIDsComplete
+        /// raises WriteSpecificSettingsCompleteEvent. A failed first stage is reported here.
         /// </summary>
         private void WriteSpecificSettingsComplete(object sender, RunWorkerCompletedEventArgs e)
         {
+            if (e.Result == null)
+            {
+                if (WriteSpecificSettingsCompleteEvent != null)
+                {
+                    WriteSpecificSettingsCompleteEvent(false);
+                }
+                return;
+            }
             // SetVideoIDs has to run before SaveVideoIDs, because the save worker sends whatever
             // video IDs the group holds at the moment it starts.
             Model.CurrentVirtualBlackfinGroup.SetVideoIDs();
@@ -599,8 +607,8 @@ namespace PeopleCounterModel
         }
 
         /// <summary>
-        /// This handler finishes the write-settings chain. Its pass flag comes only from the
-        /// save-video-IDs stage, and the earlier flash-entry write result is never checked.
+        /// This handler finishes the write-settings chain; it runs only after the flash entries
+        /// were written.
         /// </summary>
         private void SaveVideoIDsComplete(object sender, RunWorkerCompletedEventArgs e)
         {
@@ -633,8 +641,8 @@ namespace PeopleCounterModel
         }
 
         /// <summary>
-        /// This handler finishes the make-permanent chain, so the pass flag sent to subscribers
-        /// comes only from the video-ID stage's result.
+        /// This handler finishes the make-permanent chain; it runs only after the units were made
+        /// permanent.
         /// </summary>
         private void PermVideoIDsComplete(object sender, RunWorkerCompletedEventArgs e)
         {
@@ -658,12 +666,19 @@ namespace PeopleCounterModel
         }
 
         /// <summary>
-        /// Making settings permanent is chained the same way. This handler never raises
-        /// MakeAllPermenantCompleteEvent itself. It starts PermVideoIDs, and PermVideoIDsComplete
-        /// reports the result for both stages.
+        /// Making settings permanent is chained the same way: a failed first stage is reported
+        /// here, otherwise PermVideoIDs starts and PermVideoIDsComplete reports.
         /// </summary>
         private void MakeAllPermenantComplete(object sender, RunWorkerCompletedEventArgs e)
         {
+            if (e.Result == null)
+            {
+                if (MakeAllPermenantCompleteEvent != null)
+                {
+                    MakeAllPermenantCompleteEvent(false);
+                }
+                return;
+            }
             PermVideoIDs();
         }
         private void MakeAllPermenantProgress(object sender, ProgressChangedEventArgs e)
