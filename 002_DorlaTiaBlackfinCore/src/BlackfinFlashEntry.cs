@@ -33,11 +33,6 @@ namespace DorlaTia.BlackfinCore
                 return Data == data;
             }
 
-            if (Data.Length < keySize || data.Length < keySize)
-            {
-                return false;
-            }
-
             for (int i = 0; i < keySize; i++)
             {
                 if (Data[i] != data[i])

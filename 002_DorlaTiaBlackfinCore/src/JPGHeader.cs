@@ -10,7 +10,6 @@ namespace DorlaTia.BlackfinCore
     /// scaled by scaleFactor in 1/32 units - 32 is the standard table - each entry clamped to 1..255),
     /// SOF0 (8 bit, three components Y Cb Cr, Y sampled 2x2 and Cb, Cr 1x1, i.e. 4:2:0; Y uses table 0,
     /// Cb and Cr table 1), DHT (the standard Huffman tables: DC/AC 0 luminance, DC/AC 1 chrominance),
-    /// DRI when the fourth argument, the restart interval in MCUs, is above 0 (0 = no restart markers),
     /// and SOS (Y with tables 0/0, Cb and Cr with 1/1, spectral 0..63). The footer is EOI.
     /// </summary>
     public static class JPGHeader
@@ -89,7 +88,7 @@ namespace DorlaTia.BlackfinCore
 
         /// <summary>
         /// Builds the JPEG header for a frame of width x height whose quantisation is the standard
-        /// tables times scaleFactor / 32; restartInterval above 0 adds a DRI marker with that interval.
+        /// tables times scaleFactor / 32. VideoFrame's restart interval is 0: the scan has no restart markers.
         /// </summary>
         public static byte[] CreateJPGHeader(ushort width, ushort height, short scaleFactor, int restartInterval)
         {
@@ -124,13 +123,6 @@ namespace DorlaTia.BlackfinCore
             AddHuffmanTable(h, 0x10, m_acLumBits, m_acLumVals);
             AddHuffmanTable(h, 0x01, m_dcChromBits, m_dcChromVals);
             AddHuffmanTable(h, 0x11, m_acChromBits, m_acChromVals);
-
-            // DRI
-
-            if (restartInterval > 0)
-            {
-                h.AddRange(new byte[] { 0xFF, 0xDD, 0x00, 4, (byte)(restartInterval >> 8), (byte)restartInterval });
-            }
 
             // SOS
 

@@ -119,11 +119,13 @@ namespace PeopleCounterSetupTool.Tests
                 PathMapTick(f, 0);
                 Assert.True(Until(() => master.WorldPosition.PathMaps.Any(m => m.PathMap != null && m.PathMap[17] == 90)));
 
-                // btnResetPathMap_Click once the message box is confirmed.
+                // btnResetPathMap_Click once the message box is confirmed; the maps read again are clear.
                 master.WriteWorldInfoReset();
                 master.WorldPosition.PathMaps.Clear();
+                PathMapTick(f, 0);
+                PathMapTick(f, 1);
 
-                Assert.True(Until(() => f.Device.StandIn.Units.All(u => u.PathMap.All(b => b == 0) && u.InitNMap.All(b => b == 0))));
+                Assert.True(Until(() => master.WorldPosition.PathMaps.Count == 2 && master.WorldPosition.PathMaps.All(m => m.PathMap.All(b => b == 0) && m.InitNMap.All(b => b == 0))));
             }
         }
 

@@ -23,12 +23,16 @@ namespace PeopleCounterSetupTool.Tests
             using (ModelFixture f = new ModelFixture().ConnectToGroup())
             {
                 CounterConfigViewModel c = f.CounterConfig;
-                Completions done = new Completions();
-                c.GetFlashTableCompleteEvent += pass => done.Done("get", pass);
-                c.ProgramWorkerCompleteEvent += (pass, result) => done.Done("program", pass, result);
-                c.SaveNodeListWorkerCompleteEvent += pass => done.Done("nodelist", pass);
-                c.PermanentWorkerCompleteEvent += pass => done.Done("permanent", pass);
-                c.DefaultsPart2WorkerCompleteEvent += pass => done.Done("default", pass);
+                Completion got = new Completion();
+                Completion nodeList = new Completion();
+                Completion permanent = new Completion();
+                Completion defaulted = new Completion();
+                object[] program = null;
+                c.GetFlashTableCompleteEvent += got.Set;
+                c.ProgramWorkerCompleteEvent += (pass, result) => program = new object[] { pass, result };
+                c.SaveNodeListWorkerCompleteEvent += nodeList.Set;
+                c.PermanentWorkerCompleteEvent += permanent.Set;
+                c.DefaultsPart2WorkerCompleteEvent += defaulted.Set;
                 CounterUnit master = f.Device.StandIn.Units[0];
                 CounterUnit node = f.Device.StandIn.Units[1];
 
@@ -36,7 +40,7 @@ namespace PeopleCounterSetupTool.Tests
                 VirtualBlackfin unit = f.Main.CurrentVirtualBlackfinGroup.Nodes.Single();
                 f.Main.SetCurrentActiveVirtualBlackfinInfo(unit);
                 c.TurnOnLEDS();
-                Assert.True((bool)done.Run("get", c.GetUnitSettings)[0]);
+                Assert.True(got.Await(c.GetUnitSettings));
                 Assert.Equal("Node", c.Name);
 
                 // A comms ID another unit holds is refused and the unit keeps its own.
@@ -47,21 +51,20 @@ namespace PeopleCounterSetupTool.Tests
                 // OnProgram: the unit gets its new settings, the master the node list.
                 c.Name = "Door 5";
                 c.ID = "5";
-                object[] program = done.Run("program", c.ProgramUnit);
+                Assert.True(nodeList.Await(c.ProgramUnit));
                 Assert.True((bool)program[0]);
                 Assert.Equal(PeopleCounterModelMain.VALIDATION_RESULT.PASS, program[1]);
-                Assert.True((bool)done.Wait("nodelist")[0]);
                 Assert.Equal("Door 5\0", Encoding.UTF8.GetString(node.Flash[0x0000]));
                 Assert.Equal(5, node.Address);
                 Assert.Equal(new byte[] { 5 }, master.Committed[CounterUnit.KEY_NODE_LIST]);
                 Assert.Equal("Node\0", Encoding.UTF8.GetString(node.Committed[0x0000]));
 
                 // Permanent_Click.
-                Assert.True((bool)done.Run("permanent", c.PermanentUnit)[0]);
+                Assert.True(permanent.Await(c.PermanentUnit));
                 Assert.Equal("Door 5\0", Encoding.UTF8.GetString(node.Committed[0x0000]));
 
                 // Default_Click: the unit's flash goes back to its defaults and is read again.
-                Assert.True((bool)done.Run("default", c.DefaultUnit)[0]);
+                Assert.True(defaulted.Await(c.DefaultUnit));
                 Assert.Equal("Node\0", Encoding.UTF8.GetString(node.Flash[0x0000]));
                 Assert.Equal("Node", c.Name);
             }
@@ -92,14 +95,16 @@ namespace PeopleCounterSetupTool.Tests
             using (ModelFixture f = new ModelFixture().ConnectToGroup())
             {
                 GlobalConfigViewModel g = f.GlobalConfig;
-                Completions done = new Completions();
-                g.GetFlashTableCompleteEvent += pass => done.Done("get", pass);
-                g.ProgramWorkerCompleteEvent += pass => done.Done("program", pass);
-                g.PermanentWorkerCompleteEvent += pass => done.Done("permanent", pass);
+                Completion got = new Completion();
+                Completion programmed = new Completion();
+                Completion permanent = new Completion();
+                g.GetFlashTableCompleteEvent += got.Set;
+                g.ProgramWorkerCompleteEvent += programmed.Set;
+                g.PermanentWorkerCompleteEvent += permanent.Set;
                 CounterUnit master = f.Device.StandIn.Units[0];
 
                 // globalCounterConfigOpening.
-                Assert.True((bool)done.Run("get", g.GetUnitSettings)[0]);
+                Assert.True(got.Await(g.GetUnitSettings));
                 Assert.Equal("Site", g.SiteName);
 
                 // An empty site name is refused and the units keep theirs.
@@ -115,7 +120,7 @@ namespace PeopleCounterSetupTool.Tests
                 g.DaylightSavings = true;
                 g.LogInterval = "600";
                 g.UnitTime = time;
-                Assert.True((bool)done.Run("program", g.ProgramUnits)[0]);
+                Assert.True(programmed.Await(g.ProgramUnits));
                 foreach (CounterUnit unit in f.Device.StandIn.Units)
                 {
                     Assert.Equal("Harbour Mall\0", Encoding.UTF8.GetString(unit.Flash[0x0003]));
@@ -125,7 +130,7 @@ namespace PeopleCounterSetupTool.Tests
                 Assert.Equal(eastern | 0x8000, BitConverter.ToUInt16(master.Flash[0x000E], 0));
 
                 // Permanent_Click.
-                Assert.True((bool)done.Run("permanent", g.PermanentUnits)[0]);
+                Assert.True(permanent.Await(g.PermanentUnits));
                 Assert.All(f.Device.StandIn.Units, u => Assert.Equal("Harbour Mall\0", Encoding.UTF8.GetString(u.Committed[0x0003])));
                 Assert.Equal(eastern | 0x8000, BitConverter.ToUInt16(master.Committed[0x000E], 0));
             }

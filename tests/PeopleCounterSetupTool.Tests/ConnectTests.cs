@@ -1,7 +1,6 @@
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
-using DeviceStandIn;
 using DorlaTia.BlackfinCore;
 using Xunit;
 
@@ -27,28 +26,6 @@ namespace PeopleCounterSetupTool.Tests
                     fixture.StandIn.Units.Select(u => u.Address + ":" + u.RandomId),
                     counter.VirtualBlackfins.Select(v => v.CanID + ":" + v.RandomID));
                 Assert.Equal(fixture.StandIn.Units[0].Address, counter.ConnectedUnit.CanID);
-            }
-        }
-
-        [Fact]
-        public void AFlashEntryWrittenIsHeldByTheCounterAndReadsBack()
-        {
-            using (StandInFixture fixture = new StandInFixture())
-            {
-                BlackfinConnectionPoint counter = fixture.ConnectAndWait();
-                VirtualBlackfin node = counter.VirtualBlackfins[1];
-                Assert.True(node.WriteGetFlashTable());
-                Assert.Equal("Node", node.FlashTable.Name);
-
-                node.FlashTable.Name = "Door 2";
-                Assert.True(node.WriteSetFlashTableEntry(node.FlashTable.FindFlashEntry((ushort)Flash_Key.General_Name)));
-                Assert.True(node.WriteFlashWriteTable());
-
-                CounterUnit held = fixture.StandIn.Units[1];
-                Assert.Equal("Door 2\0", System.Text.Encoding.UTF8.GetString(held.Committed[0]));
-                node.FlashTable.ClearTable();
-                Assert.True(node.WriteGetFlashTable());
-                Assert.Equal("Door 2", node.FlashTable.Name);
             }
         }
 

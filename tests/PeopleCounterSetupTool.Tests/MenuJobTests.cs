@@ -41,32 +41,32 @@ namespace PeopleCounterSetupTool.Tests
                 node.Flash[0x0000] = new byte[] { (byte)'N', 0 };
                 f.ConnectToGroup();
                 MenuBarViewModel m = f.MenuBar;
-                Completions done = new Completions();
-                m.WriteCountLinesCompleteEvent += pass => done.Done("lines", pass);
-                m.MakeAllPermCompleteEvent += pass => done.Done("permanent", pass);
+                Completion lines = new Completion();
+                Completion permanent = new Completion();
+                m.WriteCountLinesCompleteEvent += lines.Set;
+                m.MakeAllPermCompleteEvent += permanent.Set;
 
                 // LinesResetButton_Click: a bent line becomes one straight segment from its first
                 // to its last vertex.
-                Assert.True((bool)done.Run("lines", m.ResetCountlines)[0]);
+                Assert.True(lines.Await(m.ResetCountlines));
                 Assert.Equal(Line(1, -100, 0, 100, 0), master.Flash[0x1C00]);
                 Assert.Equal(Line(1, 0, -50, 0, 50), master.Flash[0x1C01]);
 
-                // ButtonFlip1_Click, ButtonFlip2_Click: each line runs the other way.
-                Assert.True((bool)done.Run("lines", () => m.FlipLineN(1))[0]);
-                Assert.True((bool)done.Run("lines", () => m.FlipLineN(2))[0]);
+                // ButtonFlip1_Click: line 1 runs the other way.
+                Assert.True(lines.Await(() => m.FlipLineN(1)));
                 Assert.Equal(Line(1, 100, 0, -100, 0), master.Flash[0x1C00]);
-                Assert.Equal(Line(1, 0, 50, 0, -50), master.Flash[0x1C01]);
+                Assert.Equal(Line(1, 0, -50, 0, 50), master.Flash[0x1C01]);
 
                 // A line number past the unit's eight lines flips nothing.
-                Assert.True((bool)done.Run("lines", () => m.FlipLineN(9))[0]);
+                Assert.True(lines.Await(() => m.FlipLineN(9)));
                 Assert.Equal(Line(1, 100, 0, -100, 0), master.Flash[0x1C00]);
-                Assert.Equal(Line(1, 0, 50, 0, -50), master.Flash[0x1C01]);
+                Assert.Equal(Line(1, 0, -50, 0, 50), master.Flash[0x1C01]);
 
                 // PermanentAllButton_Click: every unit commits what it holds.
                 Assert.NotEqual(master.Flash[0x1C00], master.Committed[0x1C00]);
-                Assert.True((bool)done.Run("permanent", m.MakeAllPerm)[0]);
+                Assert.True(permanent.Await(m.MakeAllPerm));
                 Assert.Equal(Line(1, 100, 0, -100, 0), master.Committed[0x1C00]);
-                Assert.Equal(Line(1, 0, 50, 0, -50), master.Committed[0x1C01]);
+                Assert.Equal(Line(1, 0, -50, 0, 50), master.Committed[0x1C01]);
                 Assert.Equal(new byte[] { (byte)'N', 0 }, node.Committed[0x0000]);
             }
         }

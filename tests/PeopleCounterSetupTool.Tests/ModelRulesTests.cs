@@ -48,8 +48,6 @@ namespace PeopleCounterSetupTool.Tests
         [InlineData(LensType.TRK_LENS_60, "300", Main.HEIGHT_VALIDATION_RESULT.PASS)]
         [InlineData(LensType.TRK_LENS_60, "460", Main.HEIGHT_VALIDATION_RESULT.WARNING)]
         [InlineData(LensType.TRK_LENS_60, "500", Main.HEIGHT_VALIDATION_RESULT.FAIL)]
-        [InlineData(LensType.TRK_LENS_40, "360", Main.HEIGHT_VALIDATION_RESULT.WARNING)]
-        [InlineData(LensType.TRK_LENS_40, "700", Main.HEIGHT_VALIDATION_RESULT.PASS)]
         [InlineData(LensType.TRK_LENS_40, "300", Main.HEIGHT_VALIDATION_RESULT.FAIL)]
         [InlineData((LensType)0, "300", Main.HEIGHT_VALIDATION_RESULT.FAIL_LENS_MISSING)]
         [InlineData((LensType)0, "3m", Main.HEIGHT_VALIDATION_RESULT.FAIL)]

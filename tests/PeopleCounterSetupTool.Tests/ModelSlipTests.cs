@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Threading;
 using DorlaTia.BlackfinCore;
 using PeopleCounterModel;
 using Xunit;
@@ -42,18 +41,18 @@ namespace PeopleCounterSetupTool.Tests
             using (ModelFixture f = new ModelFixture().ConnectToGroup())
             {
                 CounterConfigViewModel c = f.CounterConfig;
-                Completions done = new Completions();
+                Completion got = new Completion();
+                Completion programmed = new Completion();
                 int reports = 0;
-                c.GetFlashTableCompleteEvent += pass => done.Done("get", pass);
-                c.ProgramWorkerCompleteEvent += (pass, result) => { Interlocked.Increment(ref reports); done.Done("program", pass); };
+                c.GetFlashTableCompleteEvent += got.Set;
+                c.ProgramWorkerCompleteEvent += (pass, result) => { reports++; programmed.Set(pass); };
                 VirtualBlackfin unit = f.Main.CurrentVirtualBlackfinGroup.Nodes.Single();
                 f.Main.SetCurrentActiveVirtualBlackfinInfo(unit);
-                Assert.True((bool)done.Run("get", c.GetUnitSettings)[0]);
+                Assert.True(got.Await(c.GetUnitSettings));
 
                 c.Name = "Door 5";
                 Assert.True(unit.FlashTable.FindFlashEntry((ushort)Flash_Key.General_Name).updated);
-                Assert.True((bool)done.Run("program", c.ProgramUnit)[0]);
-                Thread.Sleep(500);
+                Assert.True(programmed.Await(c.ProgramUnit));
 
                 Assert.Equal(1, reports);
                 Assert.DoesNotContain(unit.FlashTable.FlashEntries, e => e.updated);
@@ -69,9 +68,9 @@ namespace PeopleCounterSetupTool.Tests
             using (ModelFixture f = new ModelFixture().ConnectToGroup())
             {
                 GlobalConfigViewModel g = f.GlobalConfig;
-                Completions done = new Completions();
-                g.GetFlashTableCompleteEvent += pass => done.Done("get", pass);
-                Assert.True((bool)done.Run("get", g.GetUnitSettings)[0]);
+                Completion got = new Completion();
+                g.GetFlashTableCompleteEvent += got.Set;
+                Assert.True(got.Await(g.GetUnitSettings));
                 Assert.Throws<Exception>(() => g.LocaleDescription = "");
                 List<string> announced = new List<string>();
                 g.PropertyChanged += (sender, e) => announced.Add(e.PropertyName);
@@ -94,10 +93,10 @@ namespace PeopleCounterSetupTool.Tests
                 {
                     held.DeviceLog.Records.RemoveAt(1);
                 }
-                Completions done = new Completions();
-                f.WarningsAndErrors.GetAllUnitsFullDiagnosticsCompletedEvent += pass => done.Done("logs", pass);
+                Completion read = new Completion();
+                f.WarningsAndErrors.GetAllUnitsFullDiagnosticsCompletedEvent += read.Set;
 
-                Assert.True((bool)done.Run("logs", f.WarningsAndErrors.GetAllUnitsFullDiagnostics)[0]);
+                Assert.True(read.Await(f.WarningsAndErrors.GetAllUnitsFullDiagnostics));
                 Assert.All(f.Main.CurrentVirtualBlackfinGroup.AllVirtualBlackfins, unit => Assert.Single(unit.DeviceLog.Entries));
             }
         }

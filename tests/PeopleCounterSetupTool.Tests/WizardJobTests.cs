@@ -1,61 +1,11 @@
 using System;
-using System.Collections.Generic;
 using System.Linq;
-using System.Threading;
 using DeviceStandIn;
 using PeopleCounterModel;
 using Xunit;
 
 namespace PeopleCounterSetupTool.Tests
 {
-    /// <summary>
-    /// Records the completion events of the view models' background jobs (raised on pool threads)
-    /// by name, so a test can start a job and wait for it as the window's handler would.
-    /// </summary>
-    internal sealed class Completions
-    {
-        private readonly Dictionary<string, object[]> m_done = new Dictionary<string, object[]>();
-
-        public void Done(string job, params object[] result)
-        {
-            lock (m_done)
-            {
-                m_done[job] = result;
-                Monitor.PulseAll(m_done);
-            }
-        }
-
-        /// <summary>
-        /// Starts a job and waits for the completion recorded under its name.
-        /// </summary>
-        public object[] Run(string job, Action start)
-        {
-            lock (m_done)
-            {
-                m_done.Remove(job);
-            }
-            start();
-            return Wait(job);
-        }
-
-        public object[] Wait(string job)
-        {
-            DateTime end = DateTime.UtcNow.AddSeconds(40);
-            lock (m_done)
-            {
-                while (!m_done.ContainsKey(job))
-                {
-                    TimeSpan left = end - DateTime.UtcNow;
-                    if (left <= TimeSpan.Zero || !Monitor.Wait(m_done, left))
-                    {
-                        throw new TimeoutException(job + " did not complete");
-                    }
-                }
-                return m_done[job];
-            }
-        }
-    }
-
     /// <summary>
     /// The wizard job as Wizard.xaml.cs drives WizardViewModel, against the counter stand-in.
     /// </summary>
@@ -76,25 +26,28 @@ namespace PeopleCounterSetupTool.Tests
                 master.Flash[CounterUnit.KEY_NODE_LIST] = new byte[0];
                 f.Connect();
                 WizardViewModel w = f.Wizard;
-                Completions done = new Completions();
-                w.GetAllFlashTableCompleteEvent += (pass, result) => done.Done("flash", pass, result);
-                w.GetAllBuildVersionsCompleteEvent += (comms, build) => done.Done("builds", comms && build);
-                w.GetAllDeviceLogsCompleteEvent += pass => done.Done("logs", pass);
-                w.GetTopologyCompleteEvent += (comms, topology) => done.Done("topology", comms && topology);
-                w.WriteIDsCompleteEvent += pass => done.Done("ids", pass);
-                w.WriteSpecificSettingsCompleteEvent += pass => done.Done("write", pass);
-                w.MakeAllPermenantCompleteEvent += pass => done.Done("permanent", pass);
-                w.GetGroupFlashSettingsCompleteEvent += pass => done.Done("groupflash", pass);
-                w.GetGroupWorldInfoCompleteEvent += pass => done.Done("world", pass);
-                w.ResetDeviceLogCompleteEvent += pass => done.Done("resetlogs", pass);
+                Completion flash = new Completion(), builds = new Completion(), logs = new Completion();
+                Completion topology = new Completion(), ids = new Completion(), written = new Completion();
+                Completion permanent = new Completion(), groupFlash = new Completion(), world = new Completion();
+                Completion resetLogs = new Completion();
+                object flashResult = null;
+                w.GetAllFlashTableCompleteEvent += (pass, result) => { flashResult = result; flash.Set(pass); };
+                w.GetAllBuildVersionsCompleteEvent += (comms, build) => builds.Set(comms && build);
+                w.GetAllDeviceLogsCompleteEvent += logs.Set;
+                w.GetTopologyCompleteEvent += (comms, grouping) => topology.Set(comms && grouping);
+                w.WriteIDsCompleteEvent += ids.Set;
+                w.WriteSpecificSettingsCompleteEvent += written.Set;
+                w.MakeAllPermenantCompleteEvent += permanent.Set;
+                w.GetGroupFlashSettingsCompleteEvent += groupFlash.Set;
+                w.GetGroupWorldInfoCompleteEvent += world.Set;
+                w.ResetDeviceLogCompleteEvent += resetLogs.Set;
 
                 // OpenWizard, then the initial check chain.
                 w.Index = 1;
                 w.TurnOffAllLEDs();
-                object[] flash = done.Run("flash", w.GetAllFlashTable);
-                Assert.True((bool)flash[0]);
-                Assert.Equal(PeopleCounterModelMain.VALIDATION_RESULT.FAIL_UNCONFIGURED, flash[1]);
-                Assert.True((bool)done.Run("builds", w.GetAllBuildVersions)[0]);
+                Assert.True(flash.Await(w.GetAllFlashTable));
+                Assert.Equal(PeopleCounterModelMain.VALIDATION_RESULT.FAIL_UNCONFIGURED, flashResult);
+                Assert.True(builds.Await(w.GetAllBuildVersions));
                 Assert.Equal(PeopleCounterModelMain.VALIDATION_RESULT.FAIL_UNCONFIGURED, w.ValidateIDs);
 
                 // Next through the units (ALL_UNIQUE_IDS), then WriteIDs and the check again.
@@ -104,17 +57,17 @@ namespace PeopleCounterSetupTool.Tests
                 Assert.Equal("127", w.ID);
                 w.ID = "2";
                 Assert.False(w.MoveToNextVirtualBlackfin());
-                Assert.True((bool)done.Run("ids", w.WriteIDs)[0]);
+                Assert.True(ids.Await(w.WriteIDs));
                 Assert.Equal(PeopleCounterModelMain.VALIDATION_RESULT.PASS, w.ValidateIDs);
                 Assert.Equal(new byte[] { 2, 0 }, node.Committed[CounterUnit.KEY_COMMS_ID]);
                 Assert.Equal(2, node.Address);
-                Assert.True((bool)done.Run("logs", w.GetAllDeviceLogs)[0]);
+                Assert.True(logs.Await(w.GetAllDeviceLogs));
                 Assert.Equal(
                     f.Device.StandIn.Units.Select(u => u.DeviceLog.Records.Count + ":" + u.BuildMajor + ".0." + u.BuildMinor + "." + u.BuildTest),
                     f.Main.Counter.VirtualBlackfins.Select(v => v.DeviceLog.Entries.Count + ":" + v.Build));
                 Assert.False(w.CheckFullNetworkForErrors());
                 Assert.False(PeopleCounterModelMain.IsMixedTypeNetwork(f.Main.Counter));
-                Assert.True((bool)done.Run("topology", w.GetTopology)[0]);
+                Assert.True(topology.Await(w.GetTopology));
                 VirtualBlackfinGroup group = f.Main.AllVirtualBlackfinGroups.Single();
                 f.Main.SetCurrentActiveVirtualBlackfinInfo(group);
                 Assert.All(group.AllVirtualBlackfins, v => Assert.True(PeopleCounterModelMain.VerifyPeopleCounterNetworkVersion(v, 378)));
@@ -140,11 +93,11 @@ namespace PeopleCounterSetupTool.Tests
                 // Next after the verify: StartSaveProcedure and its chain of completions.
                 group.SetMastersNodeList();
                 group.RemoveNodesCountlines();
-                Assert.True((bool)done.Run("write", w.WriteSpecificFlashSettings)[0]);
-                Assert.True((bool)done.Run("permanent", w.MakeAllPermenant)[0]);
-                Assert.True((bool)done.Run("groupflash", w.GetGroupFlashTable)[0]);
-                Assert.True((bool)done.Run("world", w.GetGroupWorldInfo)[0]);
-                Assert.True((bool)done.Run("resetlogs", w.ResetDeviceLogs)[0]);
+                Assert.True(written.Await(w.WriteSpecificFlashSettings));
+                Assert.True(permanent.Await(w.MakeAllPermenant));
+                Assert.True(groupFlash.Await(w.GetGroupFlashTable));
+                Assert.True(world.Await(w.GetGroupWorldInfo));
+                Assert.True(resetLogs.Await(w.ResetDeviceLogs));
 
                 Assert.Equal(350, BitConverter.ToInt16(master.Committed[0x1800], 0));
                 Assert.Equal(new byte[] { 2 }, master.Committed[CounterUnit.KEY_NODE_LIST]);
