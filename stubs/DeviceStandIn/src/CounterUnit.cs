@@ -166,12 +166,14 @@ namespace DeviceStandIn
             }
             Defaults[0x1C08] = BitConverter.GetBytes(900u);
             Defaults[0x1C09] = BitConverter.GetBytes((short)0);
+            // Relays: polarity, line pulse widths, heartbeat period (s) and heartbeat pulse width
+            // (bit 15 on: heartbeat enabled), off by default.
             for (ushort key = 0x2C00; key <= 0x2C04; key += 4)
             {
                 Defaults[key] = new byte[] { 0 };
                 Defaults[(ushort)(key + 1)] = new byte[] { 100, 0, 100, 0 };
-                Defaults[(ushort)(key + 2)] = BitConverter.GetBytes((short)0);
-                Defaults[(ushort)(key + 3)] = BitConverter.GetBytes((short)0);
+                Defaults[(ushort)(key + 2)] = BitConverter.GetBytes((short)60);
+                Defaults[(ushort)(key + 3)] = BitConverter.GetBytes((short)100);
             }
             if (buildMajor == 47)
             {
