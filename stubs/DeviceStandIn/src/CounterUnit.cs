@@ -71,8 +71,10 @@ namespace DeviceStandIn
     public class CounterUnit
     {
         public const ushort KEY_COMMS_ID = 0x0001;
+        public const ushort KEY_HEIGHT = 0x1800;
         public const ushort KEY_X = 0x1801;
         public const ushort KEY_Y = 0x1802;
+        public const ushort KEY_LENS = 0x1803;
         public const ushort KEY_NODE_LIST = 0x1805;
         public const ushort KEY_DETECT_FLAG = 0x1806;
 
@@ -86,8 +88,6 @@ namespace DeviceStandIn
         public ushort BuildTest = 400;
         public ushort DisableFlag = 0;
         public uint SerialNumber;
-        public short MaxCoverage = 400;
-        public short TypicalCoverage = 300;
 
         public SortedDictionary<ushort, byte[]> Flash;
         public SortedDictionary<ushort, byte[]> Committed;
@@ -244,6 +244,27 @@ namespace DeviceStandIn
         public short Y
         {
             get { return Short(KEY_Y); }
+        }
+
+        /// <summary>
+        /// Half the width of the floor the unit sees, from its mounting height (cm) and the view
+        /// angle of its lens (lens 2: 40 degrees, else 60): wider with height.
+        /// </summary>
+        public short MaxCoverage
+        {
+            get
+            {
+                double halfAngle = (Get(KEY_LENS).FirstOrDefault() == 2 ? 20 : 30) * Math.PI / 180;
+                return (short)(Short(KEY_HEIGHT) * Math.Tan(halfAngle));
+            }
+        }
+
+        /// <summary>
+        /// Where the unit tracks well: three quarters of its coverage.
+        /// </summary>
+        public short TypicalCoverage
+        {
+            get { return (short)(MaxCoverage * 3 / 4); }
         }
 
         /// <summary>
