@@ -7,7 +7,7 @@ using System.Text;
 namespace DeviceStandIn
 {
     /// <summary>
-    /// Stand-in for the counter: one record of a unit's count log or device log.
+    /// Stand-in for the counter: one record of a unit's device log.
     /// </summary>
     public class LogRecord
     {
@@ -65,8 +65,8 @@ namespace DeviceStandIn
 
     /// <summary>
     /// Stand-in for the counter: one unit (address, random id, board and build, flash table,
-    /// clock, counts, logs, network settings). The flash table holds what was written; Committed
-    /// holds what the last commit made permanent, which a unit reset loads again.
+    /// clock, counts, device log, network settings). The flash table holds what was written;
+    /// Committed holds what the last commit made permanent, which a unit reset loads again.
     /// </summary>
     public class CounterUnit
     {
@@ -97,7 +97,6 @@ namespace DeviceStandIn
         /// In and out counts of the eight count lines.
         /// </summary>
         public readonly uint[] Counts = new uint[16];
-        public readonly RecordLog CountLog = new RecordLog();
         public readonly RecordLog DeviceLog = new RecordLog();
         public string NetworkSettings = "";
         /// <summary>
@@ -111,8 +110,6 @@ namespace DeviceStandIn
         public readonly List<TrackedTarget> Targets = new List<TrackedTarget>();
         public readonly byte[] PathMap = new byte[16 * 16];
         public readonly byte[] InitNMap = new byte[16 * 16];
-        public readonly List<byte[]> VideoSchedule = new List<byte[]>();
-        public uint VideoStorageTotal = 1024 * 1024;
 
         private uint m_clockSet;
         private DateTime m_clockSetAt;

@@ -314,9 +314,6 @@ namespace DeviceStandIn
                 case Commands.DIAGNOSTICS:
                     AnswerDiagnostics(unit, request, sub, r);
                     break;
-                case Commands.COUNTS:
-                    AnswerCounts(unit, request, sub, r);
-                    break;
                 case Commands.PEOPLE_COUNTER:
                     if (sub == (byte)PeopleCounterSubCommands.RESET_COUNTS)
                     {
@@ -335,7 +332,7 @@ namespace DeviceStandIn
                     AnswerWorldInfo(unit, request, sub, r);
                     break;
                 case Commands.VIDEO:
-                    AnswerVideo(unit, request, sub, r);
+                    AnswerVideo(unit, request, sub);
                     break;
                 case Commands.RESET_UNIT:
                     // A restarted unit loads its flash table from what was last committed.
@@ -480,50 +477,6 @@ namespace DeviceStandIn
             }
         }
 
-        private void AnswerCounts(CounterUnit unit, PacketHeader request, byte sub, BinaryReader r)
-        {
-            RecordLog log = unit.CountLog;
-            switch ((CountsSubCommand)sub)
-            {
-                case CountsSubCommand.LOG_GETBYINDEX:
-                    uint from = r.ReadUInt32();
-                    uint to = r.ReadUInt32();
-                    Reply(unit, request, Commands.COUNTS, w =>
-                    {
-                        w.Write(sub);
-                        w.Write(Math.Max(from, log.Base));
-                        foreach (uint n in log.Range(from, to))
-                        {
-                            LogRecord record = log.Records[(int)(n - log.Base)];
-                            w.Write((byte)(6 + record.Data.Length));
-                            w.Write((byte)record.Type);
-                            w.Write(record.Time);
-                            w.Write(record.Data);
-                        }
-                    });
-                    break;
-                case CountsSubCommand.LOG_GETINDEXRANGE:
-                case CountsSubCommand.LOG_GETBYTIME:
-                    // By time: the first entry at or after the start and the one after the last
-                    // entry up to the end.
-                    uint first = log.Base;
-                    uint next = log.Next;
-                    if (sub == (byte)CountsSubCommand.LOG_GETBYTIME)
-                    {
-                        uint startTime = r.ReadUInt32();
-                        uint endTime = r.ReadUInt32();
-                        first = log.Base + (uint)log.Records.Count(e => e.Time < startTime);
-                        next = log.Base + (uint)log.Records.Count(e => e.Time <= endTime);
-                    }
-                    Reply(unit, request, Commands.COUNTS, w => { w.Write(sub); w.Write(log.Base); w.Write(first); w.Write(next); });
-                    break;
-                case CountsSubCommand.LOG_RESET:
-                    log.Reset();
-                    Reply(unit, request, Commands.COUNTS, w => w.Write(sub));
-                    break;
-            }
-        }
-
         /// <summary>
         /// A stream request is answered with one packet of the streamed data; the program renews
         /// its stream requests every half second while a stream is on. Video frames are not made.
@@ -632,46 +585,13 @@ namespace DeviceStandIn
         }
 
         /// <summary>
-        /// Video capabilities of a unit that holds no recordings: an empty directory, not
-        /// recording, delete and format acknowledged, the schedule kept as written.
+        /// The recording status VideoPanel asks for: not recording, no recordings to download.
         /// </summary>
-        private void AnswerVideo(CounterUnit unit, PacketHeader request, byte sub, BinaryReader r)
+        private void AnswerVideo(CounterUnit unit, PacketHeader request, byte sub)
         {
-            switch ((VideoSubCommands)sub)
+            if (sub == (byte)VideoSubCommands.BF_PKT_VIDEO_STATUS)
             {
-                case VideoSubCommands.BF_PKT_VIDEO_REQUEST_DIR:
-                    Reply(unit, request, Commands.VIDEO, w => { w.Write((byte)VideoSubCommands.BF_PKT_VIDEO_DIR); w.Write(unit.VideoStorageTotal); w.Write(unit.VideoStorageTotal); });
-                    break;
-                case VideoSubCommands.BF_PKT_VIDEO_DELETE_SESSION:
-                    byte id = r.ReadByte();
-                    Reply(unit, request, Commands.VIDEO, w => { w.Write((byte)VideoSubCommands.BF_PKT_VIDEO_SESSION_DELETED); w.Write(id); });
-                    break;
-                case VideoSubCommands.BF_PKT_VIDEO_STATUS:
-                    Reply(unit, request, Commands.VIDEO, w => { w.Write(sub); w.Write((byte)0); w.Write((byte)0); });
-                    break;
-                case VideoSubCommands.BF_PKT_VIDEO_DIR_FORMAT:
-                    Reply(unit, request, Commands.VIDEO, w => w.Write(sub));
-                    break;
-                case VideoSubCommands.BF_PKT_VIDEO_SCHEDULE:
-                case VideoSubCommands.BF_PKT_VIDEO_REQUEST_SCHEDULE:
-                    if (sub == (byte)VideoSubCommands.BF_PKT_VIDEO_SCHEDULE)
-                    {
-                        // Records of type, start, end and UTC offset (11 bytes).
-                        unit.VideoSchedule.Clear();
-                        while (Remaining(r) >= 11)
-                        {
-                            unit.VideoSchedule.Add(r.ReadBytes(11));
-                        }
-                    }
-                    Reply(unit, request, Commands.VIDEO, w =>
-                    {
-                        w.Write((byte)VideoSubCommands.BF_PKT_VIDEO_SCHEDULE);
-                        foreach (byte[] entry in unit.VideoSchedule)
-                        {
-                            w.Write(entry);
-                        }
-                    });
-                    break;
+                Reply(unit, request, Commands.VIDEO, w => { w.Write(sub); w.Write((byte)0); w.Write((byte)0); });
             }
         }
 
