@@ -172,6 +172,33 @@ namespace PeopleCounterSetupTool.Tests
         }
 
         [Fact]
+        public void TheValidationCamerasLiveViewShowsAFrameOfItsConfiguredSize()
+        {
+            using (ModelFixture f = new ModelFixture().ConnectToGroup())
+            {
+                // The ground plane's validation camera, which Page hands to VideoPanel.
+                VirtualBlackfin camera = f.GroundPlane.ValidationCamera;
+                Assert.NotNull(camera);
+                List<VideoFrame> frames = new List<VideoFrame>();
+                camera.VideoCapabilities.VideoFrameReceivedEvent += frames.Add;
+
+                // VideoPanel: its timer asks for the recording status; Start's worker asks for the
+                // last stream of command 0x33, one frame a request.
+                Assert.True(camera.VideoCapabilities.WriteGetRecordingStatus());
+                Assert.False(camera.VideoCapabilities.IsRecording);
+                Assert.True(camera.WriteSingleStreamRequest(camera.StreamList.Last(s => s.commandcode == 0x33)));
+
+                VideoFrame frame = Assert.Single(frames);
+                Assert.Equal(0, frame.SessionID);
+                using (System.Drawing.Bitmap picture = new System.Drawing.Bitmap(new System.IO.MemoryStream(frame.JPGData)))
+                {
+                    Assert.Equal(camera.FlashTable.VideoWidth, picture.Width);
+                    Assert.Equal(camera.FlashTable.VideoHeight, picture.Height);
+                }
+            }
+        }
+
+        [Fact]
         public void ACountLineMovedOnTheGroundPlaneIsWrittenToTheMaster()
         {
             using (ModelFixture f = new ModelFixture().ConnectToGroup())

@@ -73,7 +73,7 @@ namespace PeopleCounterSetupTool.Tests
                 Assert.True(Wait(h => f.MenuBar.PreCheckCompleteEvent += p => h(p), f.MenuBar.StartBackup));
                 List<VirtualBlackfin> units = f.Main.CurrentVirtualBlackfinGroup.AllVirtualBlackfins;
                 Assert.Equal(-120, units[1].FlashTable.Y);
-                List<VirtualBlackfin> file = units.Select(AsInFile).ToList();
+                List<VirtualBlackfin> file = units.Where(u => u.Board != "ValCam").Select(AsInFile).ToList();
                 Assert.Equal(new[] { "IP", "CAN Node" }, file.Select(u => u.Board));
 
                 PageSteps.SetOnCounter(f, 1, CounterUnit.KEY_X, BitConverter.GetBytes((short)260));
@@ -107,7 +107,7 @@ namespace PeopleCounterSetupTool.Tests
                 restore.InitViewModel();
                 int total = 0, unconfigured = -1;
                 Assert.True(Wait(h => restore.PreCheckCompleteEvent += (p, t, u) => { total = t; unconfigured = u; h(p); }, restore.StartPreCheck));
-                Assert.Equal(2, total);
+                Assert.Equal(3, total);
                 Assert.Equal(0, unconfigured);
                 Assert.Equal(410, units[1].WorldPosition.X);
 

@@ -97,7 +97,7 @@ namespace PeopleCounterSetupTool.Tests
 
                 // Opening the dialog: each unit's warnings (one default on each, one added) and errors.
                 Assert.True(read.Await(vm.GetAllUnitsDiagnostics));
-                Assert.Equal(3, vm.TotalWarnings);
+                Assert.Equal(4, vm.TotalWarnings);
                 Assert.Equal(1, vm.TotalErrors);
                 WarningsAndErrorsViewModel.WarningsAndErrorsPerUnitInfo nodeInfo =
                     vm.PerUnitInfo.Single(u => u.AssociatedVbf.CanID == node.Address);

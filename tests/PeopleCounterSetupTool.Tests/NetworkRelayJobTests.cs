@@ -223,7 +223,7 @@ namespace PeopleCounterSetupTool.Tests
                 Assert.Equal(PeopleCounterModelMain.RELAY_CHECK_RESULT.PASS, f.Main.CheckRelayRulesCurrentGroup());
                 Assert.Equal(new byte[] { 1 }, master.Committed[CounterUnit.KEY_DETECT_FLAG]);
                 Assert.Equal(new byte[] { 2 }, node.Committed[CounterUnit.KEY_DETECT_FLAG]);
-                Assert.Equal(new byte[] { node.Address }, master.Slaves.ToArray());
+                Assert.Equal(new byte[] { node.Address, f.Device.StandIn.Units[2].Address }, master.Slaves.ToArray());
             }
         }
 

@@ -110,8 +110,8 @@ namespace PeopleCounterSetupTool.Tests
                 Assert.Equal(2, node.Address);
                 Assert.True((bool)done.Run("logs", w.GetAllDeviceLogs)[0]);
                 Assert.Equal(
-                    f.Device.StandIn.Units.Select(u => u.DeviceLog.Records.Count + ":" + u.BuildMajor + ".0." + u.BuildMinor + "." + u.BuildTest),
-                    f.Main.Counter.VirtualBlackfins.Select(v => v.DeviceLog.Entries.Count + ":" + v.Build));
+                    f.Device.StandIn.Units.OrderBy(u => u.RandomId).Select(u => u.DeviceLog.Records.Count + ":" + u.BuildMajor + ".0." + u.BuildMinor + "." + u.BuildTest),
+                    f.Main.Counter.VirtualBlackfins.OrderBy(v => v.RandomID).Select(v => v.DeviceLog.Entries.Count + ":" + v.Build));
                 Assert.False(w.CheckFullNetworkForErrors());
                 Assert.False(PeopleCounterModelMain.IsMixedTypeNetwork(f.Main.Counter));
                 Assert.True((bool)done.Run("topology", w.GetTopology)[0]);

@@ -77,6 +77,13 @@ namespace DeviceStandIn
         public const ushort KEY_LENS = 0x1803;
         public const ushort KEY_NODE_LIST = 0x1805;
         public const ushort KEY_DETECT_FLAG = 0x1806;
+        public const ushort KEY_VIDEO_WIDTH = 0x3001;
+        public const ushort KEY_VIDEO_HEIGHT = 0x3002;
+        public const ushort KEY_VIDEO_QUALITY = 0x3004;
+        /// <summary>
+        /// The build a validation camera (board "ValCam") runs.
+        /// </summary>
+        public const ushort VAL_CAM_BUILD = 47;
 
         public byte Address;
         public ushort RandomId;
@@ -110,6 +117,10 @@ namespace DeviceStandIn
         public readonly List<TrackedTarget> Targets = new List<TrackedTarget>();
         public readonly byte[] PathMap = new byte[16 * 16];
         public readonly byte[] InitNMap = new byte[16 * 16];
+        /// <summary>
+        /// Video frames a validation camera has sent (its next frame number).
+        /// </summary>
+        public uint VideoFrames;
 
         private uint m_clockSet;
         private DateTime m_clockSetAt;
@@ -172,7 +183,7 @@ namespace DeviceStandIn
                 Defaults[(ushort)(key + 2)] = BitConverter.GetBytes((short)60);
                 Defaults[(ushort)(key + 3)] = BitConverter.GetBytes((short)100);
             }
-            if (buildMajor == 47)
+            if (buildMajor == VAL_CAM_BUILD)
             {
                 Defaults[0x3000] = new byte[] { 7 };
                 Defaults[0x3001] = BitConverter.GetBytes((short)320);
@@ -191,20 +202,22 @@ namespace DeviceStandIn
         }
 
         /// <summary>
-        /// The default network: an IP master (address 1) and one CAN node (address 2) below it,
-        /// the master listing the node and holding the network settings.
+        /// The default network: an IP master (address 1), one CAN node (address 2) and a
+        /// validation camera (address 3, build 47, video master the master) below it, the master
+        /// listing the node and holding the network settings.
         /// </summary>
         public static List<CounterUnit> DefaultNetwork()
         {
             CounterUnit master = new CounterUnit(1, null, 5, 42, "Master");
             CounterUnit node = new CounterUnit(2, master, 3, 42, "Node");
+            CounterUnit camera = new CounterUnit(3, master, 3, VAL_CAM_BUILD, "ValCam");
             master.Defaults[KEY_NODE_LIST] = new byte[] { node.Address };
             master.Flash[KEY_NODE_LIST] = new byte[] { node.Address };
             master.Committed[KEY_NODE_LIST] = new byte[] { node.Address };
             master.NetworkSettings = "IPaddr: 127.0.0.1\nsubnet: 255.0.0.0\ngateway: 127.0.0.1\nIPDHCP: no\n" +
                 "DNSSer: 1 - 127.0.0.1\nCIPaddr: 127.0.0.1\nCHostName: counter\nCPort: 4505\n" +
                 "CTimeout: 30\nCEnable: 0\nPassword: admin\nVersion: 1.0\nMac1st4: 305419896\nMac2nd4: 4660\n";
-            return new List<CounterUnit> { master, node };
+            return new List<CounterUnit> { master, node, camera };
         }
 
         /// <summary>

@@ -479,7 +479,7 @@ namespace DeviceStandIn
 
         /// <summary>
         /// A stream request is answered with one packet of the streamed data; the program renews
-        /// its stream requests every half second while a stream is on. Video frames are not made.
+        /// its stream requests every half second while a stream is on.
         /// </summary>
         private void Stream(CounterUnit unit, PacketHeader request, Commands command, byte sub)
         {
@@ -527,6 +527,34 @@ namespace DeviceStandIn
                             w.Write(data);
                         }
                     }
+                });
+            }
+            else if (command == Commands.VIDEO && sub == 0x14 && unit.Flash.ContainsKey(CounterUnit.KEY_VIDEO_WIDTH))
+            {
+                // A frame packet (flags 0x14: version, image) of session 0: frame number (24 bits),
+                // time, then the image as the camera sends it: width, height, quality and the scan
+                // data of a flat grey picture, 16 x 16 blocks each of four Y, one Cb and one Cr
+                // 8 x 8 block that hold a zero DC difference and an end of block.
+                ushort width = BitConverter.ToUInt16(unit.Get(CounterUnit.KEY_VIDEO_WIDTH), 0);
+                ushort height = BitConverter.ToUInt16(unit.Get(CounterUnit.KEY_VIDEO_HEIGHT), 0);
+                MemoryStream image = new MemoryStream();
+                BinaryWriter iw = new BinaryWriter(image);
+                iw.Write(width);
+                iw.Write(height);
+                iw.Write(unit.Get(CounterUnit.KEY_VIDEO_QUALITY)[0]);
+                for (int mcu = 0; mcu < (width + 15) / 16 * ((height + 15) / 16); mcu++)
+                {
+                    iw.Write(new byte[] { 0x28, 0xA2, 0x8A, 0x00 });
+                }
+                uint frame = unit.VideoFrames++;
+                Reply(unit, request, command, w =>
+                {
+                    w.Write(sub);
+                    w.Write((byte)0);
+                    w.Write(new byte[] { (byte)frame, (byte)(frame >> 8), (byte)(frame >> 16) });
+                    w.Write(unit.Clock);
+                    w.Write((ushort)image.Length);
+                    w.Write(image.ToArray());
                 });
             }
         }

@@ -1,5 +1,5 @@
 // Stands in for the people counter (the device): the console program that serves the default
-// network (an IP master and one node) on 127.0.0.1.
+// network (an IP master, one node and a validation camera) on 127.0.0.1.
 using System;
 using System.Threading;
 
