@@ -1,8 +1,10 @@
 using System;
+using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq;
 using System.Threading;
 using DeviceStandIn;
+using DorlaTia.BlackfinCore;
 using PeopleCounterModel;
 using Xunit;
 
@@ -54,6 +56,35 @@ namespace PeopleCounterSetupTool.Tests
                 Assert.True(reset.Await(f.Counts.ResetCounts));
                 Assert.All(master.Counts, c => Assert.Equal(0u, c));
                 Assert.True(CountsShown(f.Counts, () => { }, c => c.Length == 16 && c.All(n => n == 0)));
+            }
+        }
+
+        [Fact]
+        public void APersonWalkingThroughTheMastersViewIsCountedOnTheLineTheyCross()
+        {
+            using (ModelFixture f = new ModelFixture())
+            {
+                // Line 2 lies across the master's view at Y 50, line 1 beside it (X 300 to 400).
+                CounterUnit master = f.Device.StandIn.Units[0];
+                master.Flash[0x1C00] = new byte[] { 1, 2, 0x2C, 1, 0, 0, 0x90, 1, 0, 0 };
+                master.Flash[0x1C01] = new byte[] { 1, 2, 0x9C, 0xFF, 50, 0, 100, 0, 50, 0 };
+                f.ConnectToGroup();
+                VirtualBlackfin unit = f.Main.CurrentVirtualBlackfinGroup.Master;
+                HashSet<short> walked = new HashSet<short>();
+
+                // People set walking as the console stand-in does; Page turns the streams on.
+                f.Device.StandIn.StartWalking();
+                Assert.True(CountsShown(f.Counts, f.Main.TurnOnGroupStreams, c =>
+                {
+                    walked.UnionWith(unit.TargetList.ToArray().Where(t => t.Data.TargetX == 0).Select(t => (short)t.Data.TargetY));
+                    return c.Length == 16 && c[1] > 0 && c[9] > 0;
+                }));
+
+                uint[] counts = f.Counts.Counts.ToArray();
+                Assert.Equal(0u, counts[0] + counts[8]);
+                Assert.InRange((int)counts[1] - (int)counts[9], -1, 1);
+                Assert.Contains(walked, y => y < 50);
+                Assert.Contains(walked, y => y > 50);
             }
         }
 

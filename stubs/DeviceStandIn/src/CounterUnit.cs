@@ -77,6 +77,7 @@ namespace DeviceStandIn
         public const ushort KEY_LENS = 0x1803;
         public const ushort KEY_NODE_LIST = 0x1805;
         public const ushort KEY_DETECT_FLAG = 0x1806;
+        public const ushort KEY_COUNT_LINE_1 = 0x1C00;
         public const ushort KEY_VIDEO_WIDTH = 0x3001;
         public const ushort KEY_VIDEO_HEIGHT = 0x3002;
         public const ushort KEY_VIDEO_QUALITY = 0x3004;
@@ -84,6 +85,10 @@ namespace DeviceStandIn
         /// The build a validation camera (board "ValCam") runs.
         /// </summary>
         public const ushort VAL_CAM_BUILD = 47;
+        /// <summary>
+        /// A walking person's step each time the unit is clocked: one 10 cm path map cell.
+        /// </summary>
+        public const short WALK_STEP = 10;
 
         public byte Address;
         public ushort RandomId;
@@ -101,7 +106,8 @@ namespace DeviceStandIn
         public readonly SortedDictionary<ushort, byte[]> Defaults = new SortedDictionary<ushort, byte[]>();
 
         /// <summary>
-        /// In and out counts of the eight count lines.
+        /// Counts of the eight count lines: Counts[n] people in over line n + 1, Counts[8 + n]
+        /// people out (the counts panel shows Counts[0] and Counts[1], lines 1 and 2).
         /// </summary>
         public readonly uint[] Counts = new uint[16];
         public readonly RecordLog DeviceLog = new RecordLog();
@@ -115,12 +121,19 @@ namespace DeviceStandIn
         /// The people in view, sent on the target stream.
         /// </summary>
         public readonly List<TrackedTarget> Targets = new List<TrackedTarget>();
+        /// <summary>
+        /// Path map and init-N map: 16 x 16 cells of 10 cm, row by row from the lower left corner
+        /// at (X - 80, Y - 80), so the map is centred on the unit.
+        /// </summary>
         public readonly byte[] PathMap = new byte[16 * 16];
         public readonly byte[] InitNMap = new byte[16 * 16];
         /// <summary>
         /// Video frames a validation camera has sent (its next frame number).
         /// </summary>
         public uint VideoFrames;
+
+        private TrackedTarget m_walker;
+        private short m_walkStep = WALK_STEP;
 
         private uint m_clockSet;
         private DateTime m_clockSetAt;
@@ -275,6 +288,88 @@ namespace DeviceStandIn
         public short TypicalCoverage
         {
             get { return (short)(MaxCoverage * 3 / 4); }
+        }
+
+        /// <summary>
+        /// Sets one person (the given target id) walking back and forth through the unit's view.
+        /// </summary>
+        public void StartWalking(ushort id)
+        {
+            m_walker = new TrackedTarget { Id = id, X = X, Y = Y };
+            Targets.Add(m_walker);
+        }
+
+        /// <summary>
+        /// Moves the walking person one step along Y through the unit's position, turning at the
+        /// edge of its typical coverage. A step over count line 1 or 2 (as the flash table holds
+        /// them now) counts the person in or out by the side they come from; the path map cell
+        /// stepped on goes up by one.
+        /// </summary>
+        public void Walk()
+        {
+            if (m_walker == null)
+            {
+                return;
+            }
+            int along = m_walker.Y - Y + m_walkStep;
+            if (Math.Abs(along) > TypicalCoverage)
+            {
+                m_walkStep = along > 0 ? (short)-WALK_STEP : WALK_STEP;
+                along = m_walker.Y - Y + m_walkStep;
+            }
+            short fromX = m_walker.X;
+            short fromY = m_walker.Y;
+            m_walker.X = X;
+            m_walker.Y = (short)(Y + along);
+
+            for (int line = 0; line < 2; line++)
+            {
+                int crossed = Crossing(Get((ushort)(KEY_COUNT_LINE_1 + line)), fromX, fromY, m_walker.X, m_walker.Y);
+                if (crossed != 0)
+                {
+                    Counts[crossed > 0 ? line : 8 + line]++;
+                }
+            }
+
+            int column = (m_walker.X - (X - 80)) / 10;
+            int row = (m_walker.Y - (Y - 80)) / 10;
+            if (m_walker.X >= X - 80 && m_walker.Y >= Y - 80 && column < 16 && row < 16 && PathMap[row * 16 + column] < 255)
+            {
+                PathMap[row * 16 + column]++;
+            }
+        }
+
+        /// <summary>
+        /// Whether a step from (x0, y0) to (x1, y1) crosses a count line (status, vertex count,
+        /// then X and Y of each vertex): 1 from its right to its left (in), -1 the other way (out),
+        /// 0 not at all.
+        /// </summary>
+        private static int Crossing(byte[] line, int x0, int y0, int x1, int y1)
+        {
+            for (int v = 0; line.Length >= 2 && v + 1 < line[1] && 10 + 4 * v <= line.Length; v++)
+            {
+                int ax = BitConverter.ToInt16(line, 2 + 4 * v);
+                int ay = BitConverter.ToInt16(line, 4 + 4 * v);
+                int bx = BitConverter.ToInt16(line, 6 + 4 * v);
+                int by = BitConverter.ToInt16(line, 8 + 4 * v);
+                // The step's ends against the segment (a point on it counts as left), then the
+                // segment's ends against the step.
+                bool before = Side(ax, ay, bx, by, x0, y0) < 0;
+                bool after = Side(ax, ay, bx, by, x1, y1) < 0;
+                if (before != after && Side(x0, y0, x1, y1, ax, ay) * Side(x0, y0, x1, y1, bx, by) <= 0)
+                {
+                    return before ? 1 : -1;
+                }
+            }
+            return 0;
+        }
+
+        /// <summary>
+        /// Which side of the way from (ax, ay) to (bx, by) the point (x, y) lies: -1 right, 1 left, 0 on it.
+        /// </summary>
+        private static int Side(int ax, int ay, int bx, int by, int x, int y)
+        {
+            return Math.Sign((long)(bx - ax) * (y - ay) - (long)(by - ay) * (x - ax));
         }
 
         /// <summary>

@@ -19,6 +19,7 @@ namespace DeviceStandIn
     public sealed class CounterStandIn : IDisposable
     {
         private readonly TcpListener m_listener;
+        private Timer m_walking;
         private Thread m_thread;
         private volatile bool m_running;
         private CounterLink m_link;
@@ -56,8 +57,35 @@ namespace DeviceStandIn
             m_thread.Start();
         }
 
+        /// <summary>
+        /// Sets one person walking back and forth through each counting unit's view (not the
+        /// validation camera's); each unit moves its person a step every 100 ms.
+        /// </summary>
+        public void StartWalking()
+        {
+            lock (SyncRoot)
+            {
+                ushort id = 1;
+                foreach (CounterUnit unit in Units.Where(u => u.BuildMajor != CounterUnit.VAL_CAM_BUILD))
+                {
+                    unit.StartWalking(id++);
+                }
+            }
+            m_walking = new Timer(state =>
+            {
+                lock (SyncRoot)
+                {
+                    Units.ForEach(u => u.Walk());
+                }
+            }, null, 100, 100);
+        }
+
         public void Dispose()
         {
+            if (m_walking != null)
+            {
+                m_walking.Dispose();
+            }
             m_running = false;
             m_listener.Stop();
             CounterLink link = m_link;
@@ -596,8 +624,8 @@ namespace DeviceStandIn
                                 w.Write(sub);
                                 w.Write(kind);
                                 w.Write(id);
-                                w.Write(mapped.X);
-                                w.Write(mapped.Y);
+                                w.Write((short)(mapped.X - 80));
+                                w.Write((short)(mapped.Y - 80));
                                 w.Write((byte)16);
                                 w.Write(map.Max());
                                 w.Write(map);
