@@ -98,7 +98,7 @@ namespace PeopleCounterSetupTool.Tests
                 restore.InitViewModel();
                 int total = 0, unconfigured = -1;
                 Assert.True(Wait(h => restore.PreCheckCompleteEvent += (p, t, u) => { total = t; unconfigured = u; h(p); }, restore.StartPreCheck));
-                Assert.Equal(2, total);
+                Assert.Equal(3, total);
                 Assert.Equal(0, unconfigured);
                 Assert.Equal(410, units[1].WorldPosition.X);
 

@@ -19,6 +19,7 @@ namespace DeviceStandIn
     public sealed class CounterStandIn : IDisposable
     {
         private readonly TcpListener m_listener;
+        private Timer m_walking;
         private Thread m_thread;
         private volatile bool m_running;
         private CounterLink m_link;
@@ -56,8 +57,35 @@ namespace DeviceStandIn
             m_thread.Start();
         }
 
+        /// <summary>
+        /// Sets one person walking back and forth through each counting unit's view (not the
+        /// validation camera's); each unit moves its person a step every 100 ms.
+        /// </summary>
+        public void StartWalking()
+        {
+            lock (SyncRoot)
+            {
+                ushort id = 1;
+                foreach (CounterUnit unit in Units.Where(u => u.BuildMajor != CounterUnit.VAL_CAM_BUILD))
+                {
+                    unit.StartWalking(id++);
+                }
+            }
+            m_walking = new Timer(state =>
+            {
+                lock (SyncRoot)
+                {
+                    Units.ForEach(u => u.Walk());
+                }
+            }, null, 100, 100);
+        }
+
         public void Dispose()
         {
+            if (m_walking != null)
+            {
+                m_walking.Dispose();
+            }
             m_running = false;
             m_listener.Stop();
             CounterLink link = m_link;
@@ -314,9 +342,6 @@ namespace DeviceStandIn
                 case Commands.DIAGNOSTICS:
                     AnswerDiagnostics(unit, request, sub, r);
                     break;
-                case Commands.COUNTS:
-                    AnswerCounts(unit, request, sub, r);
-                    break;
                 case Commands.PEOPLE_COUNTER:
                     if (sub == (byte)PeopleCounterSubCommands.RESET_COUNTS)
                     {
@@ -335,7 +360,7 @@ namespace DeviceStandIn
                     AnswerWorldInfo(unit, request, sub, r);
                     break;
                 case Commands.VIDEO:
-                    AnswerVideo(unit, request, sub, r);
+                    AnswerVideo(unit, request, sub);
                     break;
                 case Commands.RESET_UNIT:
                     // A restarted unit loads its flash table from what was last committed.
@@ -480,53 +505,9 @@ namespace DeviceStandIn
             }
         }
 
-        private void AnswerCounts(CounterUnit unit, PacketHeader request, byte sub, BinaryReader r)
-        {
-            RecordLog log = unit.CountLog;
-            switch ((CountsSubCommand)sub)
-            {
-                case CountsSubCommand.LOG_GETBYINDEX:
-                    uint from = r.ReadUInt32();
-                    uint to = r.ReadUInt32();
-                    Reply(unit, request, Commands.COUNTS, w =>
-                    {
-                        w.Write(sub);
-                        w.Write(Math.Max(from, log.Base));
-                        foreach (uint n in log.Range(from, to))
-                        {
-                            LogRecord record = log.Records[(int)(n - log.Base)];
-                            w.Write((byte)(6 + record.Data.Length));
-                            w.Write((byte)record.Type);
-                            w.Write(record.Time);
-                            w.Write(record.Data);
-                        }
-                    });
-                    break;
-                case CountsSubCommand.LOG_GETINDEXRANGE:
-                case CountsSubCommand.LOG_GETBYTIME:
-                    // By time: the first entry at or after the start and the one after the last
-                    // entry up to the end.
-                    uint first = log.Base;
-                    uint next = log.Next;
-                    if (sub == (byte)CountsSubCommand.LOG_GETBYTIME)
-                    {
-                        uint startTime = r.ReadUInt32();
-                        uint endTime = r.ReadUInt32();
-                        first = log.Base + (uint)log.Records.Count(e => e.Time < startTime);
-                        next = log.Base + (uint)log.Records.Count(e => e.Time <= endTime);
-                    }
-                    Reply(unit, request, Commands.COUNTS, w => { w.Write(sub); w.Write(log.Base); w.Write(first); w.Write(next); });
-                    break;
-                case CountsSubCommand.LOG_RESET:
-                    log.Reset();
-                    Reply(unit, request, Commands.COUNTS, w => w.Write(sub));
-                    break;
-            }
-        }
-
         /// <summary>
         /// A stream request is answered with one packet of the streamed data; the program renews
-        /// its stream requests every half second while a stream is on. Video frames are not made.
+        /// its stream requests every half second while a stream is on.
         /// </summary>
         private void Stream(CounterUnit unit, PacketHeader request, Commands command, byte sub)
         {
@@ -576,6 +557,34 @@ namespace DeviceStandIn
                     }
                 });
             }
+            else if (command == Commands.VIDEO && sub == 0x14 && unit.Flash.ContainsKey(CounterUnit.KEY_VIDEO_WIDTH))
+            {
+                // A frame packet (flags 0x14: version, image) of session 0: frame number (24 bits),
+                // time, then the image as the camera sends it: width, height, quality and the scan
+                // data of a flat grey picture, 16 x 16 blocks each of four Y, one Cb and one Cr
+                // 8 x 8 block that hold a zero DC difference and an end of block.
+                ushort width = BitConverter.ToUInt16(unit.Get(CounterUnit.KEY_VIDEO_WIDTH), 0);
+                ushort height = BitConverter.ToUInt16(unit.Get(CounterUnit.KEY_VIDEO_HEIGHT), 0);
+                MemoryStream image = new MemoryStream();
+                BinaryWriter iw = new BinaryWriter(image);
+                iw.Write(width);
+                iw.Write(height);
+                iw.Write(unit.Get(CounterUnit.KEY_VIDEO_QUALITY)[0]);
+                for (int mcu = 0; mcu < (width + 15) / 16 * ((height + 15) / 16); mcu++)
+                {
+                    iw.Write(new byte[] { 0x28, 0xA2, 0x8A, 0x00 });
+                }
+                uint frame = unit.VideoFrames++;
+                Reply(unit, request, command, w =>
+                {
+                    w.Write(sub);
+                    w.Write((byte)0);
+                    w.Write(new byte[] { (byte)frame, (byte)(frame >> 8), (byte)(frame >> 16) });
+                    w.Write(unit.Clock);
+                    w.Write((ushort)image.Length);
+                    w.Write(image.ToArray());
+                });
+            }
         }
 
         private void AnswerWorldInfo(CounterUnit unit, PacketHeader request, byte sub, BinaryReader r)
@@ -615,8 +624,8 @@ namespace DeviceStandIn
                                 w.Write(sub);
                                 w.Write(kind);
                                 w.Write(id);
-                                w.Write(mapped.X);
-                                w.Write(mapped.Y);
+                                w.Write((short)(mapped.X - 80));
+                                w.Write((short)(mapped.Y - 80));
                                 w.Write((byte)16);
                                 w.Write(map.Max());
                                 w.Write(map);
@@ -632,46 +641,13 @@ namespace DeviceStandIn
         }
 
         /// <summary>
-        /// Video capabilities of a unit that holds no recordings: an empty directory, not
-        /// recording, delete and format acknowledged, the schedule kept as written.
+        /// The recording status VideoPanel asks for: not recording, no recordings to download.
         /// </summary>
-        private void AnswerVideo(CounterUnit unit, PacketHeader request, byte sub, BinaryReader r)
+        private void AnswerVideo(CounterUnit unit, PacketHeader request, byte sub)
         {
-            switch ((VideoSubCommands)sub)
+            if (sub == (byte)VideoSubCommands.BF_PKT_VIDEO_STATUS)
             {
-                case VideoSubCommands.BF_PKT_VIDEO_REQUEST_DIR:
-                    Reply(unit, request, Commands.VIDEO, w => { w.Write((byte)VideoSubCommands.BF_PKT_VIDEO_DIR); w.Write(unit.VideoStorageTotal); w.Write(unit.VideoStorageTotal); });
-                    break;
-                case VideoSubCommands.BF_PKT_VIDEO_DELETE_SESSION:
-                    byte id = r.ReadByte();
-                    Reply(unit, request, Commands.VIDEO, w => { w.Write((byte)VideoSubCommands.BF_PKT_VIDEO_SESSION_DELETED); w.Write(id); });
-                    break;
-                case VideoSubCommands.BF_PKT_VIDEO_STATUS:
-                    Reply(unit, request, Commands.VIDEO, w => { w.Write(sub); w.Write((byte)0); w.Write((byte)0); });
-                    break;
-                case VideoSubCommands.BF_PKT_VIDEO_DIR_FORMAT:
-                    Reply(unit, request, Commands.VIDEO, w => w.Write(sub));
-                    break;
-                case VideoSubCommands.BF_PKT_VIDEO_SCHEDULE:
-                case VideoSubCommands.BF_PKT_VIDEO_REQUEST_SCHEDULE:
-                    if (sub == (byte)VideoSubCommands.BF_PKT_VIDEO_SCHEDULE)
-                    {
-                        // Records of type, start, end and UTC offset (11 bytes).
-                        unit.VideoSchedule.Clear();
-                        while (Remaining(r) >= 11)
-                        {
-                            unit.VideoSchedule.Add(r.ReadBytes(11));
-                        }
-                    }
-                    Reply(unit, request, Commands.VIDEO, w =>
-                    {
-                        w.Write((byte)VideoSubCommands.BF_PKT_VIDEO_SCHEDULE);
-                        foreach (byte[] entry in unit.VideoSchedule)
-                        {
-                            w.Write(entry);
-                        }
-                    });
-                    break;
+                Reply(unit, request, Commands.VIDEO, w => { w.Write(sub); w.Write((byte)0); w.Write((byte)0); });
             }
         }
 
