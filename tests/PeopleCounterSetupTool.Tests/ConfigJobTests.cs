@@ -28,8 +28,9 @@ namespace PeopleCounterSetupTool.Tests
                 Completion permanent = new Completion();
                 Completion defaulted = new Completion();
                 object[] program = null;
+                int reports = 0;
                 c.GetFlashTableCompleteEvent += got.Set;
-                c.ProgramWorkerCompleteEvent += (pass, result) => program = new object[] { pass, result };
+                c.ProgramWorkerCompleteEvent += (pass, result) => { reports++; program = new object[] { pass, result }; };
                 c.SaveNodeListWorkerCompleteEvent += nodeList.Set;
                 c.PermanentWorkerCompleteEvent += permanent.Set;
                 c.DefaultsPart2WorkerCompleteEvent += defaulted.Set;
@@ -48,10 +49,13 @@ namespace PeopleCounterSetupTool.Tests
                 Assert.Equal(Resources.VALIDATION_CC_COMMS_ID, refused.Message);
                 Assert.Equal("2", c.ID);
 
-                // OnProgram: the unit gets its new settings, the master the node list.
+                // OnProgram: the unit gets its new settings, the master the node list; reported
+                // once, the entries written are no longer marked changed.
                 c.Name = "Door 5";
                 c.ID = "5";
                 Assert.True(nodeList.Await(c.ProgramUnit));
+                Assert.Equal(1, reports);
+                Assert.DoesNotContain(unit.FlashTable.FlashEntries, e => e.updated);
                 Assert.True((bool)program[0]);
                 Assert.Equal(PeopleCounterModelMain.VALIDATION_RESULT.PASS, program[1]);
                 Assert.Equal("Door 5\0", Encoding.UTF8.GetString(node.Flash[0x0000]));

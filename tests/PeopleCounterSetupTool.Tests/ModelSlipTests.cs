@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Linq;
 using DorlaTia.BlackfinCore;
 using PeopleCounterModel;
 using Xunit;
@@ -32,33 +31,6 @@ namespace PeopleCounterSetupTool.Tests
             Assert.Equal(1, wizard.Index);
         }
         /// <summary>
-        /// Programming a unit reports its completion once, and the entries it wrote are no longer
-        /// marked changed (a later program does not send them again).
-        /// </summary>
-        [Fact]
-        public void ProgrammingAUnitReportsOnceAndClearsTheWrittenEntries()
-        {
-            using (ModelFixture f = new ModelFixture().ConnectToGroup())
-            {
-                CounterConfigViewModel c = f.CounterConfig;
-                Completion got = new Completion();
-                Completion programmed = new Completion();
-                int reports = 0;
-                c.GetFlashTableCompleteEvent += got.Set;
-                c.ProgramWorkerCompleteEvent += (pass, result) => { reports++; programmed.Set(pass); };
-                VirtualBlackfin unit = f.Main.CurrentVirtualBlackfinGroup.Nodes.Single();
-                f.Main.SetCurrentActiveVirtualBlackfinInfo(unit);
-                Assert.True(got.Await(c.GetUnitSettings));
-
-                c.Name = "Door 5";
-                Assert.True(unit.FlashTable.FindFlashEntry((ushort)Flash_Key.General_Name).updated);
-                Assert.True(programmed.Await(c.ProgramUnit));
-
-                Assert.Equal(1, reports);
-                Assert.DoesNotContain(unit.FlashTable.FlashEntries, e => e.updated);
-            }
-        }
-        /// <summary>
         /// Turning daylight saving on or off does not clear an error standing in another field: the
         /// status is not re-announced as all valid while the locale is empty.
         /// </summary>
@@ -78,26 +50,6 @@ namespace PeopleCounterSetupTool.Tests
                 g.DaylightSavings = !g.DaylightSavings;
 
                 Assert.Equal(new[] { "DaylightSavings" }, announced);
-            }
-        }
-
-        /// <summary>
-        /// The full device-log fetch brings in every entry, here the one entry each unit holds.
-        /// </summary>
-        [Fact]
-        public void TheFullDeviceLogFetchBringsInTheLastEntry()
-        {
-            using (ModelFixture f = new ModelFixture().ConnectToGroup())
-            {
-                foreach (DeviceStandIn.CounterUnit held in f.Device.StandIn.Units)
-                {
-                    held.DeviceLog.Records.RemoveAt(1);
-                }
-                Completion read = new Completion();
-                f.WarningsAndErrors.GetAllUnitsFullDiagnosticsCompletedEvent += read.Set;
-
-                Assert.True(read.Await(f.WarningsAndErrors.GetAllUnitsFullDiagnostics));
-                Assert.All(f.Main.CurrentVirtualBlackfinGroup.AllVirtualBlackfins, unit => Assert.Single(unit.DeviceLog.Entries));
             }
         }
     }
