@@ -89,6 +89,11 @@ namespace DeviceStandIn
         /// A walking person's step each time the unit is clocked: one 10 cm path map cell.
         /// </summary>
         public const short WALK_STEP = 10;
+        /// <summary>
+        /// Half the path map's side (16 cells of 10 cm): its lower left corner lies this far below
+        /// and left of the unit.
+        /// </summary>
+        public const short PATH_MAP_HALF = 80;
 
         public byte Address;
         public ushort RandomId;
@@ -331,9 +336,9 @@ namespace DeviceStandIn
                 }
             }
 
-            int column = (m_walker.X - (X - 80)) / 10;
-            int row = (m_walker.Y - (Y - 80)) / 10;
-            if (m_walker.X >= X - 80 && m_walker.Y >= Y - 80 && column < 16 && row < 16 && PathMap[row * 16 + column] < 255)
+            int column = (m_walker.X - (X - PATH_MAP_HALF)) / 10;
+            int row = (m_walker.Y - (Y - PATH_MAP_HALF)) / 10;
+            if (m_walker.X >= X - PATH_MAP_HALF && m_walker.Y >= Y - PATH_MAP_HALF && column < 16 && row < 16 && PathMap[row * 16 + column] < 255)
             {
                 PathMap[row * 16 + column]++;
             }

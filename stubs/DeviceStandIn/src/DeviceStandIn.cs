@@ -624,8 +624,8 @@ namespace DeviceStandIn
                                 w.Write(sub);
                                 w.Write(kind);
                                 w.Write(id);
-                                w.Write((short)(mapped.X - 80));
-                                w.Write((short)(mapped.Y - 80));
+                                w.Write((short)(mapped.X - CounterUnit.PATH_MAP_HALF));
+                                w.Write((short)(mapped.Y - CounterUnit.PATH_MAP_HALF));
                                 w.Write((byte)16);
                                 w.Write(map.Max());
                                 w.Write(map);
