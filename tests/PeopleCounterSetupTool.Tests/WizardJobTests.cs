@@ -55,12 +55,12 @@ namespace PeopleCounterSetupTool.Tests
                 Assert.True(w.MoveToNextVirtualBlackfin());
                 Assert.True(w.MoveToNextVirtualBlackfin());
                 Assert.Equal("127", w.ID);
-                w.ID = "2";
+                w.ID = "23";
                 Assert.False(w.MoveToNextVirtualBlackfin());
                 Assert.True(ids.Await(w.WriteIDs));
                 Assert.Equal(PeopleCounterModelMain.VALIDATION_RESULT.PASS, w.ValidateIDs);
-                Assert.Equal(new byte[] { 2, 0 }, node.Committed[CounterUnit.KEY_COMMS_ID]);
-                Assert.Equal(2, node.Address);
+                Assert.Equal(new byte[] { 23, 0 }, node.Committed[CounterUnit.KEY_COMMS_ID]);
+                Assert.Equal(23, node.Address);
                 Assert.True(logs.Await(w.GetAllDeviceLogs));
                 Assert.Equal(
                     f.Device.StandIn.Units.OrderBy(u => u.RandomId).Select(u => u.DeviceLog.Records.Count + ":" + u.BuildMajor + ".0." + u.BuildMinor + "." + u.BuildTest),
@@ -100,7 +100,7 @@ namespace PeopleCounterSetupTool.Tests
                 Assert.True(resetLogs.Await(w.ResetDeviceLogs));
 
                 Assert.Equal(350, BitConverter.ToInt16(master.Committed[0x1800], 0));
-                Assert.Equal(new byte[] { 2 }, master.Committed[CounterUnit.KEY_NODE_LIST]);
+                Assert.Equal(new byte[] { 23 }, master.Committed[CounterUnit.KEY_NODE_LIST]);
                 Assert.Equal(320, BitConverter.ToInt16(node.Committed[0x1800], 0));
                 Assert.Equal(300, BitConverter.ToInt16(node.Committed[CounterUnit.KEY_X], 0));
                 Assert.Equal(50, BitConverter.ToInt16(node.Committed[CounterUnit.KEY_Y], 0));

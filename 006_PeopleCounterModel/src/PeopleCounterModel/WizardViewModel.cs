@@ -863,13 +863,12 @@ namespace PeopleCounterModel
         }
 
         /// <summary>
-        /// The upper bound is the group's unit count minus its video units, which is the number of
-        /// counting units. The index itself walks AllVirtualBlackfins, which may include video
-        /// units.
+        /// Moves on while a counting unit is still ahead of the index. The index walks
+        /// AllVirtualBlackfins, which is sorted by CanID and may hold video units anywhere.
         /// </summary>
         public bool MoveToNextVirtualBlackfinInGroup()
         {
-            if (m_VirtualBlackfinIndex < Model.CurrentVirtualBlackfinGroup.AllVirtualBlackfins.Count - Model.CurrentVirtualBlackfinGroup.VideoUnits.Count)
+            if (Model.CurrentVirtualBlackfinGroup.AllVirtualBlackfins.Skip(m_VirtualBlackfinIndex).Any(v => v.Board != "ValCam"))
             {
                 m_VirtualBlackfinIndex += 1;
 
