@@ -79,11 +79,16 @@ namespace DorbeFen
                 m_serialPort = value;
 
                 // Each time the port is assigned, a new worker is started, and the old worker is
-                // not stopped.
+                // asked to stop.
+                if (null != m_serialThread)
+                {
+                    m_serialThread.CancelAsync();
+                }
                 m_serialThread = new System.ComponentModel.BackgroundWorker();
                 m_serialThread.DoWork += new System.ComponentModel.DoWorkEventHandler(m_serialThread_DoWork);
                 m_serialThread.ProgressChanged += new System.ComponentModel.ProgressChangedEventHandler(m_serialThread_ProgressChanged);
                 m_serialThread.WorkerReportsProgress = true;
+                m_serialThread.WorkerSupportsCancellation = true;
                 m_serialThread.RunWorkerAsync();
             }
         }
@@ -108,7 +113,8 @@ namespace DorbeFen
 
         private void m_serialThread_DoWork(object sender, DoWorkEventArgs e)
         {
-            while (!m_deviceShutdown)
+            BackgroundWorker worker = (BackgroundWorker)sender;
+            while (!m_deviceShutdown && !worker.CancellationPending)
             {
                 // The loop polls BytesToRead with a 1 ms sleep, so Read does not block. This lets
                 // the loop see m_deviceShutdown without waiting for data to arrive.
@@ -126,7 +132,7 @@ namespace DorbeFen
                     }
                     catch (Exception exp)
                     {
-                        m_serialThread.ReportProgress(0, exp);
+                        worker.ReportProgress(0, exp);
                         // Stops the loop after the first read error, and m_deviceShutdownComplete
                         // is then set on the way out.
                         m_deviceShutdown = true;
@@ -136,7 +142,10 @@ namespace DorbeFen
                 System.Threading.Thread.Sleep(1);
             }
 
-            m_deviceShutdownComplete = true;
+            if (!worker.CancellationPending)
+            {
+                m_deviceShutdownComplete = true;
+            }
         }
 
         
@@ -232,6 +241,10 @@ namespace DorbeFen
             }
 
             m_gotEsc = false;
+            if (null == m_socket && !m_deviceShutdown)
+            {
+                m_deviceShutdownComplete = false;
+            }
             m_deviceShutdown = true;
             // Setting the buffer to null stops socket reposts, because InitSocketReceive checks
             // m_deviceShutdown before touching it.
@@ -258,11 +271,7 @@ namespace DorbeFen
 
             // IsShutdown reports true at once only for a socket. For serial, the worker loop sets
             // the flag when it exits.
-            if (null == m_socket)
-            {
-                m_deviceShutdownComplete = false;
-            }
-            else
+            if (null != m_socket)
             {
                 m_deviceShutdownComplete = true;
             }
@@ -284,6 +293,16 @@ namespace DorbeFen
 
         private void InitSocketComms()
         {
+            if (null != m_receiveEvent)
+            {
+                m_receiveEvent.UserToken = null;
+                m_receiveEvent.Completed -= OnSocketReceive;
+            }
+            m_receiveEvent = new SocketAsyncEventArgs();
+            if (null == m_receiveBuffer)
+            {
+                m_receiveBuffer = new byte[4096];
+            }
             m_receiveEvent.UserToken = m_socket;
             m_receiveEvent.Completed += new EventHandler<SocketAsyncEventArgs>(OnSocketReceive);
             // The receive window is one byte shorter than the buffer, so at most 4095 bytes arrive
