@@ -152,11 +152,11 @@ namespace DorbeFen
         /// <param name="packetData"></param>
         public void SetPacket(byte[] packetData)
         {
-            // Writing restarts at offset 0 but the stream is not truncated. If the stream already
-            // held a longer packet, its tail stays after the new bytes and is counted by
-            // GetPacketSize.
+            // Writing restarts at offset 0 and the stream is then cut to the new length, so no
+            // tail of a longer earlier packet stays after the new bytes.
             m_PacketData.Position = 0;
             m_PacketData.Write(packetData, 0, packetData.Length);
+            m_PacketData.SetLength(packetData.Length);
         }
 
         /// <summary>
@@ -260,7 +260,8 @@ namespace DorbeFen
 
         public void ResetPacket()
         {
-            CleanupPacket();
+            if (this.m_PacketData != null)
+                CleanupPacket();
             this.m_PacketData = new System.IO.MemoryStream();
             this.m_PacketReader = new System.IO.BinaryReader(m_PacketData);
             this.m_PacketWriter = new System.IO.BinaryWriter(m_PacketData);
