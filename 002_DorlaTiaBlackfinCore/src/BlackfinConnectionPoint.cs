@@ -437,9 +437,11 @@ namespace DorlaTia.BlackfinCore
                     if (ConnectionResetEvent != null)
                         ConnectionResetEvent();
                     // WritePing blocks for up to 10 s waiting for its reply, so it runs on the
-                    // worker instead of inside packet handling. RunWorkerAsync throws
-                    // InvalidOperationException while an earlier ping is still running.
-                    readREWritePing.RunWorkerAsync();
+                    // worker instead of inside packet handling. No new ping starts while an
+                    // earlier ping is still running, or after shutdown.
+                    BackgroundWorker pingWorker = readREWritePing;
+                    if (pingWorker != null && !pingWorker.IsBusy)
+                        pingWorker.RunWorkerAsync();
                     break;
                 case (byte)3:
                     ushort rand_id = packet.ReadShort();
