@@ -269,7 +269,7 @@ namespace DorlaTia.BlackfinCore
             set
             {
                 m_initNMap = value;
-                NotifyPropertyChanged("PathMap");
+                NotifyPropertyChanged("InitNMap");
             }
         }
 
