@@ -413,15 +413,17 @@ namespace DorlaTia.BlackfinCore
             }
             if (!cached)
             {
-                header = JPGHeader.CreateJPGHeader((ushort)hPixels, (ushort)vPixels, scaleFactor, 0);
-                footer = JPGHeader.CreateJPGFooter();
+                byte[] newHeader = JPGHeader.CreateJPGHeader((ushort)hPixels, (ushort)vPixels, scaleFactor, 0);
+                byte[] newFooter = JPGHeader.CreateJPGFooter();
                 lock (m_frameLock)
                 {
+                    header = newHeader;
+                    footer = newFooter;
                     width = (int)hPixels;
                     height = (int)vPixels;
                     quality = (int)scaleFactor;
-                    s.header = header;
-                    s.footer = footer;
+                    s.header = newHeader;
+                    s.footer = newFooter;
                 }
             }
 
