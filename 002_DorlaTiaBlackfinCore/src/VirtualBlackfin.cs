@@ -34,6 +34,7 @@ namespace DorlaTia.BlackfinCore
 
         private Dictionary<PacketWaitData, System.Threading.AutoResetEvent> m_packetReceived = new Dictionary<PacketWaitData, System.Threading.AutoResetEvent>();
         private Dictionary<PacketWaitData, System.Threading.AutoResetEvent> m_packetProcessed = new Dictionary<PacketWaitData, System.Threading.AutoResetEvent>();
+        private readonly object m_waitLock = new object();
 
         /// <summary>
         /// Defines the different warm up states an infared camera may be in.
@@ -642,9 +643,12 @@ namespace DorlaTia.BlackfinCore
 
             PacketWaitData waitData = new PacketWaitData((byte)cmd, subcmd);
             
-            if (m_packetReceived.ContainsKey(waitData))
+            lock (m_waitLock)
             {
-                m_packetReceived[waitData].Set();
+                if (m_packetReceived.ContainsKey(waitData))
+                {
+                    m_packetReceived[waitData].Set();
+                }
             }
             
             switch (cmd)
@@ -701,9 +705,12 @@ namespace DorlaTia.BlackfinCore
                     }
             }
 
-            if (m_packetProcessed.ContainsKey(waitData))
+            lock (m_waitLock)
             {
-                m_packetProcessed[waitData].Set();
+                if (m_packetProcessed.ContainsKey(waitData))
+                {
+                    m_packetProcessed[waitData].Set();
+                }
             }
 
             return true;
@@ -1491,18 +1498,21 @@ namespace DorlaTia.BlackfinCore
             System.Threading.AutoResetEvent receivedEvent;
             System.Threading.AutoResetEvent processEvent;
 
-            if (!m_packetReceived.ContainsKey(waitData))
+            lock (m_waitLock)
             {
-                receivedEvent = new System.Threading.AutoResetEvent(false);
-                m_packetReceived.Add(waitData, receivedEvent);
+                if (!m_packetReceived.ContainsKey(waitData))
+                {
+                    receivedEvent = new System.Threading.AutoResetEvent(false);
+                    m_packetReceived.Add(waitData, receivedEvent);
 
-                processEvent = new System.Threading.AutoResetEvent(false);
-                m_packetProcessed.Add(waitData, processEvent);
-            }
-            else
-            {
-                receivedEvent = m_packetReceived[waitData];
-                processEvent = m_packetProcessed[waitData];
+                    processEvent = new System.Threading.AutoResetEvent(false);
+                    m_packetProcessed.Add(waitData, processEvent);
+                }
+                else
+                {
+                    receivedEvent = m_packetReceived[waitData];
+                    processEvent = m_packetProcessed[waitData];
+                }
             }
 
             receivedEvent.Reset();
@@ -1579,13 +1589,16 @@ namespace DorlaTia.BlackfinCore
         public void ReadWorldInfo(Packet packet, byte subCommand)
         {
             var key = new PacketWaitData(37, subCommand);
-            if (m_packetReceived.ContainsKey(key))
+            lock (m_waitLock)
             {
-                m_packetReceived[key].Set();
-            }
-            if (m_packetProcessed.ContainsKey(key))
-            {
-                m_packetProcessed[key].Set();
+                if (m_packetReceived.ContainsKey(key))
+                {
+                    m_packetReceived[key].Set();
+                }
+                if (m_packetProcessed.ContainsKey(key))
+                {
+                    m_packetProcessed[key].Set();
+                }
             }
         }
 
