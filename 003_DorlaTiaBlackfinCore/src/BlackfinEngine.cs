@@ -48,6 +48,9 @@ namespace DorlaTia.BlackfinCore
         {
             ThreadStart p = new ThreadStart(ThreadClockCounters);
             this.m_Clocker = new Thread(p);
+            this.m_Clocker.IsBackground = true;
+            m_threadRunning = true;
+            m_threadStopped = false;
             this.m_Clocker.Start();
         }
 
@@ -191,8 +194,6 @@ namespace DorlaTia.BlackfinCore
 
         private void ThreadClockCounters()
         {
-            m_threadRunning = true;
-            m_threadStopped = false;
 
             // This loop only exits after ShutdownEngine clears m_threadRunning; m_threadStopped is
             // set on exit so ShutdownEngine can stop waiting.
