@@ -144,7 +144,7 @@ namespace Blackfin
 				{
 					// If any unit is unreachable, every unit is marked for configuring, not just
 					// the unreachable ones.
-					m_unitsToConfigure.AddRange(m_units);
+					m_unitsToConfigure.AddRange(m_units.Where(u => !m_unitsToConfigure.Contains(u)).ToList());
 				}
 				return m_unitsToConfigure.Count;
 			}
