@@ -290,6 +290,10 @@ namespace Helpers
                 int count = 0;
                 foreach (VirtualBlackfin vbf in vbflist)
                 {
+                    if (vbf.WriteSetFlashTableEntrys(FlashSettings) == false)
+                    {
+                        e.Result = null;
+                    }
                     if (vbf.WriteSetFlashTableEntrys(m_specificFlashSettings) == false)
                     {
                         e.Result = null;
