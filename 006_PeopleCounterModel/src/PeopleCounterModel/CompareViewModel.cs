@@ -41,7 +41,7 @@ namespace PeopleCounterModel
             {
                 // Raised on the thread that started the worker, since BackgroundWorker routes
                 // completion there.
-                PreCheckCompleteEvent(e.Result != null);
+                PreCheckCompleteEvent(e.Error == null && !e.Cancelled && e.Result != null);
             }
         }
 
