@@ -56,7 +56,7 @@ namespace PeopleCounterModel
             {
                 // A non-null worker result counts as success; a null result, including a failed
                 // run, reports false.
-                ResetCountsCompleteEvent(e.Result != null);
+                ResetCountsCompleteEvent(e.Error == null && !e.Cancelled && e.Result != null);
             }
         }
         //==============================================================================
