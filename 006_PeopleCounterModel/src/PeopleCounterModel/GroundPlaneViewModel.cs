@@ -171,7 +171,7 @@ namespace PeopleCounterModel
             if (CountlineUpdateCompleteEvent != null)
             {
                 // A null result from the background work is reported as a failed update.
-                CountlineUpdateCompleteEvent(e.Result != null ? true:false);
+                CountlineUpdateCompleteEvent(e.Error == null && !e.Cancelled && e.Result != null ? true:false);
             }
         }
 
