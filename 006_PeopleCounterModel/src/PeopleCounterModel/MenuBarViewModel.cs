@@ -186,7 +186,7 @@ namespace PeopleCounterModel
         {
             if (null != PreCheckCompleteEvent)
             {
-                PreCheckCompleteEvent(null != e.Result);
+                PreCheckCompleteEvent(null == e.Error && !e.Cancelled && null != e.Result);
             }
         }
 
@@ -202,7 +202,7 @@ namespace PeopleCounterModel
         {
             if (null != MakeAllPermCompleteEvent)
             {
-                MakeAllPermCompleteEvent(null != e.Result);
+                MakeAllPermCompleteEvent(null == e.Error && !e.Cancelled && null != e.Result);
             }
         }
 
@@ -218,7 +218,7 @@ namespace PeopleCounterModel
         {
             if (null != WriteCountLinesCompleteEvent)
             {
-                WriteCountLinesCompleteEvent(null != e.Result);
+                WriteCountLinesCompleteEvent(null == e.Error && !e.Cancelled && null != e.Result);
             }
         }
 
