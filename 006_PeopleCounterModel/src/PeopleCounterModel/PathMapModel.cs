@@ -131,9 +131,9 @@ namespace PeopleCounterModel
                             // repeated into a scale by scale block of pixels.
                             int index = (((height - i - 1) * scale + k) * width * scale + j * scale + l);
                             data[index * 4 + 3] = s;
-                            data[index * 4 + 2] = blue;
+                            data[index * 4 + 2] = red;
                             data[index * 4 + 1] = green;
-                            data[index * 4] = red;
+                            data[index * 4] = blue;
                         }
                     }
                 }
