@@ -91,7 +91,7 @@ namespace PeopleCounterUserControls
             RestoreUnConfiguredUnits.ItemsSource = vbfs;
             // An empty collection collapses the whole section, heading included, rather than
             // showing an empty list.
-            if (vbfs.Count == 0)
+            if (vbfs == null || vbfs.Count == 0)
             {
                 UnconfiguredUnitsSection.Visibility = Visibility.Collapsed;
             }
@@ -112,17 +112,17 @@ namespace PeopleCounterUserControls
         private Point m_startPos = default(Point);
 
         /// <summary>
-        /// These setters take a List, but the property type is ObservableCollection. The coerce
-        /// callback's "as" cast then yields null for a plain List.
+        /// These setters take a List, but the property type is ObservableCollection, so the list
+        /// is copied into an ObservableCollection before it is stored.
         /// </summary>
         public List<VirtualBlackfin> ConfiguredUnits
         {
-            set { this.SetValue( ConfiguredUnitsDP, value); }
+            set { this.SetValue( ConfiguredUnitsDP, value == null ? null : new ObservableCollection<VirtualBlackfin>(value)); }
         }
 
         public List<VirtualBlackfin> UnConfiguredUnits
         {
-            set { this.SetValue(UnConfiguredUnitsDP, value); }
+            set { this.SetValue(UnConfiguredUnitsDP, value == null ? null : new ObservableCollection<VirtualBlackfin>(value)); }
         }
 
         ScaleTransform scale;
