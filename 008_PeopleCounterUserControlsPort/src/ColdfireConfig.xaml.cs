@@ -77,6 +77,7 @@ namespace PeopleCounterUserControlsPort
         private void buttonClose_Click(object sender, RoutedEventArgs e)
         {
             uploadAlertControl.Visibility = Visibility.Collapsed;
+            modal.Visibility = Visibility.Collapsed;
 
             if (null != DialogClosedEvent)
             {
