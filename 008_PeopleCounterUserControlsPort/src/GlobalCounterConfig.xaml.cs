@@ -100,6 +100,7 @@ namespace PeopleCounterUserControlsPort
                     break;
 
                 case UploadAlertState.PROGRAM:
+                    modal.Visibility = Visibility.Visible;
                     VisualStateManager.GoToState(uploadAlertControl, "ProgramState", false);
                     uploadAlertControl.resetProgressBar();
                     uploadAlertControl.Visibility = Visibility.Visible;
@@ -108,6 +109,8 @@ namespace PeopleCounterUserControlsPort
                     break;
 
                 case UploadAlertState.PERMANENT:
+                    modal.Visibility = Visibility.Visible;
+                    Close.IsEnabled = false;
                     VisualStateManager.GoToState(uploadAlertControl, "PermanentState", false);
                     uploadAlertControl.resetProgressBar();
                     uploadAlertControl.Visibility = Visibility.Visible;
