@@ -182,8 +182,7 @@ namespace PeopleCounterUserControlsPort
         // Removing from all three lists first keeps a unit in at most one list, whichever list it
         // came from.
         VirtualBlackfinNodes.Remove(item);
-        // A unit dragged over the unconfigured area is only removed here and is added to no list,
-        // so it leaves every area until it enters another one.
+        // A unit dragged over the unconfigured area is added back to the unconfigured list below.
         UnconfiguredVirtualBlackfins.Remove(item);
 
         // Query for the container name of the sender object
@@ -193,6 +192,11 @@ namespace PeopleCounterUserControlsPort
         else if (unit.Name == "ConfiguredUnits")
           // Add the configured node to the node list
           VirtualBlackfinNodes.Add(item);
+        else
+          UnconfiguredVirtualBlackfins.Add(item);
+
+        ErrorList = GetErrors();
+        CanContinue = (ErrorList.Count == 0);
 
         // Give visual senders notice of the current status
         unit.Background = Resources["highlight_color"] as Brush;
@@ -262,7 +266,7 @@ namespace PeopleCounterUserControlsPort
         // Cast the sender object into an ItemsControl
         ItemsControl ctrl = sender as ItemsControl;
 
-        // The errors and CanContinue are recomputed only when a drop lands, not on every enter.
+        // The errors and CanContinue are recomputed when a drop lands as well as on every enter.
         if (ctrl != null)
         {
           // Give visual senders notice of the current status
