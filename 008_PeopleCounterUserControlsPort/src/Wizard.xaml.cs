@@ -932,6 +932,12 @@ namespace PeopleCounterUserControlsPort
                     };
                     w.RunWorkerCompleted += delegate(object obj, RunWorkerCompletedEventArgs args)
                     {
+                        // A failed write returns to the relay node screen so Next can run it again.
+                        if (args.Error != null)
+                        {
+                            VisualStateManager.GoToState(this, "RelayNodeConfig", false);
+                            return;
+                        }
                         // After the relay settings are written, the wizard returns to the topology
                         // scan, so the network is read again with the new relay master in place.
                         m_currentState = WizardState.ALL_TOPOLOGY;
