@@ -79,7 +79,7 @@ namespace PeopleCounterUserControlsPort
                 // The box shows local time; createNewDate parses it back as local and converts to
                 // UTC, so the round trip returns the same instant.
                 HourMinSec.Text = m_rawTime.ToLocalTime().ToLongTimeString();       // shows in local time (which when oped with gives back UTC)
-                DayMonthYear.SelectedDate = m_rawTime;                              // also uses UTC; don't mess with the Kind
+                DayMonthYear.SelectedDate = m_rawTime.ToLocalTime();                // shows the local date to match the local time
             }
         }
 
@@ -158,6 +158,13 @@ namespace PeopleCounterUserControlsPort
             // value equals the current one.
             SetupControl(utcTime);
             HourMinSec.Background = new SolidColorBrush(Colors.White);
+            DateTimeValid = true;
+
+            NewTimeCreated handler = NewTimeCreatedEvent;
+            if (handler != null)
+            {
+                handler();
+            }
         }
     }
 }
