@@ -252,7 +252,7 @@ namespace People_Counter_Setup_Tool
         private void openWizardWorker_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
             // if we have the result, close the progress alert and open the wizard
-            if (e.Result != null)
+            if (e.Error == null && !e.Cancelled && e.Result != null)
             {
                 GroundPlane.Visibility = Visibility.Collapsed;
                 advancedControl.modelOpen = true;

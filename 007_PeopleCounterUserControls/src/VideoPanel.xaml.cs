@@ -141,7 +141,7 @@ namespace PeopleCounterUserControls
 		{
 			// DoWork always sets Result to a bool on the paths shown. False means no stream was
 			// found or a request failed, and it shows the failure notice.
-			var success = (bool)e.Result;
+			var success = e.Error == null && !e.Cancelled && (bool)e.Result;
 			if (success == false)
 			{
 				VideoImage.Visibility = Visibility.Collapsed;

@@ -205,7 +205,7 @@ namespace PeopleCounterModel
             {
                 // A null Result means the operation failed or had no group to work on; any
                 // non-null Result counts as a pass.
-                SetSettingsCompleteEvent(e.Result == null ? false : true);
+                SetSettingsCompleteEvent(e.Error != null || e.Cancelled || e.Result == null ? false : true);
             }
         }
 

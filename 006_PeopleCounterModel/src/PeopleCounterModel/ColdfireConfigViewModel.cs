@@ -235,7 +235,7 @@ namespace PeopleCounterModel
         {
             if (GetColdfireSettingsCompleteEvent != null)
             {
-                GetColdfireSettingsCompleteEvent(!(e.Result == null));
+                GetColdfireSettingsCompleteEvent(!(e.Error != null || e.Cancelled || e.Result == null));
             }
 
             // A null name tells bindings that all properties changed, so every field is read again
@@ -247,10 +247,10 @@ namespace PeopleCounterModel
         {
             if (SetColdfireSettingsCompleteEvent != null)
             {
-                SetColdfireSettingsCompleteEvent(!(e.Result == null));
+                SetColdfireSettingsCompleteEvent(!(e.Error != null || e.Cancelled || e.Result == null));
             }
 
-            if (e.Result != null)
+            if (e.Error == null && !e.Cancelled && e.Result != null)
             {
                 NeedsProgramming = false;
             }

@@ -811,10 +811,10 @@ namespace PeopleCounterModel
             {
                 // Listeners are told of success before the property refresh, so they react to the
                 // old bound values.
-                m_getFlashTableCompleteEvent(e.Result != null);
+                m_getFlashTableCompleteEvent(e.Error == null && !e.Cancelled && e.Result != null);
             }
 
-            if (e.Result != null)
+            if (e.Error == null && !e.Cancelled && e.Result != null)
             {
                 NotifyPropertyChanged(null);
             }
@@ -839,7 +839,7 @@ namespace PeopleCounterModel
         {
             // A null worker result means the program write failed. In that case listeners get
             // false, and the grouping is neither validated nor refreshed.
-            if (e.Result != null)
+            if (e.Error == null && !e.Cancelled && e.Result != null)
             {
                 PeopleCounterModelMain.VALIDATION_RESULT validationResult = PeopleCounterModelMain.VALIDATION_RESULT.PASS;
 
@@ -916,7 +916,7 @@ namespace PeopleCounterModel
         {
             if (m_saveNodeListWorkerCompleteEvent != null)
             {
-                m_saveNodeListWorkerCompleteEvent(e.Result != null);
+                m_saveNodeListWorkerCompleteEvent(e.Error == null && !e.Cancelled && e.Result != null);
             }
 
             Model.CurrentVirtualBlackfin.FlashTable.Permanent = false;
@@ -938,7 +938,7 @@ namespace PeopleCounterModel
         {
             if (m_permanentWorkerCompleteEvent != null)
             {
-                m_permanentWorkerCompleteEvent(e.Result != null);
+                m_permanentWorkerCompleteEvent(e.Error == null && !e.Cancelled && e.Result != null);
             }
             UpdateProgrammedStatus(INVALID_FIELDS.NOT_USED);
         }
@@ -958,7 +958,7 @@ namespace PeopleCounterModel
         /// </summary>
         private void PermanentWorkerComplete(object sender, RunWorkerCompletedEventArgs e)
         {
-            if (e.Result == null)
+            if (e.Error != null || e.Cancelled || e.Result == null)
             {
                 if (m_permanentWorkerCompleteEvent != null)
                 {
@@ -990,7 +990,7 @@ namespace PeopleCounterModel
 
             if (m_saveNodeListWorkerCompleteEvent != null)
             {
-                m_saveNodeListWorkerCompleteEvent(e.Result != null);
+                m_saveNodeListWorkerCompleteEvent(e.Error == null && !e.Cancelled && e.Result != null);
             }
 
             Model.CurrentVirtualBlackfin.FlashTable.Permanent = false;
@@ -1014,7 +1014,7 @@ namespace PeopleCounterModel
 
             if (m_resetErrorsAndWarningsWorkerCompleteEvent != null)
             {
-                m_resetErrorsAndWarningsWorkerCompleteEvent(e.Result != null);
+                m_resetErrorsAndWarningsWorkerCompleteEvent(e.Error == null && !e.Cancelled && e.Result != null);
             }
         }
 
@@ -1030,7 +1030,7 @@ namespace PeopleCounterModel
         // handles the event when the Defaults worker part1 is complete
         private void DefaultsPart1WorkerComplete(object sender, RunWorkerCompletedEventArgs e)
         {
-            if (e.Result != null)
+            if (e.Error == null && !e.Cancelled && e.Result != null)
             {
                 VirtualBlackfinGroup virtualBlackfinGroup = Model.CurrentVirtualBlackfinGroup;
 
@@ -1075,7 +1075,7 @@ namespace PeopleCounterModel
         {
             if (m_defaultsPart2WorkerCompleteEvent != null)
             {
-                m_defaultsPart2WorkerCompleteEvent(e.Result != null);
+                m_defaultsPart2WorkerCompleteEvent(e.Error == null && !e.Cancelled && e.Result != null);
             }
 
             // the unit has been updated so set permanent and send notification of changes

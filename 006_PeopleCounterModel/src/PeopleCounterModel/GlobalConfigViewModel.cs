@@ -502,7 +502,7 @@ namespace PeopleCounterModel
         private void GetFlashTableComplete(object sender, System.ComponentModel.RunWorkerCompletedEventArgs e)
         {
             if (GetFlashTableCompleteEvent != null)
-                GetFlashTableCompleteEvent(e.Result != null);
+                GetFlashTableCompleteEvent(e.Error == null && !e.Cancelled && e.Result != null);
 
             //invoke property changed
             NotifyPropertyChanged(null);
@@ -517,7 +517,7 @@ namespace PeopleCounterModel
         private void ProgramWorkerComplete(object sender, System.ComponentModel.RunWorkerCompletedEventArgs e)
         {
             if (ProgramWorkerCompleteEvent != null)
-                ProgramWorkerCompleteEvent(e.Result != null);
+                ProgramWorkerCompleteEvent(e.Error == null && !e.Cancelled && e.Result != null);
 
             // NOT_USED leaves every field flag as it is and only re-raises the status
             // notifications if all fields are valid.
@@ -533,7 +533,7 @@ namespace PeopleCounterModel
         private void PermanentWorkerComplete(object sender, System.ComponentModel.RunWorkerCompletedEventArgs e)
         {
             if (PermanentWorkerCompleteEvent != null)
-                PermanentWorkerCompleteEvent(e.Result != null);
+                PermanentWorkerCompleteEvent(e.Error == null && !e.Cancelled && e.Result != null);
 
             UpdateProgrammedStatus(INVALID_FIELDS.NOT_USED);
         }

@@ -494,10 +494,10 @@ namespace PeopleCounterModel
 
             if (GetFlashTableCompleteEvent != null)
             {
-                GetFlashTableCompleteEvent(e.Result != null);
+                GetFlashTableCompleteEvent(e.Error == null && !e.Cancelled && e.Result != null);
             }
 
-            if (e.Result != null)
+            if (e.Error == null && !e.Cancelled && e.Result != null)
             {
                 // A null property name raises PropertyChanged for every property on the view
                 // model.
@@ -520,7 +520,7 @@ namespace PeopleCounterModel
         {
             if (WriteFlashTableCompleteEvent != null)
             {
-                WriteFlashTableCompleteEvent(e.Result != null);
+                WriteFlashTableCompleteEvent(e.Error == null && !e.Cancelled && e.Result != null);
             }
             NotifyPropertyChanged("Permanent");
             NotifyPropertyChanged("Programmed");
@@ -537,7 +537,7 @@ namespace PeopleCounterModel
 
             if (MakePermanentCompleteEvent != null)
             {
-                MakePermanentCompleteEvent(e.Result != null);
+                MakePermanentCompleteEvent(e.Error == null && !e.Cancelled && e.Result != null);
             }
 
             NotifyPropertyChanged("Permanent");
@@ -567,7 +567,7 @@ namespace PeopleCounterModel
             Model.CurrentVirtualBlackfinGroup.Master.ToggleStream(Commands.RETRACKER_TGT, true);
             if (NodeConfigCompleteEvent != null)
             {
-                NodeConfigCompleteEvent(e.Result != null);
+                NodeConfigCompleteEvent(e.Error == null && !e.Cancelled && e.Result != null);
             }
         }
         private void NodeConfigProgress(object sender, ProgressChangedEventArgs e)

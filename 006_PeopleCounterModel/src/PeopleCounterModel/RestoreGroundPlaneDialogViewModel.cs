@@ -316,7 +316,7 @@ namespace PeopleCounterModel
         //==============================================================================
         private void PreCheckCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
-            if(e.Result != null)
+            if(e.Error == null && !e.Cancelled && e.Result != null)
             {
                 int numUnconfigured = 0;
                 foreach(VirtualBlackfin v in Model.CurrentVirtualBlackfinGroup.AllVirtualBlackfins)
@@ -372,7 +372,7 @@ namespace PeopleCounterModel
             }
             if (RestoreUnitCompleteEvent != null)
             {
-                RestoreUnitCompleteEvent(e.Result != null);
+                RestoreUnitCompleteEvent(e.Error == null && !e.Cancelled && e.Result != null);
             }
         }
         //==============================================================================

@@ -279,7 +279,7 @@ namespace PeopleCounterModel
             {
                 // A null worker result is reported as a failure. Reading Result rethrows if DoWork
                 // threw.
-                GetAllUnitsDiagnosticsCompletedEvent(e.Result != null);
+                GetAllUnitsDiagnosticsCompletedEvent(e.Error == null && !e.Cancelled && e.Result != null);
             }
             // The log data may have changed, so the bindings re-read the listing and both totals.
             NotifyPropertyChanged("PerUnitInfo");
@@ -311,14 +311,14 @@ namespace PeopleCounterModel
 
             if (GetAllUnitsFullDiagnosticsCompletedEvent != null)
             {
-                GetAllUnitsFullDiagnosticsCompletedEvent(e.Result != null);
+                GetAllUnitsFullDiagnosticsCompletedEvent(e.Error == null && !e.Cancelled && e.Result != null);
             }
         }
         private void ResetAllUnitsDiagnosticsCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
             if (ResetAllUnitsDiagnosticsCompletedEvent != null)
             {
-                ResetAllUnitsDiagnosticsCompletedEvent(e.Result != null);
+                ResetAllUnitsDiagnosticsCompletedEvent(e.Error == null && !e.Cancelled && e.Result != null);
             }
             // After a reset the logs may be cleared, so the listing and totals are re-read.
             NotifyPropertyChanged("PerUnitInfo");

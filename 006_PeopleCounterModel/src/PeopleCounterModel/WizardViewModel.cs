@@ -474,7 +474,7 @@ namespace PeopleCounterModel
         {
             if (GetAllDeviceLogsCompleteEvent != null)
             {
-                GetAllDeviceLogsCompleteEvent((e.Result != null));
+                GetAllDeviceLogsCompleteEvent((e.Error == null && !e.Cancelled && e.Result != null));
             }
             // DeviceLogErrors is recalculated on every read, so raising this makes bound lists
             // re-run the network error check against the newly fetched logs.
@@ -493,7 +493,7 @@ namespace PeopleCounterModel
             // A null Result means communication failed, and the version check is then reported as
             // failed without being run. Otherwise, the platform versions across the network are
             // compared.
-            if (e.Result != null)
+            if (e.Error == null && !e.Cancelled && e.Result != null)
             {
                 Boolean match = Model.VerifyNetworkPlatformVersion();
                 if (GetAllBuildVersionsCompleteEvent != null)
@@ -519,7 +519,7 @@ namespace PeopleCounterModel
         {
             if (GetGroupFlashSettingsCompleteEvent != null)
             {
-                GetGroupFlashSettingsCompleteEvent((e.Result != null));
+                GetGroupFlashSettingsCompleteEvent((e.Error == null && !e.Cancelled && e.Result != null));
             }
 
             NotifyPropertyChanged(null);
@@ -536,7 +536,7 @@ namespace PeopleCounterModel
         {
             // Raw-model validation only runs when the read succeeded. On failure, PASS is sent
             // only to fill the argument, so subscribers must check the first flag first.
-            if (e.Result != null)
+            if (e.Error == null && !e.Cancelled && e.Result != null)
             {
                 PeopleCounterModelMain.VALIDATION_RESULT result = PeopleCounterModelMain.VALIDATION_RESULT.PASS;
                 result = Model.ValidateRawModel();
@@ -573,7 +573,7 @@ namespace PeopleCounterModel
             if (GetGroupWorldInfoCompleteEvent != null)
             {
                 NotifyPropertyChanged("VirtualBlackfins");
-                GetGroupWorldInfoCompleteEvent((e.Result != null));
+                GetGroupWorldInfoCompleteEvent((e.Error == null && !e.Cancelled && e.Result != null));
             }
         }
         private void GetGroupWorldInfoProgress(object sender, ProgressChangedEventArgs e)
@@ -592,7 +592,7 @@ namespace PeopleCounterModel
         /// </summary>
         private void WriteSpecificSettingsComplete(object sender, RunWorkerCompletedEventArgs e)
         {
-            if (e.Result == null)
+            if (e.Error != null || e.Cancelled || e.Result == null)
             {
                 if (WriteSpecificSettingsCompleteEvent != null)
                 {
@@ -614,7 +614,7 @@ namespace PeopleCounterModel
         {
             if (WriteSpecificSettingsCompleteEvent != null)
             {
-                WriteSpecificSettingsCompleteEvent((e.Result != null));
+                WriteSpecificSettingsCompleteEvent((e.Error == null && !e.Cancelled && e.Result != null));
             }
 
             UpdateProgrammedStatus(INVALID_FIELDS.NOT_USED);
@@ -648,7 +648,7 @@ namespace PeopleCounterModel
         {
             if (MakeAllPermenantCompleteEvent != null)
             {
-                MakeAllPermenantCompleteEvent((e.Result != null));
+                MakeAllPermenantCompleteEvent((e.Error == null && !e.Cancelled && e.Result != null));
             }
             UpdateProgrammedStatus(INVALID_FIELDS.NOT_USED);
         }
@@ -671,7 +671,7 @@ namespace PeopleCounterModel
         /// </summary>
         private void MakeAllPermenantComplete(object sender, RunWorkerCompletedEventArgs e)
         {
-            if (e.Result == null)
+            if (e.Error != null || e.Cancelled || e.Result == null)
             {
                 if (MakeAllPermenantCompleteEvent != null)
                 {
@@ -693,7 +693,7 @@ namespace PeopleCounterModel
         {
             if (ResetDeviceLogCompleteEvent != null)
             {
-                ResetDeviceLogCompleteEvent((e.Result != null));
+                ResetDeviceLogCompleteEvent((e.Error == null && !e.Cancelled && e.Result != null));
             }
         }
         private void ResetDeviceLogProgress(object sender, ProgressChangedEventArgs e)
@@ -711,13 +711,13 @@ namespace PeopleCounterModel
         private void GetTopologyComplete(object sender, RunWorkerCompletedEventArgs e)
         {
             Boolean groupingCheckPass = false;
-            if (e.Result != null)
+            if (e.Error == null && !e.Cancelled && e.Result != null)
             {
                 groupingCheckPass = Model.CreateVirtualBlackfinGroups();
             }
             if (GetTopologyCompleteEvent != null)
             {
-                GetTopologyCompleteEvent((e.Result != null), groupingCheckPass);
+                GetTopologyCompleteEvent((e.Error == null && !e.Cancelled && e.Result != null), groupingCheckPass);
             }
         }
         private void GetTopologyProgress(object sender, ProgressChangedEventArgs e)
@@ -732,7 +732,7 @@ namespace PeopleCounterModel
         {
             if (WriteIDsCompleteEvent != null)
             {
-                WriteIDsCompleteEvent((e.Result != null));
+                WriteIDsCompleteEvent((e.Error == null && !e.Cancelled && e.Result != null));
             }
         }
         private void WriteIDsProgress(object sender, ProgressChangedEventArgs e)
