@@ -95,6 +95,8 @@ namespace PeopleCounterUserControlsPort
                     m_viewModel.ProgramUnit();
                     break;
                 case UploadAlertState.PERMANENT:
+                    modal.Visibility = Visibility.Visible;
+                    Close.IsEnabled = false;
                     VisualStateManager.GoToState(uploadAlertControl, "PermanentState", false);
                     m_viewModel.PermanentUnit();
                     break;
