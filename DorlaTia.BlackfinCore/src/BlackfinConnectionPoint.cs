@@ -185,7 +185,7 @@ namespace DorlaTia.BlackfinCore
                 // arithmetic is unchecked.
                 if (System.Environment.TickCount - m_tickCount > 3000)
                 {
-                    byte b = (byte)126;
+                    byte b = 126;
                     m_AddressID = b;
                     lock (m_threadSync) {
                         foreach (VirtualBlackfin counter in m_VirtualBlackfins)
@@ -311,7 +311,7 @@ namespace DorlaTia.BlackfinCore
             pHeader.Command = (byte)Commands.DEBUG; 
 
             packet.WriteHeader(pHeader, PRODUCT_ID);
-            byte pType = (byte)2;
+            byte pType = 2;
             packet.WriteByte(pType);
             string[] bVers = Build.Split('.');
             UInt16 ver1 = UInt16.Parse(bVers[0]);
@@ -332,7 +332,7 @@ namespace DorlaTia.BlackfinCore
         private bool ReadDebug(Packet packet, PacketHeader header)
         {
             byte type = packet.ReadByte();
-            if (type == (byte)2)
+            if (type == 2)
             {
                 if (packet.GetPacketSize() == 5)
                     return true; ;
@@ -395,17 +395,17 @@ namespace DorlaTia.BlackfinCore
                 headerSnd.Priority = 1;
                 headerSnd.Command = (byte)Commands.REPORT_EXISTENCE;
                 packetSnd.WriteHeader(headerSnd, PRODUCT_ID);
-                packetSnd.WriteByte((byte)3);
+                packetSnd.WriteByte(3);
                 packetSnd.WriteShort(m_RandomID);
                 packetSnd.WriteByte(inf1);
                 packetSnd.WriteByte(inf2);
-                packetSnd.WriteByte((byte)1);
+                packetSnd.WriteByte(1);
                 packetSnd.WriteFooter();
                 SendPacket(packetSnd);
 
                 // This matches how a type-3 report is read on receipt. The second info byte stands
                 // in the inf1 position, and 1 stands in the inf2 position.
-                AddNodeToTopology(header.From, m_AddressID, m_RandomID, inf2, (byte)1);
+                AddNodeToTopology(header.From, m_AddressID, m_RandomID, inf2, 1);
             }
             else if (m_connectedUnit == null)
                 WriteReportExistance(header.From);
@@ -425,12 +425,12 @@ namespace DorlaTia.BlackfinCore
 
             switch (type)
             {
-                case (byte)0:
+                case 0:
                     resData.randomID = packet.ReadShort();
                     resData.id = packet.GetHeaderIncoming().From;
                     CreateVirtualBlackfin(resData);
                     break;
-                case (byte)1:
+                case 1:
                     lock (m_threadSync) {
                         m_VirtualBlackfins.Clear();
                     }
@@ -443,14 +443,14 @@ namespace DorlaTia.BlackfinCore
                     if (pingWorker != null && !pingWorker.IsBusy)
                         pingWorker.RunWorkerAsync();
                     break;
-                case (byte)3:
+                case 3:
                     ushort rand_id = packet.ReadShort();
                     byte parent_id = packet.ReadByte();
                     byte inf1= packet.ReadByte();
                     byte inf2 = packet.ReadByte();
                     AddNodeToTopology(parent_id, packet.GetHeaderIncoming().From, rand_id, inf1, inf2);
                     break;
-                case (byte)2:
+                case 2:
                     byte from = packet.GetHeaderIncoming().From;
                     VirtualBlackfin parent = GetVirtualBlackfin(from);
                     if (parent != null)
@@ -506,7 +506,7 @@ namespace DorlaTia.BlackfinCore
                                 }
                             }
                             break;
-                    case 2: uid = (UInt16)packet.ReadShort();
+                    case 2: uid = packet.ReadShort();
                             isMaster = (packet.ReadByte() & 0x01) == 1;
                             X = (Int16)packet.ReadShort();
                             Y = (Int16)packet.ReadShort();
@@ -682,7 +682,7 @@ namespace DorlaTia.BlackfinCore
             header.Priority = 1;
 
             packet.WriteHeader(header, PRODUCT_ID);
-            packet.WriteByte((byte)0);
+            packet.WriteByte(0);
             packet.WriteShort(m_RandomID);
             packet.WriteFooter();
             SendPacket(packet);
@@ -736,7 +736,7 @@ namespace DorlaTia.BlackfinCore
             pHeader.Command = (byte)Commands.WORLD_INFO;
 
             packet.WriteHeader(pHeader, PRODUCT_ID);
-            packet.WriteByte((byte)2);
+            packet.WriteByte(2);
             packet.WriteFooter();
             SendPacket(packet);
             return WaitForPacket((byte)Commands.WORLD_INFO, TimeOut);

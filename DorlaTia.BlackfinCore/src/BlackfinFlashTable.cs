@@ -71,12 +71,12 @@ namespace DorlaTia.BlackfinCore
                 // Using this setter will only update the flashes from the ui to device classs
                 // the set will not directly update the flash
                 ObservableCollection<FlashCountline> lines
-                    = value as ObservableCollection<FlashCountline>;
+                    = value;
 
                 foreach (FlashCountline line in lines)
                 {
                     BlackfinFlashEntry entry =
-                        FindFlashEntry((ushort) line.lineNumber);
+                        FindFlashEntry(line.lineNumber);
                     if (entry != null)
                     {
                         // Count line layout: a status byte, a vertex count byte, then one
@@ -88,8 +88,8 @@ namespace DorlaTia.BlackfinCore
                         MemoryStream ms = new MemoryStream(entry.Data);
                         BinaryWriter br = new BinaryWriter(ms);
 
-                        br.Write((byte)line.Status);
-                        br.Write((byte)line.NumVertices);
+                        br.Write(line.Status);
+                        br.Write(line.NumVertices);
                         foreach (BlackfinPoint point in line.PointList)
                         {
                             br.Write((short)point.ThePoint.X);
@@ -171,8 +171,8 @@ namespace DorlaTia.BlackfinCore
                             MemoryStream ms = new MemoryStream(entry.Data);
                             BinaryWriter br = new BinaryWriter(ms);
 
-                            br.Write((byte)sourceOfUpdate.Status);
-                            br.Write((byte)sourceOfUpdate.NumVertices);
+                            br.Write(sourceOfUpdate.Status);
+                            br.Write(sourceOfUpdate.NumVertices);
                             foreach (BlackfinPoint point in sourceOfUpdate.PointList)
                             {
                                 br.Write((short)point.ThePoint.X);
@@ -317,7 +317,7 @@ namespace DorlaTia.BlackfinCore
                     // the end of the string. For example, "Door" becomes 5 bytes with KeySize 5.
                     // The entry no longer keeps a 512-byte buffer.
                     stringData.AddRange(enc.GetBytes(value));
-                    stringData.Add((byte)0);
+                    stringData.Add(0);
                     entry.Data = stringData.ToArray();
                     entry.KeySize = (ushort)entry.Data.Length;
 
@@ -1105,7 +1105,7 @@ namespace DorlaTia.BlackfinCore
                     if (value != getULong(entry, componentName))
                     {
                         // update the new flash entries fields
-                        setULong(entry, componentName, (uint)value);
+                        setULong(entry, componentName, value);
                         entry.updated = true;
                         // indicate why this flash needs to be saved
                         if (Invalid == false)

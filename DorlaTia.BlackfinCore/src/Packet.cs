@@ -25,8 +25,8 @@ namespace DorlaTia.BlackfinCore
         {
             if (writeSOF)
             {
-                WriteRawByte((byte)170);
-                WriteRawByte((byte)187);
+                WriteRawByte(170);
+                WriteRawByte(187);
              }
             WriteLong(header.GetHeader());
         }
@@ -36,8 +36,8 @@ namespace DorlaTia.BlackfinCore
             EncryptDecryptPacket(true);
             GenerateCRC();
             StuffEscapeBytes();
-            WriteRawByte((byte)170);
-            WriteRawByte((byte)204);
+            WriteRawByte(170);
+            WriteRawByte(204);
         }
 
         public PacketHeader GetHeaderIncoming()

@@ -58,7 +58,7 @@ namespace DorlaTia.BlackfinCore
             }
             set
             {
-                UInt32 mask = (UInt32)(value & (uint)PRIORITY_MASK) << PRIORITY_SHIFT;
+                UInt32 mask = (value & (uint)PRIORITY_MASK) << PRIORITY_SHIFT;
                 m_CommsID |= mask;
             }
         }
@@ -71,7 +71,7 @@ namespace DorlaTia.BlackfinCore
             }
             set
             {
-                uint mask = (UInt32)(value & (uint)RANDOM_MASK) << RANDOM_SHIFT;
+                uint mask = (value & (uint)RANDOM_MASK) << RANDOM_SHIFT;
                 m_CommsID |= mask;
             }
         }
@@ -84,7 +84,7 @@ namespace DorlaTia.BlackfinCore
             }
             set
             {
-                uint mask = (UInt32)(value & (uint)COMMAND_MASK) << COMMAND_SHIFT;
+                uint mask = (value & (uint)COMMAND_MASK) << COMMAND_SHIFT;
                 m_CommsID &= ~((uint)COMMAND_MASK << COMMAND_SHIFT);
                 m_CommsID |= mask;
             }
@@ -98,7 +98,7 @@ namespace DorlaTia.BlackfinCore
             }
             set
             {
-                uint mask = (UInt32)(value & (uint)MSTATUS_MASK) << MSTATUS_SHIFT;
+                uint mask = (value & (uint)MSTATUS_MASK) << MSTATUS_SHIFT;
                 uint superMask = unchecked((0xFFFFFFFF - (MSTATUS_MASK << MSTATUS_SHIFT)));
                 m_CommsID &= superMask;
                 m_CommsID |= mask;

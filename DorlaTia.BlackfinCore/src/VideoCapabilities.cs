@@ -285,7 +285,7 @@ namespace DorlaTia.BlackfinCore
                 // example, size 20 at position 8 gives 12 bytes: the subcommand plus bytes 8 to
                 // 18.
                 byte[] data = new byte[packet.GetPacketSize() - packet.GetCurrentReadPosition()];
-                data[size++] = (byte)subCommand;
+                data[size++] = subCommand;
                 while (packet.GetCurrentReadPosition() < (packet.GetPacketSize() - 1))
                 {
                     data[size++] = packet.ReadByte();

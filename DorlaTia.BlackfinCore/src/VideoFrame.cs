@@ -349,7 +349,7 @@ namespace DorlaTia.BlackfinCore
                         if (s.Length - s.Position < keylen) break;
                         byte[] data2 = new byte[keylen];
                         s.Read(data2, 0, keylen);
-                        f.UpdateEntry((ushort)key, keylen, data2);
+                        f.UpdateEntry(key, keylen, data2);
 
                         cnt += keylen + 4;
                     }
@@ -390,7 +390,7 @@ namespace DorlaTia.BlackfinCore
 
             // Quality scaling
 
-            float q = (float)Q;
+            float q = Q;
             short scaleFactor;
             if (q < 1) scaleFactor = 127;
             else if (q < 50) scaleFactor = (short)((1600 / q) + 0.5F);
@@ -404,7 +404,7 @@ namespace DorlaTia.BlackfinCore
             JPGStream s = new JPGStream();
             lock (m_frameLock)
             {
-                if ((header != null) && (footer != null) && width == (ushort)hPixels && height == (ushort)vPixels && quality == (short)scaleFactor)
+                if ((header != null) && (footer != null) && width == hPixels && height == vPixels && quality == scaleFactor)
                 {
                     s.header = header;
                     s.footer = footer;
@@ -413,15 +413,15 @@ namespace DorlaTia.BlackfinCore
             }
             if (!cached)
             {
-                byte[] newHeader = JPGHeader.CreateJPGHeader((ushort)hPixels, (ushort)vPixels, scaleFactor, 0);
+                byte[] newHeader = JPGHeader.CreateJPGHeader(hPixels, vPixels, scaleFactor, 0);
                 byte[] newFooter = JPGHeader.CreateJPGFooter();
                 lock (m_frameLock)
                 {
                     header = newHeader;
                     footer = newFooter;
-                    width = (int)hPixels;
-                    height = (int)vPixels;
-                    quality = (int)scaleFactor;
+                    width = hPixels;
+                    height = vPixels;
+                    quality = scaleFactor;
                     s.header = newHeader;
                     s.footer = newFooter;
                 }
@@ -493,10 +493,10 @@ namespace DorlaTia.BlackfinCore
 
                 foreach (VideoTarget t in Targets)
                 {
-                    data.Add((byte)t.Status);
-                    data.AddRange(BitConverter.GetBytes((ushort)t.ID));
-                    data.AddRange(BitConverter.GetBytes((short)t.X));
-                    data.AddRange(BitConverter.GetBytes((short)t.Y));
+                    data.Add(t.Status);
+                    data.AddRange(BitConverter.GetBytes(t.ID));
+                    data.AddRange(BitConverter.GetBytes(t.X));
+                    data.AddRange(BitConverter.GetBytes(t.Y));
                 }
             }
 
@@ -546,7 +546,7 @@ namespace DorlaTia.BlackfinCore
 
                 if (ExtendedData.PathMap != null)
                 {
-                    data.Add((byte)ExtendedData.PathMap.ID);
+                    data.Add(ExtendedData.PathMap.ID);
                     data.AddRange(BitConverter.GetBytes((ushort)ExtendedData.PathMap.X));
                     data.AddRange(BitConverter.GetBytes((ushort)ExtendedData.PathMap.Y));
                     data.Add((byte)ExtendedData.PathMap.Width);
@@ -611,11 +611,11 @@ namespace DorlaTia.BlackfinCore
                     int index = data.Count;
                     data.AddRange(BitConverter.GetBytes((ushort)0));
 
-                    ushort a = (ushort)0;
+                    ushort a = 0;
                     foreach (BlackfinFlashEntry b in ExtendedData.FlashTable.FlashEntries)
                     {
-                        data.AddRange(BitConverter.GetBytes((ushort)b.KeyID));
-                        data.AddRange(BitConverter.GetBytes((ushort)b.KeySize));
+                        data.AddRange(BitConverter.GetBytes(b.KeyID));
+                        data.AddRange(BitConverter.GetBytes(b.KeySize));
                         for (int x = 0; x < b.KeySize; x++) data.Add(b.Data[x]);
 
                         a += (ushort)(4 + b.KeySize);

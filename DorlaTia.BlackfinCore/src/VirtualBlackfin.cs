@@ -146,7 +146,7 @@ namespace DorlaTia.BlackfinCore
             header.Command = (byte)Commands.FLASH_TABLE;
             packet.WriteHeader(header, 21);
             packet.WriteShort(m_RandomID);
-            packet.WriteByte((byte)2);
+            packet.WriteByte(2);
             if (key != 65535)
             {
                 packet.WriteShort(key);
@@ -819,10 +819,10 @@ namespace DorlaTia.BlackfinCore
 
             packet.WriteHeader(header, 21);
             packet.WriteShort(m_RandomID);
-            packet.WriteByte((byte)0);
+            packet.WriteByte(0);
             packet.WriteFooter();
 
-            if (!SendAndWaitForPacket(packet, TimeOut, (byte)header.Command, 0))
+            if (!SendAndWaitForPacket(packet, TimeOut, header.Command, 0))
             {
                 return false;
             }
@@ -846,11 +846,11 @@ namespace DorlaTia.BlackfinCore
 
             packet.WriteHeader(header, 21);
             packet.WriteShort(m_RandomID);
-            packet.WriteByte((byte)1);
+            packet.WriteByte(1);
             packet.WriteShort(key);
             packet.WriteFooter();
 
-            return (SendAndWaitForPacket(packet, ((waitForReply == true) ? TimeOut : 0), (byte)header.Command, 1));
+            return (SendAndWaitForPacket(packet, ((waitForReply == true) ? TimeOut : 0), header.Command, 1));
         }
 
         /// <summary>
@@ -867,14 +867,14 @@ namespace DorlaTia.BlackfinCore
 
             packet.WriteHeader(header, 21);
             packet.WriteShort(m_RandomID);
-            packet.WriteByte((byte)1);
+            packet.WriteByte(1);
             foreach (UInt16 key in keys)
             {
                 packet.WriteShort(key);
             }
             packet.WriteFooter();
 
-            return SendAndWaitForPacket(packet, TimeOut, (byte)header.Command, 1);
+            return SendAndWaitForPacket(packet, TimeOut, header.Command, 1);
         }
 
         /// <summary>
@@ -891,14 +891,14 @@ namespace DorlaTia.BlackfinCore
 
             packet.WriteHeader(header, 21);
             packet.WriteShort(m_RandomID);
-            packet.WriteByte((byte)1);
+            packet.WriteByte(1);
             foreach (BlackfinFlashEntry flashEntry in flashEntries)
             {
                 packet.WriteShort(flashEntry.KeyID);
             }
             packet.WriteFooter();
 
-            return SendAndWaitForPacket(packet, TimeOut, (byte)header.Command, 1);
+            return SendAndWaitForPacket(packet, TimeOut, header.Command, 1);
         }
 
         /// <summary>
@@ -918,7 +918,7 @@ namespace DorlaTia.BlackfinCore
 
             packet.WriteHeader(header, 21);
             packet.WriteShort(m_RandomID);
-            packet.WriteByte((byte)2);
+            packet.WriteByte(2);
             if (flashEntry.KeyID != 65535)
             {
                 packet.WriteShort(flashEntry.KeyID);
@@ -935,7 +935,7 @@ namespace DorlaTia.BlackfinCore
             }
             packet.WriteFooter();
 
-            return SendAndWaitForPacket(packet, TimeOut, (byte)header.Command, 2);
+            return SendAndWaitForPacket(packet, TimeOut, header.Command, 2);
         }
 
         /// <summary>
@@ -953,7 +953,7 @@ namespace DorlaTia.BlackfinCore
 
             packet.WriteHeader(header, 21);
             packet.WriteShort(m_RandomID);
-            packet.WriteByte((byte)2);
+            packet.WriteByte(2);
             foreach (UInt16 id in ids)
             {
                 if (id != 65535)
@@ -977,7 +977,7 @@ namespace DorlaTia.BlackfinCore
             }
             packet.WriteFooter();
 
-            return SendAndWaitForPacket(packet, TimeOut, (byte)header.Command, 2);
+            return SendAndWaitForPacket(packet, TimeOut, header.Command, 2);
         }
 
         /// <summary>
@@ -992,11 +992,11 @@ namespace DorlaTia.BlackfinCore
 
             packet.WriteHeader(header, 21);
             packet.WriteShort(m_RandomID);
-            packet.WriteByte((byte)3);
+            packet.WriteByte(3);
             packet.WriteFooter();
 
 
-            return SendAndWaitForPacket(packet, TimeOut, (byte)header.Command, 3);
+            return SendAndWaitForPacket(packet, TimeOut, header.Command, 3);
         }
 
         /// <summary>
@@ -1011,10 +1011,10 @@ namespace DorlaTia.BlackfinCore
 
             packet.WriteHeader(header, 21);
             packet.WriteShort(m_RandomID);
-            packet.WriteByte((byte)4);
+            packet.WriteByte(4);
             packet.WriteFooter();
 
-            return SendAndWaitForPacket(packet, TimeOut, (byte)header.Command, 4);
+            return SendAndWaitForPacket(packet, TimeOut, header.Command, 4);
         }
 
         /// <summary>
@@ -1031,7 +1031,7 @@ namespace DorlaTia.BlackfinCore
             packet.WriteByte(subCommand);
             packet.WriteFooter();
 
-            return SendAndWaitForPacket(packet, TimeOut, (byte)header.Command, (byte)subCommand);
+            return SendAndWaitForPacket(packet, TimeOut, header.Command, subCommand);
         }
 
         /// <summary>
@@ -1049,7 +1049,7 @@ namespace DorlaTia.BlackfinCore
             packet.WriteByte(subCommand);
             packet.WriteFooter();
 
-            return SendAndWaitForPacket(packet, TimeOut, (byte)header.Command, (byte)subCommand);
+            return SendAndWaitForPacket(packet, TimeOut, header.Command, subCommand);
         }
 
         /// <summary>
@@ -1069,7 +1069,7 @@ namespace DorlaTia.BlackfinCore
             Byte subCommand = 4;
             packet.WriteHeader(header, 21);
             packet.WriteByte(subCommand);
-            packet.WriteByte((byte)3);
+            packet.WriteByte(3);
             packet.WriteFooter();
 
             SendPacket(packet);
@@ -1105,12 +1105,12 @@ namespace DorlaTia.BlackfinCore
             Packet packet = new Packet();
             PacketHeader header = CreateStandardHeader();
             header.Command = (byte)Commands.PEOPLE_COUNTER;
-            Byte subCommand = (byte)1;
+            Byte subCommand = 1;
             packet.WriteHeader(header, 21);
             packet.WriteByte(subCommand);
             packet.WriteFooter();
 
-            return SendAndWaitForPacket(packet, TimeOut, (byte)header.Command, (byte)subCommand);
+            return SendAndWaitForPacket(packet, TimeOut, header.Command, subCommand);
         }
 
         /// <summary>
@@ -1124,7 +1124,7 @@ namespace DorlaTia.BlackfinCore
             Byte option = 0;
             header.Command = (byte)Commands.STREAM_REQUEST;
             packet.WriteHeader(header, 21);
-            packet.WriteShort((short)data.period);
+            packet.WriteShort(data.period);
             packet.WriteShort(data.timeout);
             packet.WriteByte(data.subcommand);
             packet.WriteByte(data.trigger);
@@ -1132,7 +1132,7 @@ namespace DorlaTia.BlackfinCore
             option <<= 2;
             option |= (Byte)(data.priority & 3);
             packet.WriteByte(option);
-            packet.WriteByte((byte)1); // Start streaming
+            packet.WriteByte(1); // Start streaming
             packet.WriteFooter();
 
             SendPacket(packet);
@@ -1151,7 +1151,7 @@ namespace DorlaTia.BlackfinCore
             Byte option = 0;
             header.Command = (byte)Commands.STREAM_REQUEST;
             packet.WriteHeader(header, 21);
-            packet.WriteShort((short)data.period);
+            packet.WriteShort(data.period);
             packet.WriteShort(data.timeout);
             packet.WriteByte(data.subcommand);
             packet.WriteByte(data.trigger);
@@ -1159,7 +1159,7 @@ namespace DorlaTia.BlackfinCore
             option <<= 2;
             option |= (Byte)(data.priority & 3);
             packet.WriteByte(option);
-            packet.WriteByte((byte)2); // only send once
+            packet.WriteByte(2); // only send once
             packet.WriteFooter();
 
             return SendAndWaitForPacket(packet, TimeOut, data.commandcode, data.subcommand);
@@ -1183,7 +1183,7 @@ namespace DorlaTia.BlackfinCore
             packet.WriteLong(lastEntry);
             packet.WriteFooter();
 
-            return SendAndWaitForPacket(packet, TimeOut, (byte)header.Command, (byte)subCommand);
+            return SendAndWaitForPacket(packet, TimeOut, header.Command, subCommand);
         }
 
         /// <summary>
@@ -1204,7 +1204,7 @@ namespace DorlaTia.BlackfinCore
             packet.WriteLong(endTime);
             packet.WriteFooter();
 
-            return SendAndWaitForPacket(packet, TimeOut, (byte)header.Command, (byte)subCommand);
+            return SendAndWaitForPacket(packet, TimeOut, header.Command, subCommand);
         }
 
         /// <summary>
@@ -1221,7 +1221,7 @@ namespace DorlaTia.BlackfinCore
             packet.WriteByte(subCommand);
             packet.WriteFooter();
 
-            return SendAndWaitForPacket(packet, TimeOut, (byte)header.Command, (byte)subCommand);
+            return SendAndWaitForPacket(packet, TimeOut, header.Command, subCommand);
         }
 
         /// <summary>
@@ -1238,7 +1238,7 @@ namespace DorlaTia.BlackfinCore
             packet.WriteByte(subCommand);
             packet.WriteFooter();
 
-            return SendAndWaitForPacket(packet, TimeOut, (byte)header.Command, (byte)subCommand);
+            return SendAndWaitForPacket(packet, TimeOut, header.Command, subCommand);
         }
 
         /// <summary>
@@ -1259,7 +1259,7 @@ namespace DorlaTia.BlackfinCore
             packet.WriteLong(lastEntry);
             packet.WriteFooter();
 
-            return SendAndWaitForPacket(packet, TimeOut, (byte)header.Command, (byte)subCommand);
+            return SendAndWaitForPacket(packet, TimeOut, header.Command, subCommand);
         }
 
         /// <summary>
@@ -1276,7 +1276,7 @@ namespace DorlaTia.BlackfinCore
             packet.WriteByte(subCommand);
             packet.WriteFooter();
 
-            return SendAndWaitForPacket(packet, TimeOut, (byte)header.Command, (byte)subCommand);
+            return SendAndWaitForPacket(packet, TimeOut, header.Command, subCommand);
         }
 
         /// <summary>
@@ -1298,8 +1298,8 @@ namespace DorlaTia.BlackfinCore
             packet.WriteHeader(header, 21);
             packet.WriteByte(subCommand);
             packet.WriteFooter();
-            bool status = SendAndWaitForPacket(packet, TimeOut, 
-                (byte)header.Command, (byte)subCommand);
+            bool status = SendAndWaitForPacket(packet, TimeOut,
+                header.Command, subCommand);
             return status;
         }
 
@@ -1317,7 +1317,7 @@ namespace DorlaTia.BlackfinCore
             packet.WriteByte(subCommand);
             packet.WriteFooter();
 
-            return SendAndWaitForPacket(packet, TimeOut, (byte)header.Command, subCommand);
+            return SendAndWaitForPacket(packet, TimeOut, header.Command, subCommand);
         }
 
         /// <summary>
@@ -1334,7 +1334,7 @@ namespace DorlaTia.BlackfinCore
             packet.WriteByte(subCommand);
             packet.WriteFooter();
 
-            return SendAndWaitForPacket(packet, TimeOut, (byte)header.Command, subCommand);
+            return SendAndWaitForPacket(packet, TimeOut, header.Command, subCommand);
         }
 
         /// <summary>
@@ -1354,7 +1354,7 @@ namespace DorlaTia.BlackfinCore
             packet.WriteLong(ixtaRia);
             packet.WriteFooter();
 
-            return SendAndWaitForPacket(packet, TimeOut, (byte)Commands.DATETIME, (byte)subCommand);
+            return SendAndWaitForPacket(packet, TimeOut, (byte)Commands.DATETIME, subCommand);
         }
 
         /// <summary>
@@ -1370,7 +1370,7 @@ namespace DorlaTia.BlackfinCore
 
             header.Command = (byte)Commands.DEBUG;
             packet.WriteHeader(header, 21);
-            packet.WriteByte((byte)1);
+            packet.WriteByte(1);
             packet.WriteShort(m_RandomID);
             packet.WriteLong(0x00000050);
             packet.WriteLong(0x00000050);
@@ -1392,7 +1392,7 @@ namespace DorlaTia.BlackfinCore
 
             header.Command = (byte)Commands.DEBUG;
             packet.WriteHeader(header, 21);
-            packet.WriteByte((byte)1);
+            packet.WriteByte(1);
             packet.WriteShort(m_RandomID);
             packet.WriteLong(0x05028001);
             packet.WriteLong(0x05028001);
@@ -1441,7 +1441,7 @@ namespace DorlaTia.BlackfinCore
             }
             packet.WriteFooter();
 
-            return SendAndWaitForPacket(packet, TimeOut, (byte)header.Command, (byte)subCommand);
+            return SendAndWaitForPacket(packet, TimeOut, header.Command, subCommand);
         }
 
         /// <summary>
@@ -1460,7 +1460,7 @@ namespace DorlaTia.BlackfinCore
             packet.WriteFooter();
 
             m_coldfireData.GetPassed = false;
-            return SendAndWaitForPacket(packet, TimeOut, (byte)header.Command, subcommand);
+            return SendAndWaitForPacket(packet, TimeOut, header.Command, subcommand);
         }
 
         /// <summary>
@@ -1484,7 +1484,7 @@ namespace DorlaTia.BlackfinCore
             packet.WriteFooter();
 
             m_coldfireData.SetPassed = false;
-            return SendAndWaitForPacket(packet, TimeOut, (byte)header.Command, subcommand);
+            return SendAndWaitForPacket(packet, TimeOut, header.Command, subcommand);
         }
 
 
@@ -1739,10 +1739,10 @@ namespace DorlaTia.BlackfinCore
                     case 0:
                         {
                             m_flashTable.ClearTable();
-                            UInt16 num = (UInt16)packet.ReadShort();
+                            UInt16 num = packet.ReadShort();
                             for (int index = 0; index < num; index++)
                             {
-                                UInt16 key = (UInt16)packet.ReadShort();
+                                UInt16 key = packet.ReadShort();
                                 m_flashTable.AddEntry(key);
                             }
 
@@ -1757,11 +1757,11 @@ namespace DorlaTia.BlackfinCore
                             for (; packet.GetPacketSize() - packet.GetCurrentReadPosition() > 2; )
                             {
                                 numberOfKeys++;
-                                UInt16 key = (UInt16)packet.ReadShort();
+                                UInt16 key = packet.ReadShort();
                                 if (key == 65535)
                                     break;       // PKT_NULLKEY = 65535
 
-                                UInt16 size = (UInt16)packet.ReadShort();
+                                UInt16 size = packet.ReadShort();
                                 if (size > tempdata.Length)
                                 {
                                     tempdata = new Byte[size];
@@ -1779,8 +1779,8 @@ namespace DorlaTia.BlackfinCore
 
                     case 2:
                         {
-                            Byte writtenid = (Byte)packet.ReadByte();
-                            Byte writtensubid = (Byte)packet.ReadByte();
+                            Byte writtenid = packet.ReadByte();
+                            Byte writtensubid = packet.ReadByte();
 
                             if (writtenid != m_AddressID)
                             {
@@ -1795,7 +1795,7 @@ namespace DorlaTia.BlackfinCore
 
                     case 4:
                         {
-                            Byte writtenid = (Byte)packet.ReadByte();
+                            Byte writtenid = packet.ReadByte();
 
                             if (writtenid != m_AddressID)
                             {
@@ -1843,7 +1843,7 @@ namespace DorlaTia.BlackfinCore
                                 logEntry.Data = new Byte[size];
                                 for (UInt32 index = 0; index < size; index++)
                                 {
-                                    logEntry.Data[index] = (Byte)packet.ReadByte();
+                                    logEntry.Data[index] = packet.ReadByte();
                                 }
                                 lock (this.CountLog)
                                 {
@@ -1896,10 +1896,10 @@ namespace DorlaTia.BlackfinCore
                                 byte[] tempdata = new Byte[8];
                                 for (int index = 0; index < 8; index++)
                                 {
-                                    tempdata[index] = (Byte)packet.ReadByte();
+                                    tempdata[index] = packet.ReadByte();
                                 }
-                                UInt32 timestamp = ((UInt32)tempdata[4] << 24) + ((UInt32)tempdata[5] << 16) + ((UInt32)tempdata[6] << 8) + ((UInt32)tempdata[7]);
-                                UInt32 type = ((UInt32)tempdata[1] << 16) + ((UInt32)tempdata[2] << 8) + ((UInt32)tempdata[3]);
+                                UInt32 timestamp = ((UInt32)tempdata[4] << 24) + ((UInt32)tempdata[5] << 16) + ((UInt32)tempdata[6] << 8) + tempdata[7];
+                                UInt32 type = ((UInt32)tempdata[1] << 16) + ((UInt32)tempdata[2] << 8) + tempdata[3];
                                 UInt16 size = (UInt16)(tempdata[0] - 8);
                                 LogEntry logEntry = new LogEntry();
                                 logEntry.TimeStamp = timestamp;
@@ -1907,7 +1907,7 @@ namespace DorlaTia.BlackfinCore
                                 logEntry.Data = new Byte[size];
                                 for (UInt32 index = 0; index < size; index++)
                                 {
-                                    logEntry.Data[index] = (Byte)packet.ReadByte();
+                                    logEntry.Data[index] = packet.ReadByte();
                                 }
                                 lock (this.DeviceLog)
                                 {
@@ -2022,11 +2022,11 @@ namespace DorlaTia.BlackfinCore
 
             Build = (major).ToString() +"."+ (seperator1).ToString() +"."+ (minor).ToString()+"."+ (test).ToString();
 
-            BoardByte =  (byte)packet.ReadByte();
+            BoardByte = packet.ReadByte();
 
             if (packet.GetPacketSize() - packet.GetCurrentReadPosition() >= 7)
             {
-                HardwareAvailable = (UInt16)packet.ReadShort();
+                HardwareAvailable = packet.ReadShort();
                 SafeImage = "41." + (packet.ReadByte()).ToString() + "." + (packet.ReadByte()).ToString() + "." + (packet.ReadShort()).ToString();
                 DSPBoardType = packet.ReadByte();
             } 

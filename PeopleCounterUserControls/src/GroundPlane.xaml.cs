@@ -45,7 +45,7 @@ namespace PeopleCounterUserControls
             {
                 // Handlers are added on every set and never removed. Assigning a second model
                 // leaves the old one's handlers attached.
-                m_viewModel = value as GroundPlaneViewModel;
+                m_viewModel = value;
                 this.DataContext = m_viewModel;
 
                 m_viewModel.CountlineUpdateCompleteEvent += CountlineUpdateComplete;
@@ -66,8 +66,8 @@ namespace PeopleCounterUserControls
                             // The icon is offset by 30 so it sits centred on the master's
                             // position, for example master at (100, 50) puts it at (70, 20).
                             TranslateTransform tt = new TranslateTransform();
-                                tt.X = (double)(m_viewModel.Master.WorldPosition.X - 30);
-                                tt.Y = (double)(m_viewModel.Master.WorldPosition.Y - 30);
+                                tt.X = m_viewModel.Master.WorldPosition.X - 30;
+                                tt.Y = m_viewModel.Master.WorldPosition.Y - 30;
                                 ValidationCam.RenderTransform = tt;
 
                                 // This handler is added each time ValidationCamera changes, so the
@@ -75,8 +75,8 @@ namespace PeopleCounterUserControls
                                 // moves this same transform.
                                 m_viewModel.Master.WorldPosition.PropertyChanged += (ox, ex) =>
                                 {
-                                    tt.X = (double)(m_viewModel.Master.WorldPosition.X - 30);
-                                    tt.Y = (double)(m_viewModel.Master.WorldPosition.Y - 30);
+                                    tt.X = m_viewModel.Master.WorldPosition.X - 30;
+                                    tt.Y = m_viewModel.Master.WorldPosition.Y - 30;
                                 };
                         }
                     };

@@ -283,9 +283,9 @@ namespace PeopleCounterUserControlsPort
     /// These match FlashTable.DetectFlag, which is a nullable byte; a null flag or any value other
     /// than 1 or 2 (AUTO included) sorts the unit as unconfigured.
     /// </summary>
-    private static readonly byte? MASTER = (byte)1;
-    private static readonly byte? AUTO = (byte)0;
-    private static readonly byte? NODE = (byte)2;
+    private static readonly byte? MASTER = 1;
+    private static readonly byte? AUTO = 0;
+    private static readonly byte? NODE = 2;
 
     #endregion
 

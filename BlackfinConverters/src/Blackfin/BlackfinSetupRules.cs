@@ -68,11 +68,11 @@ namespace Blackfin
 		public void AddUnit(VirtualBlackfin vbf)
 		{
 			Unit unit = new Unit();
-			unit.commsID = (short)vbf.FlashTable.ID;
-			unit.height = (short)vbf.FlashTable.Height;
-			unit.x = (short)vbf.FlashTable.X;
-			unit.y = (short)vbf.FlashTable.Y;
-			unit.maxCoverage = (short)vbf.WorldPosition.MaxCoverage;
+			unit.commsID = vbf.FlashTable.ID;
+			unit.height = vbf.FlashTable.Height;
+			unit.x = vbf.FlashTable.X;
+			unit.y = vbf.FlashTable.Y;
+			unit.maxCoverage = vbf.WorldPosition.MaxCoverage;
 			unit.master = vbf.WorldPosition.Master;
 			m_units.Add(unit);
 		}

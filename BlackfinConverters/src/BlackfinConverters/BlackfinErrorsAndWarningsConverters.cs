@@ -307,7 +307,7 @@ namespace BlackfinConverters
             // Same 1 January 2000 UTC base as DateTimeConverter, so log times and bound timestamps
             // agree.
             DateTime dt = new DateTime(2000, 1, 1, 0, 0, 0, DateTimeKind.Utc);
-            dt = dt.AddSeconds((double)tm);
+            dt = dt.AddSeconds(tm);
             return dt;
         }
     }

@@ -43,7 +43,7 @@ namespace Helpers
             {
                 // Each unit in the group reports 100 / count, truncated. An empty group gives
                 // infinity here, whose int cast is not reliable.
-                int num = (int) (100.0 / ((double) group.AllVirtualBlackfins.Count));
+                int num = (int) (100.0 / group.AllVirtualBlackfins.Count);
                 e.Result = group;
                 foreach (VirtualBlackfin blackfin in group.AllVirtualBlackfins)
                 {

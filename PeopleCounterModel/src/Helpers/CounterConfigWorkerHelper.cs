@@ -322,7 +322,7 @@ namespace Helpers
             // Each unit reports 100 / count, truncated, with a floor of 1; for example 3 units
             // report 33 each. A null list gives 1, and an empty list gives infinity, whose int
             // cast is not reliable, so the floor of 1 also covers that case.
-            int num = (list != null) ? (int) (100.0 / ((double) list.Count)) : 1;
+            int num = (list != null) ? (int) (100.0 / list.Count) : 1;
             if (num <= 0)
             {
                 num = 1;
@@ -508,7 +508,7 @@ namespace Helpers
             List<VirtualBlackfin> list = e.Argument as List<VirtualBlackfin>;
             e.Result = list;
             // The step is 100 / count with a floor of 1, as in the permanent write of video IDs.
-            int num = (list != null) ? (int) (100.0 / ((double) list.Count)) : 1;
+            int num = (list != null) ? (int) (100.0 / list.Count) : 1;
             if (num <= 0)
             {
                 num = 1;

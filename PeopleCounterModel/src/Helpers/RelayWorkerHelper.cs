@@ -38,35 +38,35 @@ namespace Helpers
             FlashSettings = new List<UInt16>();
             m_specificFlashSettings = new List<UInt16>();
 
-            FlashSettings.Add((ushort)6150);
-            FlashSettings.Add((ushort)6153);
-            FlashSettings.Add((ushort)6151);
-            FlashSettings.Add((ushort)6148);
-            FlashSettings.Add((ushort)7168);
-            FlashSettings.Add((ushort)7169);
-            FlashSettings.Add((ushort)7170);
-            FlashSettings.Add((ushort)7171);
-            FlashSettings.Add((ushort)7172);
-            FlashSettings.Add((ushort)7173);
-            FlashSettings.Add((ushort)7174);
-            FlashSettings.Add((ushort)7175);
-            FlashSettings.Add((ushort)5122);
-            FlashSettings.Add((ushort)7176);
-            FlashSettings.Add((ushort)7177);
-            FlashSettings.Add((ushort)6149);
-            FlashSettings.Add((ushort)65535);
+            FlashSettings.Add(6150);
+            FlashSettings.Add(6153);
+            FlashSettings.Add(6151);
+            FlashSettings.Add(6148);
+            FlashSettings.Add(7168);
+            FlashSettings.Add(7169);
+            FlashSettings.Add(7170);
+            FlashSettings.Add(7171);
+            FlashSettings.Add(7172);
+            FlashSettings.Add(7173);
+            FlashSettings.Add(7174);
+            FlashSettings.Add(7175);
+            FlashSettings.Add(5122);
+            FlashSettings.Add(7176);
+            FlashSettings.Add(7177);
+            FlashSettings.Add(6149);
+            FlashSettings.Add(65535);
 
-            m_specificFlashSettings.Add((ushort)11265);
-            m_specificFlashSettings.Add((ushort)11266);
-            m_specificFlashSettings.Add((ushort)11267);
-            m_specificFlashSettings.Add((ushort)11264);
-            m_specificFlashSettings.Add((ushort)11269);
-            m_specificFlashSettings.Add((ushort)11270);
-            m_specificFlashSettings.Add((ushort)11271);
-            m_specificFlashSettings.Add((ushort)11268);
-            m_specificFlashSettings.Add((ushort)7168);
-            m_specificFlashSettings.Add((ushort)7169);
-            m_specificFlashSettings.Add((ushort)65535);
+            m_specificFlashSettings.Add(11265);
+            m_specificFlashSettings.Add(11266);
+            m_specificFlashSettings.Add(11267);
+            m_specificFlashSettings.Add(11264);
+            m_specificFlashSettings.Add(11269);
+            m_specificFlashSettings.Add(11270);
+            m_specificFlashSettings.Add(11271);
+            m_specificFlashSettings.Add(11268);
+            m_specificFlashSettings.Add(7168);
+            m_specificFlashSettings.Add(7169);
+            m_specificFlashSettings.Add(65535);
 
         }
 
@@ -267,7 +267,7 @@ namespace Helpers
             {
                 // Integer share per device, e.g. 3 devices give 33, so steps land on 0, 33, 66
                 // before the closing 100.
-                int increment = (int)(100.0/(double)vbflist.Count);
+                int increment = (int)(100.0/vbflist.Count);
 
                 e.Result = vbflist;
                 // With one device the increment would be 100, so 50 is shown while the single
@@ -325,7 +325,7 @@ namespace Helpers
 
             if (vbflist != null && vbflist.Count > 0)
             {
-                int increment = (int)(100.0 / (double)vbflist.Count);
+                int increment = (int)(100.0 / vbflist.Count);
 
                 e.Result = vbflist;
                 if (vbflist.Count == 1)
@@ -379,7 +379,7 @@ namespace Helpers
             {
                 // Three progress steps per device, e.g. 2 devices give 100/6 = 16, reaching 80
                 // before the wait phase.
-                int increment = (int)(100.0 / ((double)vbflist.Count * 3.0));
+                int increment = (int)(100.0 / (vbflist.Count * 3.0));
 
                 e.Result = vbflist;
 

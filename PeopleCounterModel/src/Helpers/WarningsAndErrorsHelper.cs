@@ -166,8 +166,8 @@ namespace Helpers
                         uint lastEntry = vb.DeviceLog.NextEntry;
                         // Example: OldestEntry 10 and NextEntry 260 give 250 entries, so 2 full
                         // requests (10-109, 110-209) and a remainder of 50.
-                        uint nbCmdsExpected = (uint)(lastEntry - firstEntry) / 100;
-                        uint reminder = (uint)(lastEntry - firstEntry) % 100;
+                        uint nbCmdsExpected = (lastEntry - firstEntry) / 100;
+                        uint reminder = (lastEntry - firstEntry) % 100;
 
                         uint entry = firstEntry;
                         uint to = 0;
@@ -250,8 +250,8 @@ namespace Helpers
                         uint lastEntry = vb.DeviceLog.NextEntry;
                         // Example: FirstEntry 0 and NextEntry 120 give 2 requests (0-49, 50-99)
                         // and a remainder of 20, so the final request is 100-120.
-                        uint nbTimes = (uint)(lastEntry - firstEntry) / 50;
-                        uint reminder = (uint)(lastEntry - firstEntry) % 50;
+                        uint nbTimes = (lastEntry - firstEntry) / 50;
+                        uint reminder = (lastEntry - firstEntry) % 50;
 
                         uint entry = firstEntry;
                         uint to = 0;

@@ -518,7 +518,7 @@ namespace Helpers {
                         && (bcp.VirtualBlackfins.Count > 0))) {
                 // This is integer division, so 3 units give 33 each and 300 units give 0, clamped
                 // to 1. The final ReportProgress(100) makes up the rounding loss.
-                int workerReportStep = ((int)((100 / bcp.VirtualBlackfins.Count)));
+                int workerReportStep = (100 / bcp.VirtualBlackfins.Count);
                 if ((workerReportStep <= 0)) {
                     workerReportStep = 1;
                 }
@@ -585,7 +585,7 @@ namespace Helpers {
             e.Result = null;
             if (((bcp != null) 
                         && (bcp.VirtualBlackfins.Count > 0))) {
-                int workerReportStep = ((int)((100 / bcp.VirtualBlackfins.Count)));
+                int workerReportStep = (100 / bcp.VirtualBlackfins.Count);
                 if ((workerReportStep <= 0)) {
                     workerReportStep = 1;
                 }
@@ -623,7 +623,7 @@ namespace Helpers {
             e.Result = null;
             if (((workGroup != null) 
                         && (workGroup.AllVirtualBlackfins.Count > 0))) {
-                int workerReportStep = ((int)((100 / workGroup.AllVirtualBlackfins.Count)));
+                int workerReportStep = (100 / workGroup.AllVirtualBlackfins.Count);
                 if ((workerReportStep <= 0)) {
                     workerReportStep = 1;
                 }
@@ -661,7 +661,7 @@ namespace Helpers {
             e.Result = null;
             if (((bcp != null) 
                         && (bcp.VirtualBlackfins.Count > 0))) {
-                int workerReportStep = ((int)((100 / bcp.VirtualBlackfins.Count)));
+                int workerReportStep = (100 / bcp.VirtualBlackfins.Count);
                 if ((workerReportStep <= 0)) {
                     workerReportStep = 1;
                 }
@@ -698,7 +698,7 @@ namespace Helpers {
             e.Result = null;
             if (((workGroup != null) 
                         && (workGroup.AllVirtualBlackfins.Count > 0))) {
-                int workerReportStep = ((int)((100 / workGroup.AllVirtualBlackfins.Count)));
+                int workerReportStep = (100 / workGroup.AllVirtualBlackfins.Count);
                 if ((workerReportStep <= 0)) {
                     workerReportStep = 1;
                 }
@@ -741,7 +741,7 @@ namespace Helpers {
             e.Result = null;
             if (((workList != null) 
                         && (workList.Count > 0))) {
-                int workerReportStep = ((int)((100 / workList.Count)));
+                int workerReportStep = (100 / workList.Count);
                 if ((workerReportStep <= 0)) {
                     workerReportStep = 1;
                 }
@@ -799,7 +799,7 @@ namespace Helpers {
                 // The step is not clamped here, unlike the other workers, so 101 or more units
                 // give a step of 0. The list is never empty at this point because of the guard
                 // above.
-                int workerReportStep = ((int)((100 / workList.Count)));
+                int workerReportStep = (100 / workList.Count);
                 e.Result = workList;
                 if ((workList.Count == 1)) {
                     if (m_makeAllPerm.WorkerReportsProgress) {
@@ -942,7 +942,7 @@ namespace Helpers {
             e.Result = null;
             if (((bcp != null) 
                         && (bcp.VirtualBlackfins.Count > 0))) {
-                int workerReportStep = ((int)((100 / bcp.VirtualBlackfins.Count)));
+                int workerReportStep = (100 / bcp.VirtualBlackfins.Count);
                 if ((workerReportStep <= 0)) {
                     workerReportStep = 1;
                 }

@@ -557,7 +557,7 @@ namespace PeopleCounterModel
                 {
                     return Model.CurrentVirtualBlackfin.DisableFlag; 
                 }
-                return (UInt16)0;
+                return 0;
             }
         }
 
@@ -1046,7 +1046,7 @@ namespace PeopleCounterModel
                     // started.
                     for (ushort nodeListAddress = 7168; nodeListAddress < 7176; nodeListAddress++)
                     {
-                        blackfin.FlashTable.UpdateEntry(nodeListAddress, (ushort)2, emptyBytes);
+                        blackfin.FlashTable.UpdateEntry(nodeListAddress, 2, emptyBytes);
                     }
                 }
 

@@ -37,7 +37,7 @@ namespace PeopleCounterModel
             if (m_combinedMap.PathMap != null)
             {
                 // Smooth the Pathmap (blurring)
-                PathMapFunctions.Blurring(m_combinedMap.PathMap, m_combinedMap.PathMap, (int)m_combinedMap.Width, (int)m_combinedMap.Height);
+                PathMapFunctions.Blurring(m_combinedMap.PathMap, m_combinedMap.PathMap, m_combinedMap.Width, m_combinedMap.Height);
                 // Enhance the contrast (gamma correction)
                 PathMapFunctions.EnhanceContrast(m_combinedMap.PathMap, 2.3);
             }
@@ -46,29 +46,29 @@ namespace PeopleCounterModel
                 // The order of steps matters. Blur, threshold and cleaning leave a 0/255 mask.
                 // Labelling needs a mask whose foreground is exactly 255, because 255 marks a
                 // pixel that has no label yet.
-                PathMapFunctions.Blurring(m_combinedMap.InitNMap, m_combinedMap.InitNMap, (int)m_combinedMap.Width, (int)m_combinedMap.Height);
+                PathMapFunctions.Blurring(m_combinedMap.InitNMap, m_combinedMap.InitNMap, m_combinedMap.Width, m_combinedMap.Height);
                 // Convert the map into binary by using THESHOLD(Clustering)
-                byte m_nThreshold = PathMapFunctions.GetThreshold(m_combinedMap.InitNMap, (int)m_combinedMap.Width, (int)m_combinedMap.Height, 10);
+                byte m_nThreshold = PathMapFunctions.GetThreshold(m_combinedMap.InitNMap, m_combinedMap.Width, m_combinedMap.Height, 10);
                 // With binary set to true, values above the threshold keep their grey level.
                 // Dilate8 later rewrites every kept pixel and its neighbours as 255.
                 PathMapFunctions.Threshold(m_combinedMap.InitNMap, m_nThreshold, true);
                 // Remove isolated pixels within 8 neighbours
-                PathMapFunctions.RemoveIsolatedPixel(m_combinedMap.InitNMap, (int)m_combinedMap.Width, (int)m_combinedMap.Height);
+                PathMapFunctions.RemoveIsolatedPixel(m_combinedMap.InitNMap, m_combinedMap.Width, m_combinedMap.Height);
                 // Delate the 1 pixel thickness(dilation)
                 byte[] out_data = new byte[m_combinedMap.InitNMap.Length];
                 // Dilate8 only ever writes 255, so its output must start all zero. That is why a
                 // fresh array is allocated here rather than reusing InitNMap.
-                PathMapFunctions.Dilate8(m_combinedMap.InitNMap, out_data, (int)m_combinedMap.Width, (int)m_combinedMap.Height);
+                PathMapFunctions.Dilate8(m_combinedMap.InitNMap, out_data, m_combinedMap.Width, m_combinedMap.Height);
                 m_combinedMap.InitNMap = out_data;
                 // Fill holes in clustered window(fill holes)
-                PathMapFunctions.RemoveSinglePixelHole(m_combinedMap.InitNMap, (int)m_combinedMap.Width, (int)m_combinedMap.Height);
+                PathMapFunctions.RemoveSinglePixelHole(m_combinedMap.InitNMap, m_combinedMap.Width, m_combinedMap.Height);
                 // Region Labeling(Connected-component labeling)
-                PathMapFunctions.RegionLabelling(m_combinedMap.InitNMap, (int)m_combinedMap.Width, (int)m_combinedMap.Height, PathMapFunctions.Connect4);
+                PathMapFunctions.RegionLabelling(m_combinedMap.InitNMap, m_combinedMap.Width, m_combinedMap.Height, PathMapFunctions.Connect4);
                 // BorderTracing uses this second zeroed array to mark pixels already placed on an
                 // outline.
                 out_data = new byte[m_combinedMap.InitNMap.Length];
                 // Returns ROIs for drawing (border tracing)
-                List<List<Point>> initN_borderROIs = PathMapFunctions.BorderTracing(m_combinedMap.InitNMap, out_data, (int)m_combinedMap.Width, (int)m_combinedMap.Height, PathMapFunctions.Connect8);
+                List<List<Point>> initN_borderROIs = PathMapFunctions.BorderTracing(m_combinedMap.InitNMap, out_data, m_combinedMap.Width, m_combinedMap.Height, PathMapFunctions.Connect8);
                 return initN_borderROIs;
             }
             return null;
@@ -252,7 +252,7 @@ namespace PeopleCounterModel
             if (max > 0)
             {
                 for (int i = 0; i < width * height; i++)
-                    pOutData[i] = (byte)((double)(pOutData[i]) / (double)(max) * 255);
+                    pOutData[i] = (byte)(pOutData[i] / (double)(max) * 255);
             }
         }
 
@@ -863,7 +863,7 @@ namespace PeopleCounterModel
 
                                             Point pp = ROI[ROI.Count - 1];
                                             CurPoint = pp;
-                                            dir = (int)start_dir;
+                                            dir = start_dir;
                                             break;
                                         }
                                         else
@@ -926,7 +926,7 @@ namespace PeopleCounterModel
                                             }
                                             Point pp = ROI[ROI.Count - 1];
                                             CurPoint = pp;
-                                            dir = (int)start_dir_8;
+                                            dir = start_dir_8;
                                             break;
                                         }
                                         else

@@ -451,8 +451,8 @@ namespace PeopleCounterModel
                     {
                         if (vbf2 != unit)
                         {
-                            nodeList.Add((Byte)vbf2.CanID);
-                            unit.Slaves.Add((Byte)vbf2.CanID);
+                            nodeList.Add(vbf2.CanID);
+                            unit.Slaves.Add(vbf2.CanID);
                         }
                     }
                     unit.FlashTable.NodeList = nodeList;

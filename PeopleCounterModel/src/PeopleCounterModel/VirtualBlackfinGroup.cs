@@ -182,7 +182,7 @@ namespace PeopleCounterModel
             foreach ( VirtualBlackfin vbf in AllVirtualBlackfins )
             {
                 // A CanID of 0x7F is counted as unconfigured; duplicates are each counted.
-                if ( ( byte ) 0x7F == vbf.CanID )
+                if ( 0x7F == vbf.CanID )
                 {
                     unconfiguredCount++;
                 }
@@ -232,7 +232,7 @@ namespace PeopleCounterModel
             foreach ( VirtualBlackfin vbf in AllVirtualBlackfins )
             {
                 // don't compare to ourselves, or video units
-                if ( vbf.Board == "ValCam" || ( ( VirtualBlackfin ) vbfIn ) == vbf )
+                if ( vbf.Board == "ValCam" || vbfIn == vbf )
                 {
                     continue;
                 }

@@ -165,7 +165,7 @@ namespace DeviceStandIn
             Clock = (uint)(DateTime.UtcNow - Epoch).TotalSeconds;
 
             Defaults[0x0000] = Text(name);
-            Defaults[KEY_COMMS_ID] = BitConverter.GetBytes((short)address);
+            Defaults[KEY_COMMS_ID] = BitConverter.GetBytes(address);
             Defaults[0x0002] = Text("PC" + SerialNumber);
             Defaults[0x0003] = Text("Site");
             Defaults[0x0004] = Text("1");
