@@ -11,7 +11,7 @@ using Xunit;
 namespace PeopleCounterSetupTool.Tests
 {
     /// <summary>
-    /// Jobs 10 (the advanced panel) and 11 (the ground plane) as their windows run them.
+    /// The advanced panel and the ground plane as their windows run them.
     /// CountLineControlHelper draws with Line and PointCollection (PresentationFramework and
     /// PresentationCore) and PathMapModel with WriteableBitmap, which Mono lacks: the tests stop
     /// at the count line's flash entry and at the path maps handed to the model.

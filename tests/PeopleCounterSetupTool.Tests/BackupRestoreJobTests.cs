@@ -27,7 +27,7 @@ namespace PeopleCounterSetupTool.Tests
     }
 
     /// <summary>
-    /// Job 8 as the menu's backup, the compare dialog and the restore ground plane dialog run it.
+    /// Backup and restore as the menu, the compare dialog and the restore ground plane dialog run them.
     /// The file steps (FileOperations.BackupFile, RestoreFile and so CompareUnitsToFile and
     /// OpenRestoreFile) open Save/Open file dialogs and message boxes from PresentationFramework,
     /// which Mono lacks: these tests run the pre-checks and the restore below them, with the

@@ -11,7 +11,7 @@ using Xunit;
 namespace PeopleCounterSetupTool.Tests
 {
     /// <summary>
-    /// Jobs 6 and 7: the counts panel and the warnings and errors dialog, through their view
+    /// The counts panel and the warnings and errors dialog, through their view
     /// models as Counts.g.cs and WarningsAndErrors.cs call them after the wizard.
     /// </summary>
     public class CountsLogJobTests

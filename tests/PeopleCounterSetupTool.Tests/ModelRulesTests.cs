@@ -9,7 +9,7 @@ namespace PeopleCounterSetupTool.Tests
     /// <summary>
     /// The rules the wizard and the configuration dialogs rest on, through PeopleCounterModelMain
     /// with units as the connection point holds them (their flash entries set locally).
-    /// CmToInchConverter (004) is a WPF IValueConverter: it cannot load under Mono (no
+    /// CmToInchConverter (BlackfinConverters) is a WPF IValueConverter: it cannot load under Mono (no
     /// PresentationFramework) and has no layer below it, so it is checked by reading only.
     /// </summary>
     public class ModelRulesTests

@@ -93,7 +93,7 @@ namespace PeopleCounterSetupTool.Tests
     }
 
     /// <summary>
-    /// Jobs 4 and 5: the network (IP) settings and the relay settings dialogs, through their view
+    /// The network (IP) settings and the relay settings dialogs, through their view
     /// models as ColdfireConfig.xaml.cs and RelayConfig.xaml.cs call them.
     /// </summary>
     public class NetworkRelayJobTests

@@ -10,11 +10,11 @@ using Xunit;
 namespace PeopleCounterSetupTool.Tests
 {
     /// <summary>
-    /// Slips found in the Blackfin core, each shown through the core's own code.
+    /// Faults found and mended in the Blackfin core, each shown through the core's own code.
     /// </summary>
-    public class BlackfinSlipTests
+    public class BlackfinRegressionTests
     {
-        static BlackfinSlipTests()
+        static BlackfinRegressionTests()
         {
             CRC.CRC8.InitTable();
         }

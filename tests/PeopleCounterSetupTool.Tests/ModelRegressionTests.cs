@@ -7,9 +7,9 @@ using Xunit;
 namespace PeopleCounterSetupTool.Tests
 {
     /// <summary>
-    /// Slips in the model (006) shown through its own code, each mended in place.
+    /// Faults found and mended in the model, each shown through its own code.
     /// </summary>
-    public class ModelSlipTests
+    public class ModelRegressionTests
     {
         /// <summary>
         /// Back on the wizard's first unit stays there (index 1 is the first unit).
