@@ -38,7 +38,7 @@ namespace People_Counter_Setup_Tool
         PeopleCounterModel.WizardViewModel wizardViewModel;
         PeopleCounterModel.GlobalConfigViewModel globalConfigViewModel;
         PeopleCounterModel.AdvancedViewModel advancedViewModel;
-        PeopleCounterModel.ColdfireConfigViewModel configConfigViewModel;
+        PeopleCounterModel.ColdfireConfigViewModel coldfireConfigViewModel;
         PeopleCounterModel.WarningsAndErrorsViewModel warningsAndErrorsViewModel;
         PeopleCounterModel.MenuBarViewModel menuBarViewModel;
         PeopleCounterModel.GroundPlaneViewModel groundPlaneViewModel;
@@ -61,7 +61,7 @@ namespace People_Counter_Setup_Tool
         private System.Windows.Media.ScaleTransform scale;
         private TransformGroup transforms = new TransformGroup();
         private TranslateTransform translate = new TranslateTransform();
-        private TranslateTransform Translate = new TranslateTransform();
+        private TranslateTransform videoPanelTranslate = new TranslateTransform();
 
         private delegate void ConnectionErrorEventDeletegate();
 
@@ -93,8 +93,8 @@ namespace People_Counter_Setup_Tool
             advancedViewModel = new PeopleCounterModel.AdvancedViewModel();
             mainModel.RegisterViewModel(advancedViewModel);
 
-            configConfigViewModel = new PeopleCounterModel.ColdfireConfigViewModel();
-            mainModel.RegisterViewModel(configConfigViewModel);
+            coldfireConfigViewModel = new PeopleCounterModel.ColdfireConfigViewModel();
+            mainModel.RegisterViewModel(coldfireConfigViewModel);
 
             warningsAndErrorsViewModel = new PeopleCounterModel.WarningsAndErrorsViewModel();
             mainModel.RegisterViewModel(warningsAndErrorsViewModel);
@@ -121,7 +121,7 @@ namespace People_Counter_Setup_Tool
 
             WarningsAndErrorsDialog.ViewModel = warningsAndErrorsViewModel;
             GlobalCounterConfig.ViewModel = globalConfigViewModel;
-            IPConfig.ViewModel = configConfigViewModel;
+            IPConfig.ViewModel = coldfireConfigViewModel;
             ConfigDialog.ViewModel = counterConfigViewModel;
             Counts.ViewModel = countsViewModel;
             wizard.ViewModel = wizardViewModel;
@@ -737,8 +737,8 @@ namespace People_Counter_Setup_Tool
                 Point URvp = new Point(ULvp.X + VideoPanel.Width, ULvp.Y);
                 double halfheight = e.NewSize.Height / 2;
                 double halfwidth = e.NewSize.Width / 2;
-                Translate.X = Alignment.X;
-                Translate.Y = Alignment.Y ;
+                videoPanelTranslate.X = Alignment.X;
+                videoPanelTranslate.Y = Alignment.Y ;
                 // If either vertical edge of the panel lies beyond half the container height, it
                 // is shifted back by the larger overflow. For example, with a height of 400 (half
                 // 200) and a top edge at -250, it moves down by 50.
@@ -746,31 +746,31 @@ namespace People_Counter_Setup_Tool
                 {
                     double maxAbsYChange = Math.Max(Math.Abs(ULvp.Y), Math.Abs(LLvp.Y));
                     double YChange = maxAbsYChange - halfheight;
-                    Translate.Y = Alignment.Y + YChange;
+                    videoPanelTranslate.Y = Alignment.Y + YChange;
                 }
                 if (ULvp.Y > halfheight || LLvp.Y > halfheight)
                 {
                     double maxAbsYChange = Math.Max(Math.Abs(ULvp.Y), Math.Abs(LLvp.Y));
                     double YChange = maxAbsYChange - halfheight;
-                    Translate.Y = Alignment.Y - YChange;
+                    videoPanelTranslate.Y = Alignment.Y - YChange;
                 }
                 if (ULvp.X < (-1) * halfwidth || URvp.X < (-1) * halfwidth)
                 {
                     double maxAbsXChange = Math.Max(Math.Abs(ULvp.X), Math.Abs(URvp.X));
                     double XChange = maxAbsXChange - halfwidth;
-                    Translate.X = Alignment.X + XChange;
+                    videoPanelTranslate.X = Alignment.X + XChange;
                 }
                 if (ULvp.X > halfwidth || URvp.X > halfwidth)
                 {
                     double maxAbsXChange = Math.Max(Math.Abs(ULvp.X), Math.Abs(URvp.X));
                     double XChange = maxAbsXChange - halfwidth;
-                    Translate.X = Alignment.X - XChange;
+                    videoPanelTranslate.X = Alignment.X - XChange;
                 }
                 // The transform is only replaced when the shifted offset is non-zero. A panel
                 // centred exactly at the origin keeps its old transform.
-                if (Translate.X != 0 || Translate.Y != 0)
+                if (videoPanelTranslate.X != 0 || videoPanelTranslate.Y != 0)
                 {
-                    VideoPanel.RenderTransform = Translate;
+                    VideoPanel.RenderTransform = videoPanelTranslate;
                 }
             }
         }

@@ -22,7 +22,7 @@ namespace BlackfinConverters
 		{
 			if (value != null)
 			{
-                Brush whiteBrush = new SolidColorBrush(Color.FromArgb(100,60,179,113));
+                Brush greenBrush = new SolidColorBrush(Color.FromArgb(100,60,179,113));
                 Brush redBrush = new SolidColorBrush(Color.FromArgb(100, 255, 92, 92));
                 Brush orangeBrush = new SolidColorBrush(Color.FromArgb(100, 255, 165, 0));
 
@@ -33,7 +33,7 @@ namespace BlackfinConverters
 				switch (match)
 				{
                     case FileCompareResultEntry.MatchStatus.MATCH:
-						return whiteBrush;
+						return greenBrush;
                     case FileCompareResultEntry.MatchStatus.NO_MATCH:
 						return redBrush;
                     case FileCompareResultEntry.MatchStatus.FILE_ONLY:
