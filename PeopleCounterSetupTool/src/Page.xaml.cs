@@ -142,8 +142,7 @@ namespace People_Counter_Setup_Tool
             Loaded += new RoutedEventHandler(Page_Loaded);
 
             // Get the version number for display
-            System.Reflection.Assembly assemb = System.Reflection.Assembly.GetExecutingAssembly();
-            string[] version = assemb.FullName.Split(',');
+            string[] version = System.Reflection.Assembly.GetExecutingAssembly().FullName.Split(',');
             // Takes the second comma-separated part of the assembly full name, the " Version=..."
             // part, with its leading space.
             textboxVersion.Text = version[1];

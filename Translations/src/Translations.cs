@@ -55,8 +55,7 @@ namespace Translations.Resources
                     // which is the root namespace plus the path of the .resx. If the namespace or
                     // the file is renamed without regenerating this class, the first text lookup
                     // throws MissingManifestResourceException instead of returning text.
-                    ResourceManager manager = new ResourceManager("Translations.Resources.Translations", typeof(Translations).Assembly);
-                    resourceMan = manager;
+                    resourceMan = new ResourceManager("Translations.Resources.Translations", typeof(Translations).Assembly);
                 }
                 return resourceMan;
             }

@@ -35,8 +35,7 @@ namespace BlackfinConverters
                 // and the loop throws.
                 foreach (VirtualBlackfin unit in virtualBFList)
                 {
-                    Dictionary<UInt32, LogEntry> errorList = unit.DeviceLog.Entries;
-                    foreach (KeyValuePair<UInt32, LogEntry> errorEntry in errorList)
+                    foreach (KeyValuePair<UInt32, LogEntry> errorEntry in unit.DeviceLog.Entries)
                     {
                         LogEntry unitLog = errorEntry.Value;
 
