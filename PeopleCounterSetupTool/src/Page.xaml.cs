@@ -475,7 +475,7 @@ namespace People_Counter_Setup_Tool
             else
             {
                 // only show the relay dialog if we need to
-                if (mainModel.CurrentVirtualBlackfin.Board == "Relay" && mainModel.CheckRelayRulesCurrentGroup() != PeopleCounterModel.PeopleCounterModelMain.RELAY_CHECK_RESULT.PASS)
+                if (mainModel.CurrentVirtualBlackfin.Board == VirtualBlackfin.BoardStrings.RELAY && mainModel.CheckRelayRulesCurrentGroup() != PeopleCounterModel.PeopleCounterModelMain.RELAY_CHECK_RESULT.PASS)
                 {
                     RelayConfigDialog.OpenRelayConfigDialog(true);
                 }

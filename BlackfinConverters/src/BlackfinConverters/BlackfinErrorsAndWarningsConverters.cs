@@ -146,7 +146,7 @@ namespace BlackfinConverters
                 int major = int.Parse(versionNumbers[0]);
                 int build = int.Parse(versionNumbers[3]);
                 //set build value to red if incorrect
-                if (major != 42 || build < 264)
+                if (major != VirtualBlackfin.PEOPLE_COUNTER_BUILD || build < 264)
                 {
                     return redBrush;
                 }
