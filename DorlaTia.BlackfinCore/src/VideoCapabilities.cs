@@ -76,7 +76,7 @@ namespace DorlaTia.BlackfinCore
             // it is 1, which ReadVideo parses in its 0x01 case to rebuild VideoDirectory.
             Packet p = new Packet();
             PacketHeader h = m_virtualBlackfin.CreateStandardHeader();
-            h.Command = 0x33;
+            h.Command = (byte)Commands.VIDEO;
             byte video_command = 0x15;
             byte subsection = 0x00;
             p.WriteHeader(h, video_command);
@@ -92,7 +92,7 @@ namespace DorlaTia.BlackfinCore
         {
             Packet p = new Packet();
             PacketHeader h = m_virtualBlackfin.CreateStandardHeader();
-            h.Command = 0x33;
+            h.Command = (byte)Commands.VIDEO;
             byte video_command = 0x15;
             byte subsection = 0x04;
             p.WriteHeader(h, video_command);
@@ -117,7 +117,7 @@ namespace DorlaTia.BlackfinCore
         {
             Packet p = new Packet();
             PacketHeader h = m_virtualBlackfin.CreateStandardHeader();
-            h.Command = 0x33;
+            h.Command = (byte)Commands.VIDEO;
             byte video_command = 0x15;
             byte subsection = 0x02;
             p.WriteHeader(h, video_command);
@@ -160,7 +160,7 @@ namespace DorlaTia.BlackfinCore
 
             Packet p = new Packet();
             PacketHeader h = m_virtualBlackfin.CreateStandardHeader();
-            h.Command = 0x33;
+            h.Command = (byte)Commands.VIDEO;
             h.Priority = 3;
             byte video_command = 0x15;
             byte subsection = 0x10;
@@ -187,7 +187,7 @@ namespace DorlaTia.BlackfinCore
         {
             Packet p = new Packet();
             PacketHeader h = m_virtualBlackfin.CreateStandardHeader();
-            h.Command = 0x33;
+            h.Command = (byte)Commands.VIDEO;
             byte video_command = 0x15;
             byte subsection = 0x20;
             p.WriteHeader(h, video_command);
@@ -209,7 +209,7 @@ namespace DorlaTia.BlackfinCore
         {
             Packet p = new Packet();
             PacketHeader h = m_virtualBlackfin.CreateStandardHeader();
-            h.Command = 0x33;
+            h.Command = (byte)Commands.VIDEO;
             byte video_command = 0x15;
             byte subsection = 0x05;
             p.WriteHeader(h, video_command);
@@ -228,7 +228,7 @@ namespace DorlaTia.BlackfinCore
         {
             Packet p = new Packet();
             PacketHeader h = m_virtualBlackfin.CreateStandardHeader();
-            h.Command = 0x33;
+            h.Command = (byte)Commands.VIDEO;
             byte video_command = 0x15;
             byte subsection = 0x21;
             p.WriteHeader(h, video_command);

@@ -569,10 +569,10 @@ namespace DorlaTia.BlackfinCore
             m_deviceLogData = new LogData();
             m_StreamClockIndex = 0;
             m_StreamList.Clear();
-            m_StreamList.Add(new StreamData(false, "Result Data (Simple 2 Count Lines)", 48, 0, 1, 2, 1, 1200));
-            m_StreamList.Add(new StreamData(false, "Targets", 40, 1, 1, 2, 1, 1200));
-            m_StreamList.Add(new StreamData(false, "Diagnostic Table", 16, 35, 8, 3, 1, 1200));
-            m_StreamList.Add(new StreamData(false, "Video Stream", 51, 20, 16, 2, 1, 1200));
+            m_StreamList.Add(new StreamData(false, "Result Data (Simple 2 Count Lines)", (byte)Commands.PEOPLE_COUNTER, 0, 1, 2, 1, 1200));
+            m_StreamList.Add(new StreamData(false, "Targets", (byte)Commands.RETRACKER_TGT, 1, 1, 2, 1, 1200));
+            m_StreamList.Add(new StreamData(false, "Diagnostic Table", (byte)Commands.DIAGNOSTICS, 35, 8, 3, 1, 1200));
+            m_StreamList.Add(new StreamData(false, "Video Stream", (byte)Commands.VIDEO, 20, 16, 2, 1, 1200));
         }
 
         /// <summary>
@@ -768,7 +768,7 @@ namespace DorlaTia.BlackfinCore
         {
             Packet packet = new Packet();
             PacketHeader header = CreateStandardHeader();
-            header.Command = 1;
+            header.Command = (byte)Commands.DISCOVERY_REQUEST;
             packet.WriteHeader(header, 21);
             packet.WriteFooter();
 
@@ -1025,7 +1025,7 @@ namespace DorlaTia.BlackfinCore
         {
             Packet packet = new Packet();
             PacketHeader header = CreateStandardHeader();
-            header.Command = 37;
+            header.Command = (byte)Commands.WORLD_INFO;
             Byte subCommand = 0;
             packet.WriteHeader(header, 21);
             packet.WriteByte(subCommand);
@@ -1043,7 +1043,7 @@ namespace DorlaTia.BlackfinCore
         {
             Packet packet = new Packet();
             PacketHeader header = CreateStandardHeader();
-            header.Command = 37;
+            header.Command = (byte)Commands.WORLD_INFO;
             Byte subCommand = 2;
             packet.WriteHeader(header, 21);
             packet.WriteByte(subCommand);
@@ -1065,7 +1065,7 @@ namespace DorlaTia.BlackfinCore
             header.MultiStatus = 0;
             header.Priority = 3;
 
-            header.Command = 37;
+            header.Command = (byte)Commands.WORLD_INFO;
             Byte subCommand = 4;
             packet.WriteHeader(header, 21);
             packet.WriteByte(subCommand);
@@ -1086,7 +1086,7 @@ namespace DorlaTia.BlackfinCore
             PacketHeader header = CreateStandardHeader();
             header.Priority = 3;
 
-            header.Command = 37;
+            header.Command = (byte)Commands.WORLD_INFO;
             Byte subCommand = 3;
             packet.WriteHeader(header, 21);
             packet.WriteByte(subCommand);
@@ -1588,7 +1588,7 @@ namespace DorlaTia.BlackfinCore
         /// <param name="subCommand">The subcommand used to identify what type of data we have.</param>
         public void ReadWorldInfo(Packet packet, byte subCommand)
         {
-            var key = new PacketWaitData(37, subCommand);
+            var key = new PacketWaitData((byte)Commands.WORLD_INFO, subCommand);
             lock (m_waitLock)
             {
                 if (m_packetReceived.ContainsKey(key))
