@@ -124,7 +124,7 @@ namespace DorlaTia.BlackfinCore
                         // map to slots 0 to 7 of the eight lines built in the constructor. For
                         // example, key 7171 goes to slot 3. A key outside that run would index
                         // past the collection.
-                        FlashCountline lineToBeUpdated = flashCountlines[i - 7168];
+                        FlashCountline lineToBeUpdated = flashCountlines[i - (int)Flash_Key.Counter_Linedef0];
                         lineToBeUpdated.lineNumber = i;
 
                         lineToBeUpdated.Status = r.ReadByte();
@@ -2237,7 +2237,7 @@ namespace DorlaTia.BlackfinCore
                 }
             }
             // Counter == 7xxx
-            else if ((key & 0xfc00) == 0x1c00)
+            else if ((key & 0xfc00) == (int)Flash_Countlines.FKS_COUNTLINE)
             {
                 switch (key)
                 {
@@ -2257,7 +2257,7 @@ namespace DorlaTia.BlackfinCore
                 }
             }
             // General == 0xxx
-            else if ((key & 0xfc00) == 0)
+            else if ((key & 0xfc00) == (int)Flash_General.GENERAL)
             {
                 switch (key)
                 {

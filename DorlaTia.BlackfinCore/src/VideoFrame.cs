@@ -356,7 +356,7 @@ namespace DorlaTia.BlackfinCore
 
                     // RETROFIT: UnitInformation doesn't exist on early firmware
 
-                    f.AddEntry(1, 1, new byte[1] {id});
+                    f.AddEntry((ushort)Flash_Key.General_CommsID, 1, new byte[1] {id});
                     ExtendedData.FlashTable = f;
                 }
                 if ((datahead & 16) == 16)
