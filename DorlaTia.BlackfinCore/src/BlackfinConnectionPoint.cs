@@ -311,7 +311,7 @@ namespace DorlaTia.BlackfinCore
             pHeader.Command = (byte)Commands.DEBUG; 
 
             packet.WriteHeader(pHeader, PRODUCT_ID);
-            byte pType = 2;
+            byte pType = (byte)DebugSubCommands.BUILDVERSION;
             packet.WriteByte(pType);
             string[] bVers = Build.Split('.');
             UInt16 ver1 = UInt16.Parse(bVers[0]);
@@ -332,7 +332,7 @@ namespace DorlaTia.BlackfinCore
         private bool ReadDebug(Packet packet, PacketHeader header)
         {
             byte type = packet.ReadByte();
-            if (type == 2)
+            if (type == (byte)DebugSubCommands.BUILDVERSION)
             {
                 if (packet.GetPacketSize() == 5)
                     return true; ;
@@ -395,7 +395,7 @@ namespace DorlaTia.BlackfinCore
                 headerSnd.Priority = 1;
                 headerSnd.Command = (byte)Commands.REPORT_EXISTENCE;
                 packetSnd.WriteHeader(headerSnd, PRODUCT_ID);
-                packetSnd.WriteByte(3);
+                packetSnd.WriteByte((byte)ReportExistenceSubCommands.FROM_LOCAL);
                 packetSnd.WriteShort(m_RandomID);
                 packetSnd.WriteByte(inf1);
                 packetSnd.WriteByte(inf2);
@@ -425,12 +425,12 @@ namespace DorlaTia.BlackfinCore
 
             switch (type)
             {
-                case 0:
+                case (byte)ReportExistenceSubCommands.FROM_REQUEST:
                     resData.randomID = packet.ReadShort();
                     resData.id = packet.GetHeaderIncoming().From;
                     CreateVirtualBlackfin(resData);
                     break;
-                case 1:
+                case (byte)ReportExistenceSubCommands.FROM_POWERUP:
                     lock (m_threadSync) {
                         m_VirtualBlackfins.Clear();
                     }
@@ -443,14 +443,14 @@ namespace DorlaTia.BlackfinCore
                     if (pingWorker != null && !pingWorker.IsBusy)
                         pingWorker.RunWorkerAsync();
                     break;
-                case 3:
+                case (byte)ReportExistenceSubCommands.FROM_LOCAL:
                     ushort rand_id = packet.ReadShort();
                     byte parent_id = packet.ReadByte();
                     byte inf1= packet.ReadByte();
                     byte inf2 = packet.ReadByte();
                     AddNodeToTopology(parent_id, packet.GetHeaderIncoming().From, rand_id, inf1, inf2);
                     break;
-                case 2:
+                case (byte)ReportExistenceSubCommands.FROM_FLASH:
                     byte from = packet.GetHeaderIncoming().From;
                     VirtualBlackfin parent = GetVirtualBlackfin(from);
                     if (parent != null)
@@ -682,7 +682,7 @@ namespace DorlaTia.BlackfinCore
             header.Priority = 1;
 
             packet.WriteHeader(header, PRODUCT_ID);
-            packet.WriteByte(0);
+            packet.WriteByte((byte)ReportExistenceSubCommands.FROM_REQUEST);
             packet.WriteShort(m_RandomID);
             packet.WriteFooter();
             SendPacket(packet);
@@ -717,7 +717,7 @@ namespace DorlaTia.BlackfinCore
             pHeader.Command = (byte)Commands.WORLD_INFO;
 
             packet.WriteHeader(pHeader, PRODUCT_ID);
-            packet.WriteByte(0);
+            packet.WriteByte((byte)WorldInfoSubCommands.ALL);
             packet.WriteFooter();
             SendPacket(packet);
             return WaitForPacket((byte)Commands.WORLD_INFO, TimeOut);
@@ -736,7 +736,7 @@ namespace DorlaTia.BlackfinCore
             pHeader.Command = (byte)Commands.WORLD_INFO;
 
             packet.WriteHeader(pHeader, PRODUCT_ID);
-            packet.WriteByte(2);
+            packet.WriteByte((byte)WorldInfoSubCommands.EXTENDED);
             packet.WriteFooter();
             SendPacket(packet);
             return WaitForPacket((byte)Commands.WORLD_INFO, TimeOut);

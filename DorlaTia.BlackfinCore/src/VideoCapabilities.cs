@@ -78,11 +78,11 @@ namespace DorlaTia.BlackfinCore
             PacketHeader h = m_virtualBlackfin.CreateStandardHeader();
             h.Command = (byte)Commands.VIDEO;
             byte video_command = 0x15;
-            byte subsection = 0x00;
+            byte subsection = (byte)VideoSubCommands.BF_PKT_VIDEO_REQUEST_DIR;
             p.WriteHeader(h, video_command);
             p.WriteByte(subsection);
             p.WriteFooter();
-            return SendAndWaitForPacket(p, m_virtualBlackfin.TimeOut, h.Command, 1);
+            return SendAndWaitForPacket(p, m_virtualBlackfin.TimeOut, h.Command, (byte)VideoSubCommands.BF_PKT_VIDEO_DIR);
         }
 
         /// <summary>
@@ -94,13 +94,13 @@ namespace DorlaTia.BlackfinCore
             PacketHeader h = m_virtualBlackfin.CreateStandardHeader();
             h.Command = (byte)Commands.VIDEO;
             byte video_command = 0x15;
-            byte subsection = 0x04;
+            byte subsection = (byte)VideoSubCommands.BF_PKT_VIDEO_STATUS;
             p.WriteHeader(h, video_command);
             p.WriteByte(subsection);
             p.WriteFooter();
             // This waits for reply 4, which the 0x04 case of ReadVideo parses into IsRecording and
             // LastProgress.
-            return SendAndWaitForPacket(p, m_virtualBlackfin.TimeOut, h.Command, 4);
+            return SendAndWaitForPacket(p, m_virtualBlackfin.TimeOut, h.Command, (byte)VideoSubCommands.BF_PKT_VIDEO_STATUS);
         }
 
         /// <summary>
@@ -119,7 +119,7 @@ namespace DorlaTia.BlackfinCore
             PacketHeader h = m_virtualBlackfin.CreateStandardHeader();
             h.Command = (byte)Commands.VIDEO;
             byte video_command = 0x15;
-            byte subsection = 0x02;
+            byte subsection = (byte)VideoSubCommands.BF_PKT_VIDEO_DELETE_SESSION;
             p.WriteHeader(h, video_command);
             p.WriteByte(subsection);
 
@@ -128,7 +128,7 @@ namespace DorlaTia.BlackfinCore
 
             // This waits only for reply 3, the 0x03 case of ReadVideo. The refreshed directory
             // list arrives separately and is not awaited.
-            if (!SendAndWaitForPacket(p, m_virtualBlackfin.TimeOut, h.Command, 3))
+            if (!SendAndWaitForPacket(p, m_virtualBlackfin.TimeOut, h.Command, (byte)VideoSubCommands.BF_PKT_VIDEO_SESSION_DELETED))
                 return false;
             return true;
         }
@@ -163,7 +163,7 @@ namespace DorlaTia.BlackfinCore
             h.Command = (byte)Commands.VIDEO;
             h.Priority = 3;
             byte video_command = 0x15;
-            byte subsection = 0x10;
+            byte subsection = (byte)VideoSubCommands.BF_PKT_VIDEO_REQUEST_FRAMES;
             p.WriteHeader(h, video_command);
             p.WriteByte(subsection);
             p.WriteByte(id);
@@ -189,14 +189,14 @@ namespace DorlaTia.BlackfinCore
             PacketHeader h = m_virtualBlackfin.CreateStandardHeader();
             h.Command = (byte)Commands.VIDEO;
             byte video_command = 0x15;
-            byte subsection = 0x20;
+            byte subsection = (byte)VideoSubCommands.BF_PKT_VIDEO_REQUEST_SCHEDULE;
             p.WriteHeader(h, video_command);
             p.WriteByte(subsection);
 
             p.WriteFooter();
             // This waits for reply 33 (0x21), the same reply as WriteSetVideoSchedule. ReadVideo
             // then replaces VideoSchedule with the unit's copy.
-            return SendAndWaitForPacket(p, m_virtualBlackfin.TimeOut, h.Command, 33);
+            return SendAndWaitForPacket(p, m_virtualBlackfin.TimeOut, h.Command, (byte)VideoSubCommands.BF_PKT_VIDEO_SCHEDULE);
         }
 
         /// <summary>
@@ -211,12 +211,12 @@ namespace DorlaTia.BlackfinCore
             PacketHeader h = m_virtualBlackfin.CreateStandardHeader();
             h.Command = (byte)Commands.VIDEO;
             byte video_command = 0x15;
-            byte subsection = 0x05;
+            byte subsection = (byte)VideoSubCommands.BF_PKT_VIDEO_DIR_FORMAT;
             p.WriteHeader(h, video_command);
             p.WriteByte(subsection);
             p.WriteFooter();
             // This waits for reply 5, and the 0x05 case of ReadVideo reads no payload.
-            return SendAndWaitForPacket(p, m_virtualBlackfin.TimeOut, h.Command, 5);
+            return SendAndWaitForPacket(p, m_virtualBlackfin.TimeOut, h.Command, (byte)VideoSubCommands.BF_PKT_VIDEO_DIR_FORMAT);
         }
 
         /// <summary>
@@ -230,7 +230,7 @@ namespace DorlaTia.BlackfinCore
             PacketHeader h = m_virtualBlackfin.CreateStandardHeader();
             h.Command = (byte)Commands.VIDEO;
             byte video_command = 0x15;
-            byte subsection = 0x21;
+            byte subsection = (byte)VideoSubCommands.BF_PKT_VIDEO_SCHEDULE;
             p.WriteHeader(h, video_command);
             p.WriteByte(subsection);
 
@@ -249,7 +249,7 @@ namespace DorlaTia.BlackfinCore
             p.WriteFooter();
             // The 0x21 reply clears VideoSchedule and refills it from the unit, so local entries
             // are replaced by whatever the unit reports.
-            return SendAndWaitForPacket(p, m_virtualBlackfin.TimeOut, h.Command, 33);
+            return SendAndWaitForPacket(p, m_virtualBlackfin.TimeOut, h.Command, (byte)VideoSubCommands.BF_PKT_VIDEO_SCHEDULE);
         }
         #endregion
 
@@ -298,7 +298,7 @@ namespace DorlaTia.BlackfinCore
 
             switch (subCommand)
             {
-                case 0x01: //list of stored video read
+                case (byte)VideoSubCommands.BF_PKT_VIDEO_DIR: //list of stored video read
                     {
                         // Blackfin Info
                         uint total = packet.ReadLong();
@@ -325,14 +325,14 @@ namespace DorlaTia.BlackfinCore
                         m_videoDir.Update(total, free, orderedlist);
                     }
                     break;
-                case 0x03: //video deleted
+                case (byte)VideoSubCommands.BF_PKT_VIDEO_SESSION_DELETED: //video deleted
                     {
                         UInt32 id = packet.ReadByte();
 
                         // we _should_ get a video directory frame come back with the now updated list. 
                     }
                     break;
-                case 0x21: //schedule set
+                case (byte)VideoSubCommands.BF_PKT_VIDEO_SCHEDULE: //schedule set
                     {
                         // Clearing first means the reply fully replaces the local schedule, and a
                         // reply with no records leaves it empty.
@@ -353,7 +353,7 @@ namespace DorlaTia.BlackfinCore
                         NotifyPropertyChanged("VideoSchedule");
                     }
                     break;
-                case 0x04: //get recording status
+                case (byte)VideoSubCommands.BF_PKT_VIDEO_STATUS: //get recording status
                     {
                         // Blackfin Info
                         IsRecording = packet.ReadByte() > 0 ? true : false;
@@ -380,7 +380,7 @@ namespace DorlaTia.BlackfinCore
                         }
                     }
                     break;
-                case 0x05: //formatting status read
+                case (byte)VideoSubCommands.BF_PKT_VIDEO_DIR_FORMAT: //formatting status read
                     break;
                 default:
                     // Any other subcommand throws, including the request codes 0x00, 0x02 and 0x20

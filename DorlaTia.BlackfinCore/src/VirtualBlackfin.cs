@@ -146,7 +146,7 @@ namespace DorlaTia.BlackfinCore
             header.Command = (byte)Commands.FLASH_TABLE;
             packet.WriteHeader(header, 21);
             packet.WriteShort(m_RandomID);
-            packet.WriteByte(2);
+            packet.WriteByte((byte)FlashTableSubCommands.SETENTRY);
             if (key != 65535)
             {
                 packet.WriteShort(key);
@@ -569,9 +569,9 @@ namespace DorlaTia.BlackfinCore
             m_deviceLogData = new LogData();
             m_StreamClockIndex = 0;
             m_StreamList.Clear();
-            m_StreamList.Add(new StreamData(false, "Result Data (Simple 2 Count Lines)", (byte)Commands.PEOPLE_COUNTER, 0, 1, 2, 1, 1200));
-            m_StreamList.Add(new StreamData(false, "Targets", (byte)Commands.RETRACKER_TGT, 1, 1, 2, 1, 1200));
-            m_StreamList.Add(new StreamData(false, "Diagnostic Table", (byte)Commands.DIAGNOSTICS, 35, 8, 3, 1, 1200));
+            m_StreamList.Add(new StreamData(false, "Result Data (Simple 2 Count Lines)", (byte)Commands.PEOPLE_COUNTER, (byte)PeopleCounterSubCommands.COUNTS, 1, 2, 1, 1200));
+            m_StreamList.Add(new StreamData(false, "Targets", (byte)Commands.RETRACKER_TGT, (byte)RetrackerTgtSubCommands.POSLIST, 1, 2, 1, 1200));
+            m_StreamList.Add(new StreamData(false, "Diagnostic Table", (byte)Commands.DIAGNOSTICS, (byte)DiagnosticTableSubCommands.TABLE_STREAM, 8, 3, 1, 1200));
             m_StreamList.Add(new StreamData(false, "Video Stream", (byte)Commands.VIDEO, 20, 16, 2, 1, 1200));
         }
 
@@ -659,9 +659,9 @@ namespace DorlaTia.BlackfinCore
                 case Commands.DEBUG:
                     switch (subcmd)
                     {
-                        case 0: ReadText(packet); break;
-                        case 2: ReadBuildVersion(packet); break;
-                        case 4: this.UnitTime = packet.ReadLong(); break;
+                        case (byte)DebugSubCommands.TEXT: ReadText(packet); break;
+                        case (byte)DebugSubCommands.BUILDVERSION: ReadBuildVersion(packet); break;
+                        case (byte)DebugSubCommands.TIMEGET: this.UnitTime = packet.ReadLong(); break;
                     }
                     break;
 
@@ -671,8 +671,8 @@ namespace DorlaTia.BlackfinCore
                 case Commands.PRODUCTION_DATA: ReadProductionData(packet, subcmd); break;
                 case Commands.COLDFIRE: switch (subcmd)
                     {
-                        case 4: ReadColdfireGetNetConfig(packet); break;
-                        case 5: ReadColdfireSetNetConfig(packet); break;
+                        case (byte)ColdfireSubCommands.GET_NET_CONFIG_FILE: ReadColdfireGetNetConfig(packet); break;
+                        case (byte)ColdfireSubCommands.SET_NET_CONFIG_FILE: ReadColdfireSetNetConfig(packet); break;
                     }
                     break;
                 case Commands.RETRACKER_TGT: ReadTargets(packet, subcmd); break;
@@ -680,10 +680,10 @@ namespace DorlaTia.BlackfinCore
                 case Commands.COUNTS:
                     switch (subcmd)
                     {
-                        case 0:
-                        case 1:
-                        case 2:
-                        case 3:
+                        case (byte)CountsSubCommand.LOG_GETBYINDEX:
+                        case (byte)CountsSubCommand.LOG_GETINDEXRANGE:
+                        case (byte)CountsSubCommand.LOG_RESET:
+                        case (byte)CountsSubCommand.LOG_GETBYTIME:
                             ReadCountLog(packet, subcmd);
                             break;
                     }
@@ -692,8 +692,8 @@ namespace DorlaTia.BlackfinCore
                 case Commands.PEOPLE_COUNTER:
                     switch (subcmd)
                     {
-                        case 0: ReadResultData(packet, subcmd); break;
-                        case 1: break;
+                        case (byte)PeopleCounterSubCommands.COUNTS: ReadResultData(packet, subcmd); break;
+                        case (byte)PeopleCounterSubCommands.RESET_COUNTS: break;
                     }
                     break;
                 
@@ -799,7 +799,7 @@ namespace DorlaTia.BlackfinCore
             Packet packet = new Packet();
             PacketHeader header = CreateStandardHeader();
             header.Command = (byte)Commands.PRODUCTION_DATA;
-            Byte subCommand = 0;
+            Byte subCommand = (byte)ProductionDataSubCommands.GET;
             packet.WriteHeader(header, 21);
             packet.WriteByte(subCommand);
             packet.WriteFooter();
@@ -819,10 +819,10 @@ namespace DorlaTia.BlackfinCore
 
             packet.WriteHeader(header, 21);
             packet.WriteShort(m_RandomID);
-            packet.WriteByte(0);
+            packet.WriteByte((byte)FlashTableSubCommands.GETTABLE);
             packet.WriteFooter();
 
-            if (!SendAndWaitForPacket(packet, TimeOut, header.Command, 0))
+            if (!SendAndWaitForPacket(packet, TimeOut, header.Command, (byte)FlashTableSubCommands.GETTABLE))
             {
                 return false;
             }
@@ -846,11 +846,11 @@ namespace DorlaTia.BlackfinCore
 
             packet.WriteHeader(header, 21);
             packet.WriteShort(m_RandomID);
-            packet.WriteByte(1);
+            packet.WriteByte((byte)FlashTableSubCommands.GETENTRY);
             packet.WriteShort(key);
             packet.WriteFooter();
 
-            return (SendAndWaitForPacket(packet, ((waitForReply == true) ? TimeOut : 0), header.Command, 1));
+            return (SendAndWaitForPacket(packet, ((waitForReply == true) ? TimeOut : 0), header.Command, (byte)FlashTableSubCommands.GETENTRY));
         }
 
         /// <summary>
@@ -867,14 +867,14 @@ namespace DorlaTia.BlackfinCore
 
             packet.WriteHeader(header, 21);
             packet.WriteShort(m_RandomID);
-            packet.WriteByte(1);
+            packet.WriteByte((byte)FlashTableSubCommands.GETENTRY);
             foreach (UInt16 key in keys)
             {
                 packet.WriteShort(key);
             }
             packet.WriteFooter();
 
-            return SendAndWaitForPacket(packet, TimeOut, header.Command, 1);
+            return SendAndWaitForPacket(packet, TimeOut, header.Command, (byte)FlashTableSubCommands.GETENTRY);
         }
 
         /// <summary>
@@ -891,14 +891,14 @@ namespace DorlaTia.BlackfinCore
 
             packet.WriteHeader(header, 21);
             packet.WriteShort(m_RandomID);
-            packet.WriteByte(1);
+            packet.WriteByte((byte)FlashTableSubCommands.GETENTRY);
             foreach (BlackfinFlashEntry flashEntry in flashEntries)
             {
                 packet.WriteShort(flashEntry.KeyID);
             }
             packet.WriteFooter();
 
-            return SendAndWaitForPacket(packet, TimeOut, header.Command, 1);
+            return SendAndWaitForPacket(packet, TimeOut, header.Command, (byte)FlashTableSubCommands.GETENTRY);
         }
 
         /// <summary>
@@ -918,7 +918,7 @@ namespace DorlaTia.BlackfinCore
 
             packet.WriteHeader(header, 21);
             packet.WriteShort(m_RandomID);
-            packet.WriteByte(2);
+            packet.WriteByte((byte)FlashTableSubCommands.SETENTRY);
             if (flashEntry.KeyID != 65535)
             {
                 packet.WriteShort(flashEntry.KeyID);
@@ -935,7 +935,7 @@ namespace DorlaTia.BlackfinCore
             }
             packet.WriteFooter();
 
-            return SendAndWaitForPacket(packet, TimeOut, header.Command, 2);
+            return SendAndWaitForPacket(packet, TimeOut, header.Command, (byte)FlashTableSubCommands.SETENTRY);
         }
 
         /// <summary>
@@ -953,7 +953,7 @@ namespace DorlaTia.BlackfinCore
 
             packet.WriteHeader(header, 21);
             packet.WriteShort(m_RandomID);
-            packet.WriteByte(2);
+            packet.WriteByte((byte)FlashTableSubCommands.SETENTRY);
             foreach (UInt16 id in ids)
             {
                 if (id != 65535)
@@ -977,7 +977,7 @@ namespace DorlaTia.BlackfinCore
             }
             packet.WriteFooter();
 
-            return SendAndWaitForPacket(packet, TimeOut, header.Command, 2);
+            return SendAndWaitForPacket(packet, TimeOut, header.Command, (byte)FlashTableSubCommands.SETENTRY);
         }
 
         /// <summary>
@@ -992,11 +992,11 @@ namespace DorlaTia.BlackfinCore
 
             packet.WriteHeader(header, 21);
             packet.WriteShort(m_RandomID);
-            packet.WriteByte(3);
+            packet.WriteByte((byte)FlashTableSubCommands.WRITETABLE);
             packet.WriteFooter();
 
 
-            return SendAndWaitForPacket(packet, TimeOut, header.Command, 3);
+            return SendAndWaitForPacket(packet, TimeOut, header.Command, (byte)FlashTableSubCommands.WRITETABLE);
         }
 
         /// <summary>
@@ -1011,10 +1011,10 @@ namespace DorlaTia.BlackfinCore
 
             packet.WriteHeader(header, 21);
             packet.WriteShort(m_RandomID);
-            packet.WriteByte(4);
+            packet.WriteByte((byte)FlashTableSubCommands.RESET);
             packet.WriteFooter();
 
-            return SendAndWaitForPacket(packet, TimeOut, header.Command, 4);
+            return SendAndWaitForPacket(packet, TimeOut, header.Command, (byte)FlashTableSubCommands.RESET);
         }
 
         /// <summary>
@@ -1026,7 +1026,7 @@ namespace DorlaTia.BlackfinCore
             Packet packet = new Packet();
             PacketHeader header = CreateStandardHeader();
             header.Command = (byte)Commands.WORLD_INFO;
-            Byte subCommand = 0;
+            Byte subCommand = (byte)WorldInfoSubCommands.ALL;
             packet.WriteHeader(header, 21);
             packet.WriteByte(subCommand);
             packet.WriteFooter();
@@ -1044,7 +1044,7 @@ namespace DorlaTia.BlackfinCore
             Packet packet = new Packet();
             PacketHeader header = CreateStandardHeader();
             header.Command = (byte)Commands.WORLD_INFO;
-            Byte subCommand = 2;
+            Byte subCommand = (byte)WorldInfoSubCommands.EXTENDED;
             packet.WriteHeader(header, 21);
             packet.WriteByte(subCommand);
             packet.WriteFooter();
@@ -1066,7 +1066,7 @@ namespace DorlaTia.BlackfinCore
             header.Priority = 3;
 
             header.Command = (byte)Commands.WORLD_INFO;
-            Byte subCommand = 4;
+            Byte subCommand = (byte)WorldInfoSubCommands.MAP_RESET;
             packet.WriteHeader(header, 21);
             packet.WriteByte(subCommand);
             packet.WriteByte(3);
@@ -1087,7 +1087,7 @@ namespace DorlaTia.BlackfinCore
             header.Priority = 3;
 
             header.Command = (byte)Commands.WORLD_INFO;
-            Byte subCommand = 3;
+            Byte subCommand = (byte)WorldInfoSubCommands.MAP_REQUEST;
             packet.WriteHeader(header, 21);
             packet.WriteByte(subCommand);
             packet.WriteByte((byte)type);
@@ -1105,7 +1105,7 @@ namespace DorlaTia.BlackfinCore
             Packet packet = new Packet();
             PacketHeader header = CreateStandardHeader();
             header.Command = (byte)Commands.PEOPLE_COUNTER;
-            Byte subCommand = 1;
+            Byte subCommand = (byte)PeopleCounterSubCommands.RESET_COUNTS;
             packet.WriteHeader(header, 21);
             packet.WriteByte(subCommand);
             packet.WriteFooter();
@@ -1176,7 +1176,7 @@ namespace DorlaTia.BlackfinCore
             Packet packet = new Packet();
             PacketHeader header = CreateStandardHeader();
             header.Command = (byte)Commands.COUNTS;
-            Byte subCommand = 0;
+            Byte subCommand = (byte)CountsSubCommand.LOG_GETBYINDEX;
             packet.WriteHeader(header, 21);
             packet.WriteByte(subCommand);
             packet.WriteLong(firstEntry);
@@ -1197,7 +1197,7 @@ namespace DorlaTia.BlackfinCore
             Packet packet = new Packet();
             PacketHeader header = CreateStandardHeader();
             header.Command = (byte)Commands.COUNTS;
-            Byte subCommand = 3;
+            Byte subCommand = (byte)CountsSubCommand.LOG_GETBYTIME;
             packet.WriteHeader(header, 21);
             packet.WriteByte(subCommand);
             packet.WriteLong(startTime);
@@ -1216,7 +1216,7 @@ namespace DorlaTia.BlackfinCore
             Packet packet = new Packet();
             PacketHeader header = CreateStandardHeader();
             header.Command = (byte)Commands.COUNTS;
-            Byte subCommand = 1;
+            Byte subCommand = (byte)CountsSubCommand.LOG_GETINDEXRANGE;
             packet.WriteHeader(header, 21);
             packet.WriteByte(subCommand);
             packet.WriteFooter();
@@ -1233,7 +1233,7 @@ namespace DorlaTia.BlackfinCore
             Packet packet = new Packet();
             PacketHeader header = CreateStandardHeader();
             header.Command = (byte)Commands.COUNTS;
-            Byte subCommand = 2;
+            Byte subCommand = (byte)CountsSubCommand.LOG_RESET;
             packet.WriteHeader(header, 21);
             packet.WriteByte(subCommand);
             packet.WriteFooter();
@@ -1252,7 +1252,7 @@ namespace DorlaTia.BlackfinCore
             Packet packet = new Packet();
             PacketHeader header = CreateStandardHeader();
             header.Command = (byte)Commands.DIAGNOSTICS;
-            Byte subCommand = 16;
+            Byte subCommand = (byte)DiagnosticTableSubCommands.LOG_GETBYINDEX;
             packet.WriteHeader(header, 21);
             packet.WriteByte(subCommand);
             packet.WriteLong(firstEntry);
@@ -1271,7 +1271,7 @@ namespace DorlaTia.BlackfinCore
             Packet packet = new Packet();
             PacketHeader header = CreateStandardHeader();
             header.Command = (byte)Commands.DIAGNOSTICS;
-            Byte subCommand = 17;
+            Byte subCommand = (byte)DiagnosticTableSubCommands.LOG_GETMSGCOUNTS;
             packet.WriteHeader(header, 21);
             packet.WriteByte(subCommand);
             packet.WriteFooter();
@@ -1294,7 +1294,7 @@ namespace DorlaTia.BlackfinCore
 
 
             header.Command = (byte)Commands.DIAGNOSTICS;
-            Byte subCommand = 18;
+            Byte subCommand = (byte)DiagnosticTableSubCommands.LOG_GETINDEXRANGE;
             packet.WriteHeader(header, 21);
             packet.WriteByte(subCommand);
             packet.WriteFooter();
@@ -1312,7 +1312,7 @@ namespace DorlaTia.BlackfinCore
             Packet packet = new Packet();
             PacketHeader header = CreateStandardHeader();
             header.Command = (byte)Commands.DIAGNOSTICS;
-            Byte subCommand = 20;
+            Byte subCommand = (byte)DiagnosticTableSubCommands.LOG_RESET;
             packet.WriteHeader(header, 21);
             packet.WriteByte(subCommand);
             packet.WriteFooter();
@@ -1329,7 +1329,7 @@ namespace DorlaTia.BlackfinCore
             Packet packet = new Packet();
             PacketHeader header = CreateStandardHeader();
             header.Command = (byte)Commands.DEBUG;
-            Byte subCommand = 2;
+            Byte subCommand = (byte)DebugSubCommands.BUILDVERSION;
             packet.WriteHeader(header, 21);
             packet.WriteByte(subCommand);
             packet.WriteFooter();
@@ -1370,7 +1370,7 @@ namespace DorlaTia.BlackfinCore
 
             header.Command = (byte)Commands.DEBUG;
             packet.WriteHeader(header, 21);
-            packet.WriteByte(1);
+            packet.WriteByte((byte)DebugSubCommands.LEDCTRL);
             packet.WriteShort(m_RandomID);
             packet.WriteLong(0x00000050);
             packet.WriteLong(0x00000050);
@@ -1392,7 +1392,7 @@ namespace DorlaTia.BlackfinCore
 
             header.Command = (byte)Commands.DEBUG;
             packet.WriteHeader(header, 21);
-            packet.WriteByte(1);
+            packet.WriteByte((byte)DebugSubCommands.LEDCTRL);
             packet.WriteShort(m_RandomID);
             packet.WriteLong(0x05028001);
             packet.WriteLong(0x05028001);
@@ -1429,7 +1429,7 @@ namespace DorlaTia.BlackfinCore
             PacketHeader header = CreateStandardHeader();
 
             header.Command = (byte)Commands.DIAGNOSTICS;
-            byte subCommand = 33;
+            byte subCommand = (byte)DiagnosticTableSubCommands.TABLE_SETACTIVE;
             packet.WriteHeader(header, 21);
             packet.WriteByte(subCommand);
             packet.WriteByte((byte)entryIds.Count);
@@ -1454,7 +1454,7 @@ namespace DorlaTia.BlackfinCore
             PacketHeader header = CreateStandardHeader();
 
             header.Command = (byte)Commands.COLDFIRE;
-            byte subcommand = 4;
+            byte subcommand = (byte)ColdfireSubCommands.GET_NET_CONFIG_FILE;
             packet.WriteHeader(header, 21);
             packet.WriteByte(subcommand);
             packet.WriteFooter();
@@ -1473,7 +1473,7 @@ namespace DorlaTia.BlackfinCore
             PacketHeader header = CreateStandardHeader();
 
             header.Command = (byte)Commands.COLDFIRE;
-            byte subcommand = 5;
+            byte subcommand = (byte)ColdfireSubCommands.SET_NET_CONFIG_FILE;
             packet.WriteHeader(header, 21);
             packet.WriteByte(subcommand);
             byte[] data = m_coldfireData.GetData();
@@ -1627,7 +1627,7 @@ namespace DorlaTia.BlackfinCore
         {
             try
             {
-                if (subCommand == 1)
+                if (subCommand == (byte)RetrackerTgtSubCommands.POSLIST)
                 {
                     SimpleTargetCommsStruct packettargets = new SimpleTargetCommsStruct();
 
@@ -1736,7 +1736,7 @@ namespace DorlaTia.BlackfinCore
             {
                 switch (subCommand)
                 {
-                    case 0:
+                    case (byte)FlashTableSubCommands.GETTABLE:
                         {
                             m_flashTable.ClearTable();
                             UInt16 num = packet.ReadShort();
@@ -1750,7 +1750,7 @@ namespace DorlaTia.BlackfinCore
                             break;
                         }
 
-                    case 1:
+                    case (byte)FlashTableSubCommands.GETENTRY:
                         {
                             Byte[] tempdata = new Byte[512];
                             int numberOfKeys = 0;
@@ -1777,7 +1777,7 @@ namespace DorlaTia.BlackfinCore
                             break;
                         }
 
-                    case 2:
+                    case (byte)FlashTableSubCommands.SETENTRY:
                         {
                             Byte writtenid = packet.ReadByte();
                             Byte writtensubid = packet.ReadByte();
@@ -1793,7 +1793,7 @@ namespace DorlaTia.BlackfinCore
                             break;
                         }
 
-                    case 4:
+                    case (byte)FlashTableSubCommands.RESET:
                         {
                             Byte writtenid = packet.ReadByte();
 
@@ -1807,7 +1807,7 @@ namespace DorlaTia.BlackfinCore
                             break;
                         }
 
-                    case 3:
+                    case (byte)FlashTableSubCommands.WRITETABLE:
                         {
                             // Its now permanent
                             this.FlashTable.Permanent = true;
@@ -1826,7 +1826,7 @@ namespace DorlaTia.BlackfinCore
         {
             switch (subCommand)
             {
-                case 0:
+                case (byte)CountsSubCommand.LOG_GETBYINDEX:
                     {
                         UInt32 entry = packet.ReadLong();
                         try
@@ -1868,13 +1868,13 @@ namespace DorlaTia.BlackfinCore
                     }
                     break;
                  
-                case 1:
+                case (byte)CountsSubCommand.LOG_GETINDEXRANGE:
                     CountLog.OldestEntry = packet.ReadLong();
                     CountLog.FirstEntry = packet.ReadLong();
                     CountLog.NextEntry = packet.ReadLong();
                     break;
                 
-                case 3:
+                case (byte)CountsSubCommand.LOG_GETBYTIME:
                     CountLog.OldestEntry = packet.ReadLong();
                     CountLog.FirstEntry = packet.ReadLong();
                     CountLog.NextEntry = packet.ReadLong();
@@ -1886,7 +1886,7 @@ namespace DorlaTia.BlackfinCore
         {
             switch (subcommand)
             {
-                case 16:
+                case (byte)DiagnosticTableSubCommands.LOG_GETBYINDEX:
                     {
                         UInt32 entry = packet.ReadLong();
                         try
@@ -1931,14 +1931,14 @@ namespace DorlaTia.BlackfinCore
                     }
                     break;
 
-                case 18:
+                case (byte)DiagnosticTableSubCommands.LOG_GETINDEXRANGE:
                     this.DeviceLog.Entries.Clear();
                     DeviceLog.OldestEntry = packet.ReadLong();
                     DeviceLog.FirstEntry = packet.ReadLong();
                     DeviceLog.NextEntry = packet.ReadLong();
                     break;
 
-                case 35:
+                case (byte)DiagnosticTableSubCommands.TABLE_STREAM:
                     {
                         byte entryCount = packet.ReadByte();
                         for (byte index = 0; index < entryCount; index++)
@@ -2060,7 +2060,7 @@ namespace DorlaTia.BlackfinCore
         {
             switch (subCommand)
             {
-                case 0:
+                case (byte)ProductionDataSubCommands.GET:
                     UInt16 version = packet.ReadShort();
                     this.DisableFlag = packet.ReadShort();
                     this.SerialNumber = packet.ReadLong();
