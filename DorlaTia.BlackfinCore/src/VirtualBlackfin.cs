@@ -2030,15 +2030,15 @@ namespace DorlaTia.BlackfinCore
                 SafeImage = "41." + (packet.ReadByte()).ToString() + "." + (packet.ReadByte()).ToString() + "." + (packet.ReadShort()).ToString();
                 DSPBoardType = packet.ReadByte();
             } 
-            if (BoardByte == 3) {
+            if (BoardByte == (byte)BoardBytes.CANNode) {
                 Board = BoardStrings.CAN_NODE;
-            } else if (BoardByte == 5) {
+            } else if (BoardByte == (byte)BoardBytes.IP) {
                 Board = BoardStrings.IP;
-            } else if (BoardByte == 4) {
+            } else if (BoardByte == (byte)BoardBytes.Relay) {
                 Board = BoardStrings.RELAY;
-            } else if (BoardByte == 7 || 
-                BoardByte == 6 ||
-                BoardByte == 2) {
+            } else if (BoardByte == (byte)BoardBytes.CANMaster || 
+                BoardByte == (byte)BoardBytes.OldCANMaster ||
+                BoardByte == (byte)BoardBytes.StandaloneCANMaster) {
                 Board = BoardStrings.CAN_MASTER;
             } else {
                 Board = BoardStrings.UNKNOWN;
