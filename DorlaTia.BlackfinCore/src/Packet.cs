@@ -25,8 +25,8 @@ namespace DorlaTia.BlackfinCore
         {
             if (writeSOF)
             {
-                WriteRawByte(170);
-                WriteRawByte(187);
+                WriteRawByte(ESC);
+                WriteRawByte(SOF);
              }
             WriteLong(header.GetHeader());
         }
@@ -36,8 +36,8 @@ namespace DorlaTia.BlackfinCore
             EncryptDecryptPacket(true);
             GenerateCRC();
             StuffEscapeBytes();
-            WriteRawByte(170);
-            WriteRawByte(204);
+            WriteRawByte(ESC);
+            WriteRawByte(EOF);
         }
 
         public PacketHeader GetHeaderIncoming()
