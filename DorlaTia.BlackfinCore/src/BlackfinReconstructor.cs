@@ -197,7 +197,7 @@ namespace DorlaTia.BlackfinCore
         {
             Packet pkt = new Packet();
 
-            pkt.WriteHeader(recon.m_header, 21, false);
+            pkt.WriteHeader(recon.m_header, BlackfinConnectionPoint.PRODUCT_ID, false);
 
             for (int i = 0; i < recon.m_DataSize; i++)
                 pkt.WriteRawByte(recon.m_Data[i]);

@@ -77,7 +77,7 @@ namespace DorlaTia.BlackfinCore
             Packet p = new Packet();
             PacketHeader h = m_virtualBlackfin.CreateStandardHeader();
             h.Command = (byte)Commands.VIDEO;
-            byte video_command = 0x15;
+            byte video_command = BlackfinConnectionPoint.PRODUCT_ID;
             byte subsection = (byte)VideoSubCommands.BF_PKT_VIDEO_REQUEST_DIR;
             p.WriteHeader(h, video_command);
             p.WriteByte(subsection);
@@ -93,7 +93,7 @@ namespace DorlaTia.BlackfinCore
             Packet p = new Packet();
             PacketHeader h = m_virtualBlackfin.CreateStandardHeader();
             h.Command = (byte)Commands.VIDEO;
-            byte video_command = 0x15;
+            byte video_command = BlackfinConnectionPoint.PRODUCT_ID;
             byte subsection = (byte)VideoSubCommands.BF_PKT_VIDEO_STATUS;
             p.WriteHeader(h, video_command);
             p.WriteByte(subsection);
@@ -118,7 +118,7 @@ namespace DorlaTia.BlackfinCore
             Packet p = new Packet();
             PacketHeader h = m_virtualBlackfin.CreateStandardHeader();
             h.Command = (byte)Commands.VIDEO;
-            byte video_command = 0x15;
+            byte video_command = BlackfinConnectionPoint.PRODUCT_ID;
             byte subsection = (byte)VideoSubCommands.BF_PKT_VIDEO_DELETE_SESSION;
             p.WriteHeader(h, video_command);
             p.WriteByte(subsection);
@@ -162,7 +162,7 @@ namespace DorlaTia.BlackfinCore
             PacketHeader h = m_virtualBlackfin.CreateStandardHeader();
             h.Command = (byte)Commands.VIDEO;
             h.Priority = 3;
-            byte video_command = 0x15;
+            byte video_command = BlackfinConnectionPoint.PRODUCT_ID;
             byte subsection = (byte)VideoSubCommands.BF_PKT_VIDEO_REQUEST_FRAMES;
             p.WriteHeader(h, video_command);
             p.WriteByte(subsection);
@@ -188,7 +188,7 @@ namespace DorlaTia.BlackfinCore
             Packet p = new Packet();
             PacketHeader h = m_virtualBlackfin.CreateStandardHeader();
             h.Command = (byte)Commands.VIDEO;
-            byte video_command = 0x15;
+            byte video_command = BlackfinConnectionPoint.PRODUCT_ID;
             byte subsection = (byte)VideoSubCommands.BF_PKT_VIDEO_REQUEST_SCHEDULE;
             p.WriteHeader(h, video_command);
             p.WriteByte(subsection);
@@ -210,7 +210,7 @@ namespace DorlaTia.BlackfinCore
             Packet p = new Packet();
             PacketHeader h = m_virtualBlackfin.CreateStandardHeader();
             h.Command = (byte)Commands.VIDEO;
-            byte video_command = 0x15;
+            byte video_command = BlackfinConnectionPoint.PRODUCT_ID;
             byte subsection = (byte)VideoSubCommands.BF_PKT_VIDEO_DIR_FORMAT;
             p.WriteHeader(h, video_command);
             p.WriteByte(subsection);
@@ -229,7 +229,7 @@ namespace DorlaTia.BlackfinCore
             Packet p = new Packet();
             PacketHeader h = m_virtualBlackfin.CreateStandardHeader();
             h.Command = (byte)Commands.VIDEO;
-            byte video_command = 0x15;
+            byte video_command = BlackfinConnectionPoint.PRODUCT_ID;
             byte subsection = (byte)VideoSubCommands.BF_PKT_VIDEO_SCHEDULE;
             p.WriteHeader(h, video_command);
             p.WriteByte(subsection);

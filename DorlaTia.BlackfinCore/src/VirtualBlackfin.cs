@@ -144,7 +144,7 @@ namespace DorlaTia.BlackfinCore
             Packet packet = new Packet();
             PacketHeader header = CreateStandardHeader();
             header.Command = (byte)Commands.FLASH_TABLE;
-            packet.WriteHeader(header, 21);
+            packet.WriteHeader(header, BlackfinConnectionPoint.PRODUCT_ID);
             packet.WriteShort(m_RandomID);
             packet.WriteByte((byte)FlashTableSubCommands.SETENTRY);
             if (key != 65535)
@@ -769,7 +769,7 @@ namespace DorlaTia.BlackfinCore
             Packet packet = new Packet();
             PacketHeader header = CreateStandardHeader();
             header.Command = (byte)Commands.DISCOVERY_REQUEST;
-            packet.WriteHeader(header, 21);
+            packet.WriteHeader(header, BlackfinConnectionPoint.PRODUCT_ID);
             packet.WriteFooter();
 
             SendPacket(packet);
@@ -784,7 +784,7 @@ namespace DorlaTia.BlackfinCore
             Packet packet = new Packet();
             PacketHeader header = CreateStandardHeader();
             header.Command = (byte)Commands.LIST_DEVICES;
-            packet.WriteHeader(header, 21);
+            packet.WriteHeader(header, BlackfinConnectionPoint.PRODUCT_ID);
             packet.WriteFooter();
 
             return SendAndWaitForPacket(packet, TimeOut, header.Command, 0);
@@ -800,7 +800,7 @@ namespace DorlaTia.BlackfinCore
             PacketHeader header = CreateStandardHeader();
             header.Command = (byte)Commands.PRODUCTION_DATA;
             Byte subCommand = (byte)ProductionDataSubCommands.GET;
-            packet.WriteHeader(header, 21);
+            packet.WriteHeader(header, BlackfinConnectionPoint.PRODUCT_ID);
             packet.WriteByte(subCommand);
             packet.WriteFooter();
 
@@ -817,7 +817,7 @@ namespace DorlaTia.BlackfinCore
             PacketHeader header = CreateStandardHeader();
             header.Command = (byte)Commands.FLASH_TABLE;
 
-            packet.WriteHeader(header, 21);
+            packet.WriteHeader(header, BlackfinConnectionPoint.PRODUCT_ID);
             packet.WriteShort(m_RandomID);
             packet.WriteByte((byte)FlashTableSubCommands.GETTABLE);
             packet.WriteFooter();
@@ -844,7 +844,7 @@ namespace DorlaTia.BlackfinCore
             PacketHeader header = CreateStandardHeader();
             header.Command = (byte)Commands.FLASH_TABLE;
 
-            packet.WriteHeader(header, 21);
+            packet.WriteHeader(header, BlackfinConnectionPoint.PRODUCT_ID);
             packet.WriteShort(m_RandomID);
             packet.WriteByte((byte)FlashTableSubCommands.GETENTRY);
             packet.WriteShort(key);
@@ -865,7 +865,7 @@ namespace DorlaTia.BlackfinCore
             PacketHeader header = CreateStandardHeader();
             header.Command = (byte)Commands.FLASH_TABLE;
 
-            packet.WriteHeader(header, 21);
+            packet.WriteHeader(header, BlackfinConnectionPoint.PRODUCT_ID);
             packet.WriteShort(m_RandomID);
             packet.WriteByte((byte)FlashTableSubCommands.GETENTRY);
             foreach (UInt16 key in keys)
@@ -889,7 +889,7 @@ namespace DorlaTia.BlackfinCore
             PacketHeader header = CreateStandardHeader();
             header.Command = (byte)Commands.FLASH_TABLE;
 
-            packet.WriteHeader(header, 21);
+            packet.WriteHeader(header, BlackfinConnectionPoint.PRODUCT_ID);
             packet.WriteShort(m_RandomID);
             packet.WriteByte((byte)FlashTableSubCommands.GETENTRY);
             foreach (BlackfinFlashEntry flashEntry in flashEntries)
@@ -916,7 +916,7 @@ namespace DorlaTia.BlackfinCore
 
             header.Command = (byte)Commands.FLASH_TABLE;
 
-            packet.WriteHeader(header, 21);
+            packet.WriteHeader(header, BlackfinConnectionPoint.PRODUCT_ID);
             packet.WriteShort(m_RandomID);
             packet.WriteByte((byte)FlashTableSubCommands.SETENTRY);
             if (flashEntry.KeyID != 65535)
@@ -951,7 +951,7 @@ namespace DorlaTia.BlackfinCore
 
             header.Command = (byte)Commands.FLASH_TABLE;
 
-            packet.WriteHeader(header, 21);
+            packet.WriteHeader(header, BlackfinConnectionPoint.PRODUCT_ID);
             packet.WriteShort(m_RandomID);
             packet.WriteByte((byte)FlashTableSubCommands.SETENTRY);
             foreach (UInt16 id in ids)
@@ -990,7 +990,7 @@ namespace DorlaTia.BlackfinCore
             PacketHeader header = CreateStandardHeader();
             header.Command = (byte)Commands.FLASH_TABLE;            
 
-            packet.WriteHeader(header, 21);
+            packet.WriteHeader(header, BlackfinConnectionPoint.PRODUCT_ID);
             packet.WriteShort(m_RandomID);
             packet.WriteByte((byte)FlashTableSubCommands.WRITETABLE);
             packet.WriteFooter();
@@ -1009,7 +1009,7 @@ namespace DorlaTia.BlackfinCore
             PacketHeader header = CreateStandardHeader(); 
             header.Command = (byte)Commands.FLASH_TABLE;
 
-            packet.WriteHeader(header, 21);
+            packet.WriteHeader(header, BlackfinConnectionPoint.PRODUCT_ID);
             packet.WriteShort(m_RandomID);
             packet.WriteByte((byte)FlashTableSubCommands.RESET);
             packet.WriteFooter();
@@ -1027,7 +1027,7 @@ namespace DorlaTia.BlackfinCore
             PacketHeader header = CreateStandardHeader();
             header.Command = (byte)Commands.WORLD_INFO;
             Byte subCommand = (byte)WorldInfoSubCommands.ALL;
-            packet.WriteHeader(header, 21);
+            packet.WriteHeader(header, BlackfinConnectionPoint.PRODUCT_ID);
             packet.WriteByte(subCommand);
             packet.WriteFooter();
 
@@ -1045,7 +1045,7 @@ namespace DorlaTia.BlackfinCore
             PacketHeader header = CreateStandardHeader();
             header.Command = (byte)Commands.WORLD_INFO;
             Byte subCommand = (byte)WorldInfoSubCommands.EXTENDED;
-            packet.WriteHeader(header, 21);
+            packet.WriteHeader(header, BlackfinConnectionPoint.PRODUCT_ID);
             packet.WriteByte(subCommand);
             packet.WriteFooter();
 
@@ -1067,7 +1067,7 @@ namespace DorlaTia.BlackfinCore
 
             header.Command = (byte)Commands.WORLD_INFO;
             Byte subCommand = (byte)WorldInfoSubCommands.MAP_RESET;
-            packet.WriteHeader(header, 21);
+            packet.WriteHeader(header, BlackfinConnectionPoint.PRODUCT_ID);
             packet.WriteByte(subCommand);
             packet.WriteByte(3);
             packet.WriteFooter();
@@ -1088,7 +1088,7 @@ namespace DorlaTia.BlackfinCore
 
             header.Command = (byte)Commands.WORLD_INFO;
             Byte subCommand = (byte)WorldInfoSubCommands.MAP_REQUEST;
-            packet.WriteHeader(header, 21);
+            packet.WriteHeader(header, BlackfinConnectionPoint.PRODUCT_ID);
             packet.WriteByte(subCommand);
             packet.WriteByte((byte)type);
             packet.WriteByte(ID);
@@ -1106,7 +1106,7 @@ namespace DorlaTia.BlackfinCore
             PacketHeader header = CreateStandardHeader();
             header.Command = (byte)Commands.PEOPLE_COUNTER;
             Byte subCommand = (byte)PeopleCounterSubCommands.RESET_COUNTS;
-            packet.WriteHeader(header, 21);
+            packet.WriteHeader(header, BlackfinConnectionPoint.PRODUCT_ID);
             packet.WriteByte(subCommand);
             packet.WriteFooter();
 
@@ -1123,7 +1123,7 @@ namespace DorlaTia.BlackfinCore
             PacketHeader header = CreateStandardHeader();
             Byte option = 0;
             header.Command = (byte)Commands.STREAM_REQUEST;
-            packet.WriteHeader(header, 21);
+            packet.WriteHeader(header, BlackfinConnectionPoint.PRODUCT_ID);
             packet.WriteShort(data.period);
             packet.WriteShort(data.timeout);
             packet.WriteByte(data.subcommand);
@@ -1150,7 +1150,7 @@ namespace DorlaTia.BlackfinCore
             PacketHeader header = CreateStandardHeader();
             Byte option = 0;
             header.Command = (byte)Commands.STREAM_REQUEST;
-            packet.WriteHeader(header, 21);
+            packet.WriteHeader(header, BlackfinConnectionPoint.PRODUCT_ID);
             packet.WriteShort(data.period);
             packet.WriteShort(data.timeout);
             packet.WriteByte(data.subcommand);
@@ -1177,7 +1177,7 @@ namespace DorlaTia.BlackfinCore
             PacketHeader header = CreateStandardHeader();
             header.Command = (byte)Commands.COUNTS;
             Byte subCommand = (byte)CountsSubCommand.LOG_GETBYINDEX;
-            packet.WriteHeader(header, 21);
+            packet.WriteHeader(header, BlackfinConnectionPoint.PRODUCT_ID);
             packet.WriteByte(subCommand);
             packet.WriteLong(firstEntry);
             packet.WriteLong(lastEntry);
@@ -1198,7 +1198,7 @@ namespace DorlaTia.BlackfinCore
             PacketHeader header = CreateStandardHeader();
             header.Command = (byte)Commands.COUNTS;
             Byte subCommand = (byte)CountsSubCommand.LOG_GETBYTIME;
-            packet.WriteHeader(header, 21);
+            packet.WriteHeader(header, BlackfinConnectionPoint.PRODUCT_ID);
             packet.WriteByte(subCommand);
             packet.WriteLong(startTime);
             packet.WriteLong(endTime);
@@ -1217,7 +1217,7 @@ namespace DorlaTia.BlackfinCore
             PacketHeader header = CreateStandardHeader();
             header.Command = (byte)Commands.COUNTS;
             Byte subCommand = (byte)CountsSubCommand.LOG_GETINDEXRANGE;
-            packet.WriteHeader(header, 21);
+            packet.WriteHeader(header, BlackfinConnectionPoint.PRODUCT_ID);
             packet.WriteByte(subCommand);
             packet.WriteFooter();
 
@@ -1234,7 +1234,7 @@ namespace DorlaTia.BlackfinCore
             PacketHeader header = CreateStandardHeader();
             header.Command = (byte)Commands.COUNTS;
             Byte subCommand = (byte)CountsSubCommand.LOG_RESET;
-            packet.WriteHeader(header, 21);
+            packet.WriteHeader(header, BlackfinConnectionPoint.PRODUCT_ID);
             packet.WriteByte(subCommand);
             packet.WriteFooter();
 
@@ -1253,7 +1253,7 @@ namespace DorlaTia.BlackfinCore
             PacketHeader header = CreateStandardHeader();
             header.Command = (byte)Commands.DIAGNOSTICS;
             Byte subCommand = (byte)DiagnosticTableSubCommands.LOG_GETBYINDEX;
-            packet.WriteHeader(header, 21);
+            packet.WriteHeader(header, BlackfinConnectionPoint.PRODUCT_ID);
             packet.WriteByte(subCommand);
             packet.WriteLong(firstEntry);
             packet.WriteLong(lastEntry);
@@ -1272,7 +1272,7 @@ namespace DorlaTia.BlackfinCore
             PacketHeader header = CreateStandardHeader();
             header.Command = (byte)Commands.DIAGNOSTICS;
             Byte subCommand = (byte)DiagnosticTableSubCommands.LOG_GETMSGCOUNTS;
-            packet.WriteHeader(header, 21);
+            packet.WriteHeader(header, BlackfinConnectionPoint.PRODUCT_ID);
             packet.WriteByte(subCommand);
             packet.WriteFooter();
 
@@ -1295,7 +1295,7 @@ namespace DorlaTia.BlackfinCore
 
             header.Command = (byte)Commands.DIAGNOSTICS;
             Byte subCommand = (byte)DiagnosticTableSubCommands.LOG_GETINDEXRANGE;
-            packet.WriteHeader(header, 21);
+            packet.WriteHeader(header, BlackfinConnectionPoint.PRODUCT_ID);
             packet.WriteByte(subCommand);
             packet.WriteFooter();
             bool status = SendAndWaitForPacket(packet, TimeOut,
@@ -1313,7 +1313,7 @@ namespace DorlaTia.BlackfinCore
             PacketHeader header = CreateStandardHeader();
             header.Command = (byte)Commands.DIAGNOSTICS;
             Byte subCommand = (byte)DiagnosticTableSubCommands.LOG_RESET;
-            packet.WriteHeader(header, 21);
+            packet.WriteHeader(header, BlackfinConnectionPoint.PRODUCT_ID);
             packet.WriteByte(subCommand);
             packet.WriteFooter();
 
@@ -1330,7 +1330,7 @@ namespace DorlaTia.BlackfinCore
             PacketHeader header = CreateStandardHeader();
             header.Command = (byte)Commands.DEBUG;
             Byte subCommand = (byte)DebugSubCommands.BUILDVERSION;
-            packet.WriteHeader(header, 21);
+            packet.WriteHeader(header, BlackfinConnectionPoint.PRODUCT_ID);
             packet.WriteByte(subCommand);
             packet.WriteFooter();
 
@@ -1349,7 +1349,7 @@ namespace DorlaTia.BlackfinCore
             header.Command = (byte)Commands.DATETIME;
             Byte subCommand = write ? (byte)1 : (byte)0;
 
-            packet.WriteHeader(header, 21);
+            packet.WriteHeader(header, BlackfinConnectionPoint.PRODUCT_ID);
             packet.WriteByte(subCommand);
             packet.WriteLong(ixtaRia);
             packet.WriteFooter();
@@ -1369,7 +1369,7 @@ namespace DorlaTia.BlackfinCore
             PacketHeader header = CreateStandardHeader();
 
             header.Command = (byte)Commands.DEBUG;
-            packet.WriteHeader(header, 21);
+            packet.WriteHeader(header, BlackfinConnectionPoint.PRODUCT_ID);
             packet.WriteByte((byte)DebugSubCommands.LEDCTRL);
             packet.WriteShort(m_RandomID);
             packet.WriteLong(0x00000050);
@@ -1391,7 +1391,7 @@ namespace DorlaTia.BlackfinCore
             PacketHeader header = CreateStandardHeader();
 
             header.Command = (byte)Commands.DEBUG;
-            packet.WriteHeader(header, 21);
+            packet.WriteHeader(header, BlackfinConnectionPoint.PRODUCT_ID);
             packet.WriteByte((byte)DebugSubCommands.LEDCTRL);
             packet.WriteShort(m_RandomID);
             packet.WriteLong(0x05028001);
@@ -1412,7 +1412,7 @@ namespace DorlaTia.BlackfinCore
             PacketHeader header = CreateStandardHeader();
 
             header.Command = (byte)Commands.RESET_UNIT;
-            packet.WriteHeader(header, 21);
+            packet.WriteHeader(header, BlackfinConnectionPoint.PRODUCT_ID);
             packet.WriteFooter();
 
             SendPacket(packet); // no reply
@@ -1430,7 +1430,7 @@ namespace DorlaTia.BlackfinCore
 
             header.Command = (byte)Commands.DIAGNOSTICS;
             byte subCommand = (byte)DiagnosticTableSubCommands.TABLE_SETACTIVE;
-            packet.WriteHeader(header, 21);
+            packet.WriteHeader(header, BlackfinConnectionPoint.PRODUCT_ID);
             packet.WriteByte(subCommand);
             packet.WriteByte((byte)entryIds.Count);
 
@@ -1455,7 +1455,7 @@ namespace DorlaTia.BlackfinCore
 
             header.Command = (byte)Commands.COLDFIRE;
             byte subcommand = (byte)ColdfireSubCommands.GET_NET_CONFIG_FILE;
-            packet.WriteHeader(header, 21);
+            packet.WriteHeader(header, BlackfinConnectionPoint.PRODUCT_ID);
             packet.WriteByte(subcommand);
             packet.WriteFooter();
 
@@ -1474,7 +1474,7 @@ namespace DorlaTia.BlackfinCore
 
             header.Command = (byte)Commands.COLDFIRE;
             byte subcommand = (byte)ColdfireSubCommands.SET_NET_CONFIG_FILE;
-            packet.WriteHeader(header, 21);
+            packet.WriteHeader(header, BlackfinConnectionPoint.PRODUCT_ID);
             packet.WriteByte(subcommand);
             byte[] data = m_coldfireData.GetData();
             for (int index = 0; index < data.Length; index++)
