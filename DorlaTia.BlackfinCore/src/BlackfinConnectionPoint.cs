@@ -185,8 +185,7 @@ namespace DorlaTia.BlackfinCore
                 // arithmetic is unchecked.
                 if (System.Environment.TickCount - m_tickCount > 3000)
                 {
-                    byte b = 126;
-                    m_AddressID = b;
+                    m_AddressID = 126;
                     lock (m_threadSync) {
                         foreach (VirtualBlackfin counter in m_VirtualBlackfins)
                             counter.SetParentID(m_AddressID);
@@ -225,7 +224,6 @@ namespace DorlaTia.BlackfinCore
 
                 if (header.MultiStatus != 0 && parent != null)
                 {
-                    byte cid = header.Command;
                     Packet reconstructPacket = parent.ReconstructPacket(packet, header);
                     if (reconstructPacket != null)
                         ProcessPackets(reconstructPacket);
@@ -311,8 +309,7 @@ namespace DorlaTia.BlackfinCore
             pHeader.Command = (byte)Commands.DEBUG; 
 
             packet.WriteHeader(pHeader, PRODUCT_ID);
-            byte pType = (byte)DebugSubCommands.BUILDVERSION;
-            packet.WriteByte(pType);
+            packet.WriteByte((byte)DebugSubCommands.BUILDVERSION);
             string[] bVers = Build.Split('.');
             UInt16 ver1 = UInt16.Parse(bVers[0]);
             Byte ver2 = Byte.Parse(bVers[1]);
@@ -764,8 +761,7 @@ namespace DorlaTia.BlackfinCore
                 return false;                
 
             // No timeout here. Once the reply has been seen, this waits for its handler to finish.
-            bool status = m_packetProcessed[packetType].WaitOne();
-            return status;
+            return m_packetProcessed[packetType].WaitOne();
         }
 
         /// <summary>

@@ -46,8 +46,7 @@ namespace DorlaTia.BlackfinCore
 
         public void StartEngine()
         {
-            ThreadStart p = new ThreadStart(ThreadClockCounters);
-            this.m_Clocker = new Thread(p);
+            this.m_Clocker = new Thread(new ThreadStart(ThreadClockCounters));
             this.m_Clocker.IsBackground = true;
             m_threadRunning = true;
             m_threadStopped = false;

@@ -130,8 +130,7 @@ namespace DorlaTia.BlackfinCore
                         //compare the real crc from the last one byte with calculated CRC.
                         byte computedCRC = crc.Done();
 
-                        bool crccheck = (computedCRC == sentCRC);
-                        if (crccheck)
+                        if (computedCRC == sentCRC)
                         {
                             return GetCompletePacket(bfData);
                         }

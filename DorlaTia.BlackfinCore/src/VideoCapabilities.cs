@@ -77,9 +77,8 @@ namespace DorlaTia.BlackfinCore
             Packet p = new Packet();
             PacketHeader h = m_virtualBlackfin.CreateStandardHeader();
             h.Command = (byte)Commands.VIDEO;
-            byte video_command = BlackfinConnectionPoint.PRODUCT_ID;
             byte subsection = (byte)VideoSubCommands.BF_PKT_VIDEO_REQUEST_DIR;
-            p.WriteHeader(h, video_command);
+            p.WriteHeader(h, BlackfinConnectionPoint.PRODUCT_ID);
             p.WriteByte(subsection);
             p.WriteFooter();
             return SendAndWaitForPacket(p, m_virtualBlackfin.TimeOut, h.Command, (byte)VideoSubCommands.BF_PKT_VIDEO_DIR);
@@ -93,9 +92,8 @@ namespace DorlaTia.BlackfinCore
             Packet p = new Packet();
             PacketHeader h = m_virtualBlackfin.CreateStandardHeader();
             h.Command = (byte)Commands.VIDEO;
-            byte video_command = BlackfinConnectionPoint.PRODUCT_ID;
             byte subsection = (byte)VideoSubCommands.BF_PKT_VIDEO_STATUS;
-            p.WriteHeader(h, video_command);
+            p.WriteHeader(h, BlackfinConnectionPoint.PRODUCT_ID);
             p.WriteByte(subsection);
             p.WriteFooter();
             // This waits for reply 4, which the 0x04 case of ReadVideo parses into IsRecording and
@@ -118,9 +116,8 @@ namespace DorlaTia.BlackfinCore
             Packet p = new Packet();
             PacketHeader h = m_virtualBlackfin.CreateStandardHeader();
             h.Command = (byte)Commands.VIDEO;
-            byte video_command = BlackfinConnectionPoint.PRODUCT_ID;
             byte subsection = (byte)VideoSubCommands.BF_PKT_VIDEO_DELETE_SESSION;
-            p.WriteHeader(h, video_command);
+            p.WriteHeader(h, BlackfinConnectionPoint.PRODUCT_ID);
             p.WriteByte(subsection);
 
             p.WriteByte(id);
@@ -162,9 +159,8 @@ namespace DorlaTia.BlackfinCore
             PacketHeader h = m_virtualBlackfin.CreateStandardHeader();
             h.Command = (byte)Commands.VIDEO;
             h.Priority = 3;
-            byte video_command = BlackfinConnectionPoint.PRODUCT_ID;
             byte subsection = (byte)VideoSubCommands.BF_PKT_VIDEO_REQUEST_FRAMES;
-            p.WriteHeader(h, video_command);
+            p.WriteHeader(h, BlackfinConnectionPoint.PRODUCT_ID);
             p.WriteByte(subsection);
             p.WriteByte(id);
             // Every frame number in the range is written. For example, from 10 to 12 writes 10, 11
@@ -188,9 +184,8 @@ namespace DorlaTia.BlackfinCore
             Packet p = new Packet();
             PacketHeader h = m_virtualBlackfin.CreateStandardHeader();
             h.Command = (byte)Commands.VIDEO;
-            byte video_command = BlackfinConnectionPoint.PRODUCT_ID;
             byte subsection = (byte)VideoSubCommands.BF_PKT_VIDEO_REQUEST_SCHEDULE;
-            p.WriteHeader(h, video_command);
+            p.WriteHeader(h, BlackfinConnectionPoint.PRODUCT_ID);
             p.WriteByte(subsection);
 
             p.WriteFooter();
@@ -210,9 +205,8 @@ namespace DorlaTia.BlackfinCore
             Packet p = new Packet();
             PacketHeader h = m_virtualBlackfin.CreateStandardHeader();
             h.Command = (byte)Commands.VIDEO;
-            byte video_command = BlackfinConnectionPoint.PRODUCT_ID;
             byte subsection = (byte)VideoSubCommands.BF_PKT_VIDEO_DIR_FORMAT;
-            p.WriteHeader(h, video_command);
+            p.WriteHeader(h, BlackfinConnectionPoint.PRODUCT_ID);
             p.WriteByte(subsection);
             p.WriteFooter();
             // This waits for reply 5, and the 0x05 case of ReadVideo reads no payload.
@@ -229,9 +223,8 @@ namespace DorlaTia.BlackfinCore
             Packet p = new Packet();
             PacketHeader h = m_virtualBlackfin.CreateStandardHeader();
             h.Command = (byte)Commands.VIDEO;
-            byte video_command = BlackfinConnectionPoint.PRODUCT_ID;
             byte subsection = (byte)VideoSubCommands.BF_PKT_VIDEO_SCHEDULE;
-            p.WriteHeader(h, video_command);
+            p.WriteHeader(h, BlackfinConnectionPoint.PRODUCT_ID);
             p.WriteByte(subsection);
 
             // Entries are sent sorted by StartTime, while VideoSchedule itself keeps its order.

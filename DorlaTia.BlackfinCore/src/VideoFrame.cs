@@ -227,9 +227,7 @@ namespace DorlaTia.BlackfinCore
                 // Create target image and return it
 
                 JpegBitmapDecoder d = new JpegBitmapDecoder(s, BitmapCreateOptions.PreservePixelFormat, BitmapCacheOption.Default);
-                BitmapSource q = d.Frames[0];
-
-                return q;
+                return d.Frames[0];
             }
 
             //BitmapCreateOptions.PreservePixelFormat is necessary for proper display on XP lacking WIC.

@@ -395,8 +395,7 @@ namespace DorlaTia.BlackfinCore
                         BinaryReader reader = new BinaryReader(ms);
                         try
                         {
-                            UInt64 state = reader.ReadUInt64();
-                            return state;
+                            return reader.ReadUInt64();
                         }
                         catch (Exception)
                         {
@@ -1298,9 +1297,8 @@ namespace DorlaTia.BlackfinCore
             packet.WriteHeader(header, BlackfinConnectionPoint.PRODUCT_ID);
             packet.WriteByte(subCommand);
             packet.WriteFooter();
-            bool status = SendAndWaitForPacket(packet, TimeOut,
+            return SendAndWaitForPacket(packet, TimeOut,
                 header.Command, subCommand);
-            return status;
         }
 
         /// <summary>
@@ -1534,9 +1532,7 @@ namespace DorlaTia.BlackfinCore
             }
 
             // Need to wait for packet to be processed before returning
-            bool processed = processEvent.WaitOne(new TimeSpan(0, 0, 0, 0, 20000));
-
-            return processed;
+            return processEvent.WaitOne(new TimeSpan(0, 0, 0, 0, 20000));
         }
 
         private void ReadListDevices(Packet packet)
