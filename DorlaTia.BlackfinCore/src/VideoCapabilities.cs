@@ -7,7 +7,7 @@ using System.Linq;
 namespace DorlaTia.BlackfinCore
 {
     /// <summary>
-    /// Wraps the video subcommands (0x15 under command 0x33) for one VirtualBlackfin. A handler
+    /// Wraps the video subcommands (under command 0x33, VIDEO) for one VirtualBlackfin. A handler
     /// must be attached to SendAndWaitForPacket before any Write call, because invoking the event
     /// with no subscriber throws NullReferenceException.
     /// </summary>
