@@ -602,27 +602,27 @@ namespace DorlaTia.BlackfinCore
         /// We do this because we have no explicit way to abstractly type the incoming data. (i.e. the command tells me 
         /// how I should know what data is being passed).
         /// </summary>
-        /// <param name="id">The header that is accompanying the incoming network data defined by a Packet structure.</param>
+        /// <param name="header">The header that is accompanying the incoming network data defined by a Packet structure.</param>
         /// <param name="packet">The raw data associated with the incoming header.</param>
         /// <returns>True for generic success in handling some data, false in any other failure case.</returns>
-        public Boolean ProcessPacketFromID(PacketHeader id, Packet packet)
+        public Boolean ProcessPacketFromID(PacketHeader header, Packet packet)
         {
             Commands cmd;
 
             byte subcmd = 0;
             ushort randomid = 0;
 
-            if (id.From != 0 && id.From != m_AddressID)
+            if (header.From != 0 && header.From != m_AddressID)
                 return false;
 
-            if (id.Command == (byte)Commands.NESTED_COMMAND)
+            if (header.Command == (byte)Commands.NESTED_COMMAND)
             {
                 packet.GetHeaderIncoming();
                 cmd = (Commands)packet.ReadByte();
             }
             else
             {
-                cmd = (Commands)id.Command;
+                cmd = (Commands)header.Command;
             }
 
 
