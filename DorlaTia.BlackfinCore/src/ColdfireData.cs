@@ -27,12 +27,12 @@ namespace DorlaTia.BlackfinCore
 
         public void SetData(Byte[] dataIn) 
         {
-            System.Text.Encoding ascii = new System.Text.UTF8Encoding();
+            System.Text.Encoding utf8 = new System.Text.UTF8Encoding();
             // Clearing first means keys missing from the new text do not survive from an earlier
             // load.
             this.Reset();
 
-            string buffer = ascii.GetString(dataIn, 0, dataIn.Length);
+            string buffer = utf8.GetString(dataIn, 0, dataIn.Length);
 
             // Lines ending in "\r" still parse, because every part is trimmed.
             string[] lines = Regex.Split(buffer, "\n");
@@ -79,7 +79,7 @@ namespace DorlaTia.BlackfinCore
 
         public byte[] GetData()
         {
-            System.Text.Encoding ascii = new System.Text.UTF8Encoding();
+            System.Text.Encoding utf8 = new System.Text.UTF8Encoding();
             string buffer = "";
             
             foreach(KeyValuePair<string, string> setting in m_settings)
@@ -97,7 +97,7 @@ namespace DorlaTia.BlackfinCore
                 }
             }
 
-            return ascii.GetBytes(buffer);
+            return utf8.GetBytes(buffer);
 
         }
 
@@ -408,7 +408,7 @@ namespace DorlaTia.BlackfinCore
                 // 1114112 (0x00110000) give "12-34-56-78-00-11".
                 if (m_settings.ContainsKey("Mac1st4") && m_settings.ContainsKey("Mac2nd4"))
                 {
-                    System.Text.Encoding ascii = new System.Text.UTF8Encoding();
+                    System.Text.Encoding utf8 = new System.Text.UTF8Encoding();
                     List<byte> macAddress = new List<byte>();
                     Byte[] macpart1 = System.BitConverter.GetBytes(Convert.ToInt32(m_settings["Mac1st4"]));
                     Byte[] macpart2 = System.BitConverter.GetBytes(Convert.ToInt32(m_settings["Mac2nd4"]));
