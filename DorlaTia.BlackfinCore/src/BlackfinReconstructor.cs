@@ -130,8 +130,7 @@ namespace DorlaTia.BlackfinCore
                         //compare the real crc from the last one byte with calculated CRC.
                         byte computedCRC = crc.Done();
 
-                        bool crccheck = (computedCRC == sentCRC);
-                        if (crccheck)
+                        if (computedCRC == sentCRC)
                         {
                             return GetCompletePacket(bfData);
                         }
@@ -197,7 +196,7 @@ namespace DorlaTia.BlackfinCore
         {
             Packet pkt = new Packet();
 
-            pkt.WriteHeader(recon.m_header, 21, false);
+            pkt.WriteHeader(recon.m_header, BlackfinConnectionPoint.PRODUCT_ID, false);
 
             for (int i = 0; i < recon.m_DataSize; i++)
                 pkt.WriteRawByte(recon.m_Data[i]);

@@ -7,7 +7,7 @@ using System.Linq;
 namespace DorlaTia.BlackfinCore
 {
     /// <summary>
-    /// Wraps the video subcommands (0x15 under command 0x33) for one VirtualBlackfin. A handler
+    /// Wraps the video subcommands (under command 0x33, VIDEO) for one VirtualBlackfin. A handler
     /// must be attached to SendAndWaitForPacket before any Write call, because invoking the event
     /// with no subscriber throws NullReferenceException.
     /// </summary>
@@ -76,13 +76,12 @@ namespace DorlaTia.BlackfinCore
             // it is 1, which ReadVideo parses in its 0x01 case to rebuild VideoDirectory.
             Packet p = new Packet();
             PacketHeader h = m_virtualBlackfin.CreateStandardHeader();
-            h.Command = 0x33;
-            byte video_command = 0x15;
-            byte subsection = 0x00;
-            p.WriteHeader(h, video_command);
+            h.Command = (byte)Commands.VIDEO;
+            byte subsection = (byte)VideoSubCommands.BF_PKT_VIDEO_REQUEST_DIR;
+            p.WriteHeader(h, BlackfinConnectionPoint.PRODUCT_ID);
             p.WriteByte(subsection);
             p.WriteFooter();
-            return SendAndWaitForPacket(p, m_virtualBlackfin.TimeOut, h.Command, 1);
+            return SendAndWaitForPacket(p, m_virtualBlackfin.TimeOut, h.Command, (byte)VideoSubCommands.BF_PKT_VIDEO_DIR);
         }
 
         /// <summary>
@@ -92,15 +91,14 @@ namespace DorlaTia.BlackfinCore
         {
             Packet p = new Packet();
             PacketHeader h = m_virtualBlackfin.CreateStandardHeader();
-            h.Command = 0x33;
-            byte video_command = 0x15;
-            byte subsection = 0x04;
-            p.WriteHeader(h, video_command);
+            h.Command = (byte)Commands.VIDEO;
+            byte subsection = (byte)VideoSubCommands.BF_PKT_VIDEO_STATUS;
+            p.WriteHeader(h, BlackfinConnectionPoint.PRODUCT_ID);
             p.WriteByte(subsection);
             p.WriteFooter();
             // This waits for reply 4, which the 0x04 case of ReadVideo parses into IsRecording and
             // LastProgress.
-            return SendAndWaitForPacket(p, m_virtualBlackfin.TimeOut, h.Command, 4);
+            return SendAndWaitForPacket(p, m_virtualBlackfin.TimeOut, h.Command, (byte)VideoSubCommands.BF_PKT_VIDEO_STATUS);
         }
 
         /// <summary>
@@ -117,10 +115,9 @@ namespace DorlaTia.BlackfinCore
         {
             Packet p = new Packet();
             PacketHeader h = m_virtualBlackfin.CreateStandardHeader();
-            h.Command = 0x33;
-            byte video_command = 0x15;
-            byte subsection = 0x02;
-            p.WriteHeader(h, video_command);
+            h.Command = (byte)Commands.VIDEO;
+            byte subsection = (byte)VideoSubCommands.BF_PKT_VIDEO_DELETE_SESSION;
+            p.WriteHeader(h, BlackfinConnectionPoint.PRODUCT_ID);
             p.WriteByte(subsection);
 
             p.WriteByte(id);
@@ -128,7 +125,7 @@ namespace DorlaTia.BlackfinCore
 
             // This waits only for reply 3, the 0x03 case of ReadVideo. The refreshed directory
             // list arrives separately and is not awaited.
-            if (!SendAndWaitForPacket(p, m_virtualBlackfin.TimeOut, h.Command, 3))
+            if (!SendAndWaitForPacket(p, m_virtualBlackfin.TimeOut, h.Command, (byte)VideoSubCommands.BF_PKT_VIDEO_SESSION_DELETED))
                 return false;
             return true;
         }
@@ -160,11 +157,10 @@ namespace DorlaTia.BlackfinCore
 
             Packet p = new Packet();
             PacketHeader h = m_virtualBlackfin.CreateStandardHeader();
-            h.Command = 0x33;
+            h.Command = (byte)Commands.VIDEO;
             h.Priority = 3;
-            byte video_command = 0x15;
-            byte subsection = 0x10;
-            p.WriteHeader(h, video_command);
+            byte subsection = (byte)VideoSubCommands.BF_PKT_VIDEO_REQUEST_FRAMES;
+            p.WriteHeader(h, BlackfinConnectionPoint.PRODUCT_ID);
             p.WriteByte(subsection);
             p.WriteByte(id);
             // Every frame number in the range is written. For example, from 10 to 12 writes 10, 11
@@ -187,16 +183,15 @@ namespace DorlaTia.BlackfinCore
         {
             Packet p = new Packet();
             PacketHeader h = m_virtualBlackfin.CreateStandardHeader();
-            h.Command = 0x33;
-            byte video_command = 0x15;
-            byte subsection = 0x20;
-            p.WriteHeader(h, video_command);
+            h.Command = (byte)Commands.VIDEO;
+            byte subsection = (byte)VideoSubCommands.BF_PKT_VIDEO_REQUEST_SCHEDULE;
+            p.WriteHeader(h, BlackfinConnectionPoint.PRODUCT_ID);
             p.WriteByte(subsection);
 
             p.WriteFooter();
             // This waits for reply 33 (0x21), the same reply as WriteSetVideoSchedule. ReadVideo
             // then replaces VideoSchedule with the unit's copy.
-            return SendAndWaitForPacket(p, m_virtualBlackfin.TimeOut, h.Command, 33);
+            return SendAndWaitForPacket(p, m_virtualBlackfin.TimeOut, h.Command, (byte)VideoSubCommands.BF_PKT_VIDEO_SCHEDULE);
         }
 
         /// <summary>
@@ -209,14 +204,13 @@ namespace DorlaTia.BlackfinCore
         {
             Packet p = new Packet();
             PacketHeader h = m_virtualBlackfin.CreateStandardHeader();
-            h.Command = 0x33;
-            byte video_command = 0x15;
-            byte subsection = 0x05;
-            p.WriteHeader(h, video_command);
+            h.Command = (byte)Commands.VIDEO;
+            byte subsection = (byte)VideoSubCommands.BF_PKT_VIDEO_DIR_FORMAT;
+            p.WriteHeader(h, BlackfinConnectionPoint.PRODUCT_ID);
             p.WriteByte(subsection);
             p.WriteFooter();
             // This waits for reply 5, and the 0x05 case of ReadVideo reads no payload.
-            return SendAndWaitForPacket(p, m_virtualBlackfin.TimeOut, h.Command, 5);
+            return SendAndWaitForPacket(p, m_virtualBlackfin.TimeOut, h.Command, (byte)VideoSubCommands.BF_PKT_VIDEO_DIR_FORMAT);
         }
 
         /// <summary>
@@ -228,10 +222,9 @@ namespace DorlaTia.BlackfinCore
         {
             Packet p = new Packet();
             PacketHeader h = m_virtualBlackfin.CreateStandardHeader();
-            h.Command = 0x33;
-            byte video_command = 0x15;
-            byte subsection = 0x21;
-            p.WriteHeader(h, video_command);
+            h.Command = (byte)Commands.VIDEO;
+            byte subsection = (byte)VideoSubCommands.BF_PKT_VIDEO_SCHEDULE;
+            p.WriteHeader(h, BlackfinConnectionPoint.PRODUCT_ID);
             p.WriteByte(subsection);
 
             // Entries are sent sorted by StartTime, while VideoSchedule itself keeps its order.
@@ -249,7 +242,7 @@ namespace DorlaTia.BlackfinCore
             p.WriteFooter();
             // The 0x21 reply clears VideoSchedule and refills it from the unit, so local entries
             // are replaced by whatever the unit reports.
-            return SendAndWaitForPacket(p, m_virtualBlackfin.TimeOut, h.Command, 33);
+            return SendAndWaitForPacket(p, m_virtualBlackfin.TimeOut, h.Command, (byte)VideoSubCommands.BF_PKT_VIDEO_SCHEDULE);
         }
         #endregion
 
@@ -298,7 +291,7 @@ namespace DorlaTia.BlackfinCore
 
             switch (subCommand)
             {
-                case 0x01: //list of stored video read
+                case (byte)VideoSubCommands.BF_PKT_VIDEO_DIR: //list of stored video read
                     {
                         // Blackfin Info
                         uint total = packet.ReadLong();
@@ -325,14 +318,14 @@ namespace DorlaTia.BlackfinCore
                         m_videoDir.Update(total, free, orderedlist);
                     }
                     break;
-                case 0x03: //video deleted
+                case (byte)VideoSubCommands.BF_PKT_VIDEO_SESSION_DELETED: //video deleted
                     {
                         UInt32 id = packet.ReadByte();
 
                         // we _should_ get a video directory frame come back with the now updated list. 
                     }
                     break;
-                case 0x21: //schedule set
+                case (byte)VideoSubCommands.BF_PKT_VIDEO_SCHEDULE: //schedule set
                     {
                         // Clearing first means the reply fully replaces the local schedule, and a
                         // reply with no records leaves it empty.
@@ -353,7 +346,7 @@ namespace DorlaTia.BlackfinCore
                         NotifyPropertyChanged("VideoSchedule");
                     }
                     break;
-                case 0x04: //get recording status
+                case (byte)VideoSubCommands.BF_PKT_VIDEO_STATUS: //get recording status
                     {
                         // Blackfin Info
                         IsRecording = packet.ReadByte() > 0 ? true : false;
@@ -380,7 +373,7 @@ namespace DorlaTia.BlackfinCore
                         }
                     }
                     break;
-                case 0x05: //formatting status read
+                case (byte)VideoSubCommands.BF_PKT_VIDEO_DIR_FORMAT: //formatting status read
                     break;
                 default:
                     // Any other subcommand throws, including the request codes 0x00, 0x02 and 0x20

@@ -227,9 +227,7 @@ namespace DorlaTia.BlackfinCore
                 // Create target image and return it
 
                 JpegBitmapDecoder d = new JpegBitmapDecoder(s, BitmapCreateOptions.PreservePixelFormat, BitmapCacheOption.Default);
-                BitmapSource q = d.Frames[0];
-
-                return q;
+                return d.Frames[0];
             }
 
             //BitmapCreateOptions.PreservePixelFormat is necessary for proper display on XP lacking WIC.
@@ -356,7 +354,7 @@ namespace DorlaTia.BlackfinCore
 
                     // RETROFIT: UnitInformation doesn't exist on early firmware
 
-                    f.AddEntry(1, 1, new byte[1] {id});
+                    f.AddEntry((ushort)Flash_Key.General_CommsID, 1, new byte[1] {id});
                     ExtendedData.FlashTable = f;
                 }
                 if ((datahead & 16) == 16)

@@ -144,9 +144,9 @@ namespace DorlaTia.BlackfinCore
             Packet packet = new Packet();
             PacketHeader header = CreateStandardHeader();
             header.Command = (byte)Commands.FLASH_TABLE;
-            packet.WriteHeader(header, 21);
+            packet.WriteHeader(header, BlackfinConnectionPoint.PRODUCT_ID);
             packet.WriteShort(m_RandomID);
-            packet.WriteByte(2);
+            packet.WriteByte((byte)FlashTableSubCommands.SETENTRY);
             if (key != 65535)
             {
                 packet.WriteShort(key);
@@ -395,8 +395,7 @@ namespace DorlaTia.BlackfinCore
                         BinaryReader reader = new BinaryReader(ms);
                         try
                         {
-                            UInt64 state = reader.ReadUInt64();
-                            return state;
+                            return reader.ReadUInt64();
                         }
                         catch (Exception)
                         {
@@ -569,10 +568,10 @@ namespace DorlaTia.BlackfinCore
             m_deviceLogData = new LogData();
             m_StreamClockIndex = 0;
             m_StreamList.Clear();
-            m_StreamList.Add(new StreamData(false, "Result Data (Simple 2 Count Lines)", 48, 0, 1, 2, 1, 1200));
-            m_StreamList.Add(new StreamData(false, "Targets", 40, 1, 1, 2, 1, 1200));
-            m_StreamList.Add(new StreamData(false, "Diagnostic Table", 16, 35, 8, 3, 1, 1200));
-            m_StreamList.Add(new StreamData(false, "Video Stream", 51, 20, 16, 2, 1, 1200));
+            m_StreamList.Add(new StreamData(false, "Result Data (Simple 2 Count Lines)", (byte)Commands.PEOPLE_COUNTER, (byte)PeopleCounterSubCommands.COUNTS, 1, 2, 1, 1200));
+            m_StreamList.Add(new StreamData(false, "Targets", (byte)Commands.RETRACKER_TGT, (byte)RetrackerTgtSubCommands.POSLIST, 1, 2, 1, 1200));
+            m_StreamList.Add(new StreamData(false, "Diagnostic Table", (byte)Commands.DIAGNOSTICS, (byte)DiagnosticTableSubCommands.TABLE_STREAM, 8, 3, 1, 1200));
+            m_StreamList.Add(new StreamData(false, "Video Stream", (byte)Commands.VIDEO, 20, 16, 2, 1, 1200));
         }
 
         /// <summary>
@@ -603,27 +602,27 @@ namespace DorlaTia.BlackfinCore
         /// We do this because we have no explicit way to abstractly type the incoming data. (i.e. the command tells me 
         /// how I should know what data is being passed).
         /// </summary>
-        /// <param name="id">The header that is accompanying the incoming network data defined by a Packet structure.</param>
+        /// <param name="header">The header that is accompanying the incoming network data defined by a Packet structure.</param>
         /// <param name="packet">The raw data associated with the incoming header.</param>
         /// <returns>True for generic success in handling some data, false in any other failure case.</returns>
-        public Boolean ProcessPacketFromID(PacketHeader id, Packet packet)
+        public Boolean ProcessPacketFromID(PacketHeader header, Packet packet)
         {
             Commands cmd;
 
             byte subcmd = 0;
             ushort randomid = 0;
 
-            if (id.From != 0 && id.From != m_AddressID)
+            if (header.From != 0 && header.From != m_AddressID)
                 return false;
 
-            if (id.Command == (byte)Commands.NESTED_COMMAND)
+            if (header.Command == (byte)Commands.NESTED_COMMAND)
             {
                 packet.GetHeaderIncoming();
                 cmd = (Commands)packet.ReadByte();
             }
             else
             {
-                cmd = (Commands)id.Command;
+                cmd = (Commands)header.Command;
             }
 
 
@@ -659,9 +658,9 @@ namespace DorlaTia.BlackfinCore
                 case Commands.DEBUG:
                     switch (subcmd)
                     {
-                        case 0: ReadText(packet); break;
-                        case 2: ReadBuildVersion(packet); break;
-                        case 4: this.UnitTime = packet.ReadLong(); break;
+                        case (byte)DebugSubCommands.TEXT: ReadText(packet); break;
+                        case (byte)DebugSubCommands.BUILDVERSION: ReadBuildVersion(packet); break;
+                        case (byte)DebugSubCommands.TIMEGET: this.UnitTime = packet.ReadLong(); break;
                     }
                     break;
 
@@ -671,8 +670,8 @@ namespace DorlaTia.BlackfinCore
                 case Commands.PRODUCTION_DATA: ReadProductionData(packet, subcmd); break;
                 case Commands.COLDFIRE: switch (subcmd)
                     {
-                        case 4: ReadColdfireGetNetConfig(packet); break;
-                        case 5: ReadColdfireSetNetConfig(packet); break;
+                        case (byte)ColdfireSubCommands.GET_NET_CONFIG_FILE: ReadColdfireGetNetConfig(packet); break;
+                        case (byte)ColdfireSubCommands.SET_NET_CONFIG_FILE: ReadColdfireSetNetConfig(packet); break;
                     }
                     break;
                 case Commands.RETRACKER_TGT: ReadTargets(packet, subcmd); break;
@@ -680,10 +679,10 @@ namespace DorlaTia.BlackfinCore
                 case Commands.COUNTS:
                     switch (subcmd)
                     {
-                        case 0:
-                        case 1:
-                        case 2:
-                        case 3:
+                        case (byte)CountsSubCommand.LOG_GETBYINDEX:
+                        case (byte)CountsSubCommand.LOG_GETINDEXRANGE:
+                        case (byte)CountsSubCommand.LOG_RESET:
+                        case (byte)CountsSubCommand.LOG_GETBYTIME:
                             ReadCountLog(packet, subcmd);
                             break;
                     }
@@ -692,8 +691,8 @@ namespace DorlaTia.BlackfinCore
                 case Commands.PEOPLE_COUNTER:
                     switch (subcmd)
                     {
-                        case 0: ReadResultData(packet, subcmd); break;
-                        case 1: break;
+                        case (byte)PeopleCounterSubCommands.COUNTS: ReadResultData(packet, subcmd); break;
+                        case (byte)PeopleCounterSubCommands.RESET_COUNTS: break;
                     }
                     break;
                 
@@ -768,8 +767,8 @@ namespace DorlaTia.BlackfinCore
         {
             Packet packet = new Packet();
             PacketHeader header = CreateStandardHeader();
-            header.Command = 1;
-            packet.WriteHeader(header, 21);
+            header.Command = (byte)Commands.DISCOVERY_REQUEST;
+            packet.WriteHeader(header, BlackfinConnectionPoint.PRODUCT_ID);
             packet.WriteFooter();
 
             SendPacket(packet);
@@ -784,7 +783,7 @@ namespace DorlaTia.BlackfinCore
             Packet packet = new Packet();
             PacketHeader header = CreateStandardHeader();
             header.Command = (byte)Commands.LIST_DEVICES;
-            packet.WriteHeader(header, 21);
+            packet.WriteHeader(header, BlackfinConnectionPoint.PRODUCT_ID);
             packet.WriteFooter();
 
             return SendAndWaitForPacket(packet, TimeOut, header.Command, 0);
@@ -799,8 +798,8 @@ namespace DorlaTia.BlackfinCore
             Packet packet = new Packet();
             PacketHeader header = CreateStandardHeader();
             header.Command = (byte)Commands.PRODUCTION_DATA;
-            Byte subCommand = 0;
-            packet.WriteHeader(header, 21);
+            Byte subCommand = (byte)ProductionDataSubCommands.GET;
+            packet.WriteHeader(header, BlackfinConnectionPoint.PRODUCT_ID);
             packet.WriteByte(subCommand);
             packet.WriteFooter();
 
@@ -817,12 +816,12 @@ namespace DorlaTia.BlackfinCore
             PacketHeader header = CreateStandardHeader();
             header.Command = (byte)Commands.FLASH_TABLE;
 
-            packet.WriteHeader(header, 21);
+            packet.WriteHeader(header, BlackfinConnectionPoint.PRODUCT_ID);
             packet.WriteShort(m_RandomID);
-            packet.WriteByte(0);
+            packet.WriteByte((byte)FlashTableSubCommands.GETTABLE);
             packet.WriteFooter();
 
-            if (!SendAndWaitForPacket(packet, TimeOut, header.Command, 0))
+            if (!SendAndWaitForPacket(packet, TimeOut, header.Command, (byte)FlashTableSubCommands.GETTABLE))
             {
                 return false;
             }
@@ -844,13 +843,13 @@ namespace DorlaTia.BlackfinCore
             PacketHeader header = CreateStandardHeader();
             header.Command = (byte)Commands.FLASH_TABLE;
 
-            packet.WriteHeader(header, 21);
+            packet.WriteHeader(header, BlackfinConnectionPoint.PRODUCT_ID);
             packet.WriteShort(m_RandomID);
-            packet.WriteByte(1);
+            packet.WriteByte((byte)FlashTableSubCommands.GETENTRY);
             packet.WriteShort(key);
             packet.WriteFooter();
 
-            return (SendAndWaitForPacket(packet, ((waitForReply == true) ? TimeOut : 0), header.Command, 1));
+            return (SendAndWaitForPacket(packet, ((waitForReply == true) ? TimeOut : 0), header.Command, (byte)FlashTableSubCommands.GETENTRY));
         }
 
         /// <summary>
@@ -865,16 +864,16 @@ namespace DorlaTia.BlackfinCore
             PacketHeader header = CreateStandardHeader();
             header.Command = (byte)Commands.FLASH_TABLE;
 
-            packet.WriteHeader(header, 21);
+            packet.WriteHeader(header, BlackfinConnectionPoint.PRODUCT_ID);
             packet.WriteShort(m_RandomID);
-            packet.WriteByte(1);
+            packet.WriteByte((byte)FlashTableSubCommands.GETENTRY);
             foreach (UInt16 key in keys)
             {
                 packet.WriteShort(key);
             }
             packet.WriteFooter();
 
-            return SendAndWaitForPacket(packet, TimeOut, header.Command, 1);
+            return SendAndWaitForPacket(packet, TimeOut, header.Command, (byte)FlashTableSubCommands.GETENTRY);
         }
 
         /// <summary>
@@ -889,16 +888,16 @@ namespace DorlaTia.BlackfinCore
             PacketHeader header = CreateStandardHeader();
             header.Command = (byte)Commands.FLASH_TABLE;
 
-            packet.WriteHeader(header, 21);
+            packet.WriteHeader(header, BlackfinConnectionPoint.PRODUCT_ID);
             packet.WriteShort(m_RandomID);
-            packet.WriteByte(1);
+            packet.WriteByte((byte)FlashTableSubCommands.GETENTRY);
             foreach (BlackfinFlashEntry flashEntry in flashEntries)
             {
                 packet.WriteShort(flashEntry.KeyID);
             }
             packet.WriteFooter();
 
-            return SendAndWaitForPacket(packet, TimeOut, header.Command, 1);
+            return SendAndWaitForPacket(packet, TimeOut, header.Command, (byte)FlashTableSubCommands.GETENTRY);
         }
 
         /// <summary>
@@ -916,9 +915,9 @@ namespace DorlaTia.BlackfinCore
 
             header.Command = (byte)Commands.FLASH_TABLE;
 
-            packet.WriteHeader(header, 21);
+            packet.WriteHeader(header, BlackfinConnectionPoint.PRODUCT_ID);
             packet.WriteShort(m_RandomID);
-            packet.WriteByte(2);
+            packet.WriteByte((byte)FlashTableSubCommands.SETENTRY);
             if (flashEntry.KeyID != 65535)
             {
                 packet.WriteShort(flashEntry.KeyID);
@@ -935,7 +934,7 @@ namespace DorlaTia.BlackfinCore
             }
             packet.WriteFooter();
 
-            return SendAndWaitForPacket(packet, TimeOut, header.Command, 2);
+            return SendAndWaitForPacket(packet, TimeOut, header.Command, (byte)FlashTableSubCommands.SETENTRY);
         }
 
         /// <summary>
@@ -951,9 +950,9 @@ namespace DorlaTia.BlackfinCore
 
             header.Command = (byte)Commands.FLASH_TABLE;
 
-            packet.WriteHeader(header, 21);
+            packet.WriteHeader(header, BlackfinConnectionPoint.PRODUCT_ID);
             packet.WriteShort(m_RandomID);
-            packet.WriteByte(2);
+            packet.WriteByte((byte)FlashTableSubCommands.SETENTRY);
             foreach (UInt16 id in ids)
             {
                 if (id != 65535)
@@ -977,7 +976,7 @@ namespace DorlaTia.BlackfinCore
             }
             packet.WriteFooter();
 
-            return SendAndWaitForPacket(packet, TimeOut, header.Command, 2);
+            return SendAndWaitForPacket(packet, TimeOut, header.Command, (byte)FlashTableSubCommands.SETENTRY);
         }
 
         /// <summary>
@@ -990,13 +989,13 @@ namespace DorlaTia.BlackfinCore
             PacketHeader header = CreateStandardHeader();
             header.Command = (byte)Commands.FLASH_TABLE;            
 
-            packet.WriteHeader(header, 21);
+            packet.WriteHeader(header, BlackfinConnectionPoint.PRODUCT_ID);
             packet.WriteShort(m_RandomID);
-            packet.WriteByte(3);
+            packet.WriteByte((byte)FlashTableSubCommands.WRITETABLE);
             packet.WriteFooter();
 
 
-            return SendAndWaitForPacket(packet, TimeOut, header.Command, 3);
+            return SendAndWaitForPacket(packet, TimeOut, header.Command, (byte)FlashTableSubCommands.WRITETABLE);
         }
 
         /// <summary>
@@ -1009,12 +1008,12 @@ namespace DorlaTia.BlackfinCore
             PacketHeader header = CreateStandardHeader(); 
             header.Command = (byte)Commands.FLASH_TABLE;
 
-            packet.WriteHeader(header, 21);
+            packet.WriteHeader(header, BlackfinConnectionPoint.PRODUCT_ID);
             packet.WriteShort(m_RandomID);
-            packet.WriteByte(4);
+            packet.WriteByte((byte)FlashTableSubCommands.RESET);
             packet.WriteFooter();
 
-            return SendAndWaitForPacket(packet, TimeOut, header.Command, 4);
+            return SendAndWaitForPacket(packet, TimeOut, header.Command, (byte)FlashTableSubCommands.RESET);
         }
 
         /// <summary>
@@ -1025,9 +1024,9 @@ namespace DorlaTia.BlackfinCore
         {
             Packet packet = new Packet();
             PacketHeader header = CreateStandardHeader();
-            header.Command = 37;
-            Byte subCommand = 0;
-            packet.WriteHeader(header, 21);
+            header.Command = (byte)Commands.WORLD_INFO;
+            Byte subCommand = (byte)WorldInfoSubCommands.ALL;
+            packet.WriteHeader(header, BlackfinConnectionPoint.PRODUCT_ID);
             packet.WriteByte(subCommand);
             packet.WriteFooter();
 
@@ -1043,9 +1042,9 @@ namespace DorlaTia.BlackfinCore
         {
             Packet packet = new Packet();
             PacketHeader header = CreateStandardHeader();
-            header.Command = 37;
-            Byte subCommand = 2;
-            packet.WriteHeader(header, 21);
+            header.Command = (byte)Commands.WORLD_INFO;
+            Byte subCommand = (byte)WorldInfoSubCommands.EXTENDED;
+            packet.WriteHeader(header, BlackfinConnectionPoint.PRODUCT_ID);
             packet.WriteByte(subCommand);
             packet.WriteFooter();
 
@@ -1065,9 +1064,9 @@ namespace DorlaTia.BlackfinCore
             header.MultiStatus = 0;
             header.Priority = 3;
 
-            header.Command = 37;
-            Byte subCommand = 4;
-            packet.WriteHeader(header, 21);
+            header.Command = (byte)Commands.WORLD_INFO;
+            Byte subCommand = (byte)WorldInfoSubCommands.MAP_RESET;
+            packet.WriteHeader(header, BlackfinConnectionPoint.PRODUCT_ID);
             packet.WriteByte(subCommand);
             packet.WriteByte(3);
             packet.WriteFooter();
@@ -1086,9 +1085,9 @@ namespace DorlaTia.BlackfinCore
             PacketHeader header = CreateStandardHeader();
             header.Priority = 3;
 
-            header.Command = 37;
-            Byte subCommand = 3;
-            packet.WriteHeader(header, 21);
+            header.Command = (byte)Commands.WORLD_INFO;
+            Byte subCommand = (byte)WorldInfoSubCommands.MAP_REQUEST;
+            packet.WriteHeader(header, BlackfinConnectionPoint.PRODUCT_ID);
             packet.WriteByte(subCommand);
             packet.WriteByte((byte)type);
             packet.WriteByte(ID);
@@ -1105,8 +1104,8 @@ namespace DorlaTia.BlackfinCore
             Packet packet = new Packet();
             PacketHeader header = CreateStandardHeader();
             header.Command = (byte)Commands.PEOPLE_COUNTER;
-            Byte subCommand = 1;
-            packet.WriteHeader(header, 21);
+            Byte subCommand = (byte)PeopleCounterSubCommands.RESET_COUNTS;
+            packet.WriteHeader(header, BlackfinConnectionPoint.PRODUCT_ID);
             packet.WriteByte(subCommand);
             packet.WriteFooter();
 
@@ -1123,7 +1122,7 @@ namespace DorlaTia.BlackfinCore
             PacketHeader header = CreateStandardHeader();
             Byte option = 0;
             header.Command = (byte)Commands.STREAM_REQUEST;
-            packet.WriteHeader(header, 21);
+            packet.WriteHeader(header, BlackfinConnectionPoint.PRODUCT_ID);
             packet.WriteShort(data.period);
             packet.WriteShort(data.timeout);
             packet.WriteByte(data.subcommand);
@@ -1150,7 +1149,7 @@ namespace DorlaTia.BlackfinCore
             PacketHeader header = CreateStandardHeader();
             Byte option = 0;
             header.Command = (byte)Commands.STREAM_REQUEST;
-            packet.WriteHeader(header, 21);
+            packet.WriteHeader(header, BlackfinConnectionPoint.PRODUCT_ID);
             packet.WriteShort(data.period);
             packet.WriteShort(data.timeout);
             packet.WriteByte(data.subcommand);
@@ -1176,8 +1175,8 @@ namespace DorlaTia.BlackfinCore
             Packet packet = new Packet();
             PacketHeader header = CreateStandardHeader();
             header.Command = (byte)Commands.COUNTS;
-            Byte subCommand = 0;
-            packet.WriteHeader(header, 21);
+            Byte subCommand = (byte)CountsSubCommand.LOG_GETBYINDEX;
+            packet.WriteHeader(header, BlackfinConnectionPoint.PRODUCT_ID);
             packet.WriteByte(subCommand);
             packet.WriteLong(firstEntry);
             packet.WriteLong(lastEntry);
@@ -1197,8 +1196,8 @@ namespace DorlaTia.BlackfinCore
             Packet packet = new Packet();
             PacketHeader header = CreateStandardHeader();
             header.Command = (byte)Commands.COUNTS;
-            Byte subCommand = 3;
-            packet.WriteHeader(header, 21);
+            Byte subCommand = (byte)CountsSubCommand.LOG_GETBYTIME;
+            packet.WriteHeader(header, BlackfinConnectionPoint.PRODUCT_ID);
             packet.WriteByte(subCommand);
             packet.WriteLong(startTime);
             packet.WriteLong(endTime);
@@ -1216,8 +1215,8 @@ namespace DorlaTia.BlackfinCore
             Packet packet = new Packet();
             PacketHeader header = CreateStandardHeader();
             header.Command = (byte)Commands.COUNTS;
-            Byte subCommand = 1;
-            packet.WriteHeader(header, 21);
+            Byte subCommand = (byte)CountsSubCommand.LOG_GETINDEXRANGE;
+            packet.WriteHeader(header, BlackfinConnectionPoint.PRODUCT_ID);
             packet.WriteByte(subCommand);
             packet.WriteFooter();
 
@@ -1233,8 +1232,8 @@ namespace DorlaTia.BlackfinCore
             Packet packet = new Packet();
             PacketHeader header = CreateStandardHeader();
             header.Command = (byte)Commands.COUNTS;
-            Byte subCommand = 2;
-            packet.WriteHeader(header, 21);
+            Byte subCommand = (byte)CountsSubCommand.LOG_RESET;
+            packet.WriteHeader(header, BlackfinConnectionPoint.PRODUCT_ID);
             packet.WriteByte(subCommand);
             packet.WriteFooter();
 
@@ -1252,8 +1251,8 @@ namespace DorlaTia.BlackfinCore
             Packet packet = new Packet();
             PacketHeader header = CreateStandardHeader();
             header.Command = (byte)Commands.DIAGNOSTICS;
-            Byte subCommand = 16;
-            packet.WriteHeader(header, 21);
+            Byte subCommand = (byte)DiagnosticTableSubCommands.LOG_GETBYINDEX;
+            packet.WriteHeader(header, BlackfinConnectionPoint.PRODUCT_ID);
             packet.WriteByte(subCommand);
             packet.WriteLong(firstEntry);
             packet.WriteLong(lastEntry);
@@ -1271,8 +1270,8 @@ namespace DorlaTia.BlackfinCore
             Packet packet = new Packet();
             PacketHeader header = CreateStandardHeader();
             header.Command = (byte)Commands.DIAGNOSTICS;
-            Byte subCommand = 17;
-            packet.WriteHeader(header, 21);
+            Byte subCommand = (byte)DiagnosticTableSubCommands.LOG_GETMSGCOUNTS;
+            packet.WriteHeader(header, BlackfinConnectionPoint.PRODUCT_ID);
             packet.WriteByte(subCommand);
             packet.WriteFooter();
 
@@ -1294,13 +1293,12 @@ namespace DorlaTia.BlackfinCore
 
 
             header.Command = (byte)Commands.DIAGNOSTICS;
-            Byte subCommand = 18;
-            packet.WriteHeader(header, 21);
+            Byte subCommand = (byte)DiagnosticTableSubCommands.LOG_GETINDEXRANGE;
+            packet.WriteHeader(header, BlackfinConnectionPoint.PRODUCT_ID);
             packet.WriteByte(subCommand);
             packet.WriteFooter();
-            bool status = SendAndWaitForPacket(packet, TimeOut,
+            return SendAndWaitForPacket(packet, TimeOut,
                 header.Command, subCommand);
-            return status;
         }
 
         /// <summary>
@@ -1312,8 +1310,8 @@ namespace DorlaTia.BlackfinCore
             Packet packet = new Packet();
             PacketHeader header = CreateStandardHeader();
             header.Command = (byte)Commands.DIAGNOSTICS;
-            Byte subCommand = 20;
-            packet.WriteHeader(header, 21);
+            Byte subCommand = (byte)DiagnosticTableSubCommands.LOG_RESET;
+            packet.WriteHeader(header, BlackfinConnectionPoint.PRODUCT_ID);
             packet.WriteByte(subCommand);
             packet.WriteFooter();
 
@@ -1329,8 +1327,8 @@ namespace DorlaTia.BlackfinCore
             Packet packet = new Packet();
             PacketHeader header = CreateStandardHeader();
             header.Command = (byte)Commands.DEBUG;
-            Byte subCommand = 2;
-            packet.WriteHeader(header, 21);
+            Byte subCommand = (byte)DebugSubCommands.BUILDVERSION;
+            packet.WriteHeader(header, BlackfinConnectionPoint.PRODUCT_ID);
             packet.WriteByte(subCommand);
             packet.WriteFooter();
 
@@ -1349,7 +1347,7 @@ namespace DorlaTia.BlackfinCore
             header.Command = (byte)Commands.DATETIME;
             Byte subCommand = write ? (byte)1 : (byte)0;
 
-            packet.WriteHeader(header, 21);
+            packet.WriteHeader(header, BlackfinConnectionPoint.PRODUCT_ID);
             packet.WriteByte(subCommand);
             packet.WriteLong(ixtaRia);
             packet.WriteFooter();
@@ -1369,8 +1367,8 @@ namespace DorlaTia.BlackfinCore
             PacketHeader header = CreateStandardHeader();
 
             header.Command = (byte)Commands.DEBUG;
-            packet.WriteHeader(header, 21);
-            packet.WriteByte(1);
+            packet.WriteHeader(header, BlackfinConnectionPoint.PRODUCT_ID);
+            packet.WriteByte((byte)DebugSubCommands.LEDCTRL);
             packet.WriteShort(m_RandomID);
             packet.WriteLong(0x00000050);
             packet.WriteLong(0x00000050);
@@ -1391,8 +1389,8 @@ namespace DorlaTia.BlackfinCore
             PacketHeader header = CreateStandardHeader();
 
             header.Command = (byte)Commands.DEBUG;
-            packet.WriteHeader(header, 21);
-            packet.WriteByte(1);
+            packet.WriteHeader(header, BlackfinConnectionPoint.PRODUCT_ID);
+            packet.WriteByte((byte)DebugSubCommands.LEDCTRL);
             packet.WriteShort(m_RandomID);
             packet.WriteLong(0x05028001);
             packet.WriteLong(0x05028001);
@@ -1412,7 +1410,7 @@ namespace DorlaTia.BlackfinCore
             PacketHeader header = CreateStandardHeader();
 
             header.Command = (byte)Commands.RESET_UNIT;
-            packet.WriteHeader(header, 21);
+            packet.WriteHeader(header, BlackfinConnectionPoint.PRODUCT_ID);
             packet.WriteFooter();
 
             SendPacket(packet); // no reply
@@ -1429,8 +1427,8 @@ namespace DorlaTia.BlackfinCore
             PacketHeader header = CreateStandardHeader();
 
             header.Command = (byte)Commands.DIAGNOSTICS;
-            byte subCommand = 33;
-            packet.WriteHeader(header, 21);
+            byte subCommand = (byte)DiagnosticTableSubCommands.TABLE_SETACTIVE;
+            packet.WriteHeader(header, BlackfinConnectionPoint.PRODUCT_ID);
             packet.WriteByte(subCommand);
             packet.WriteByte((byte)entryIds.Count);
 
@@ -1454,8 +1452,8 @@ namespace DorlaTia.BlackfinCore
             PacketHeader header = CreateStandardHeader();
 
             header.Command = (byte)Commands.COLDFIRE;
-            byte subcommand = 4;
-            packet.WriteHeader(header, 21);
+            byte subcommand = (byte)ColdfireSubCommands.GET_NET_CONFIG_FILE;
+            packet.WriteHeader(header, BlackfinConnectionPoint.PRODUCT_ID);
             packet.WriteByte(subcommand);
             packet.WriteFooter();
 
@@ -1473,8 +1471,8 @@ namespace DorlaTia.BlackfinCore
             PacketHeader header = CreateStandardHeader();
 
             header.Command = (byte)Commands.COLDFIRE;
-            byte subcommand = 5;
-            packet.WriteHeader(header, 21);
+            byte subcommand = (byte)ColdfireSubCommands.SET_NET_CONFIG_FILE;
+            packet.WriteHeader(header, BlackfinConnectionPoint.PRODUCT_ID);
             packet.WriteByte(subcommand);
             byte[] data = m_coldfireData.GetData();
             for (int index = 0; index < data.Length; index++)
@@ -1534,9 +1532,7 @@ namespace DorlaTia.BlackfinCore
             }
 
             // Need to wait for packet to be processed before returning
-            bool processed = processEvent.WaitOne(new TimeSpan(0, 0, 0, 0, 20000));
-
-            return processed;
+            return processEvent.WaitOne(new TimeSpan(0, 0, 0, 0, 20000));
         }
 
         private void ReadListDevices(Packet packet)
@@ -1588,7 +1584,7 @@ namespace DorlaTia.BlackfinCore
         /// <param name="subCommand">The subcommand used to identify what type of data we have.</param>
         public void ReadWorldInfo(Packet packet, byte subCommand)
         {
-            var key = new PacketWaitData(37, subCommand);
+            var key = new PacketWaitData((byte)Commands.WORLD_INFO, subCommand);
             lock (m_waitLock)
             {
                 if (m_packetReceived.ContainsKey(key))
@@ -1627,7 +1623,7 @@ namespace DorlaTia.BlackfinCore
         {
             try
             {
-                if (subCommand == 1)
+                if (subCommand == (byte)RetrackerTgtSubCommands.POSLIST)
                 {
                     SimpleTargetCommsStruct packettargets = new SimpleTargetCommsStruct();
 
@@ -1736,7 +1732,7 @@ namespace DorlaTia.BlackfinCore
             {
                 switch (subCommand)
                 {
-                    case 0:
+                    case (byte)FlashTableSubCommands.GETTABLE:
                         {
                             m_flashTable.ClearTable();
                             UInt16 num = packet.ReadShort();
@@ -1750,7 +1746,7 @@ namespace DorlaTia.BlackfinCore
                             break;
                         }
 
-                    case 1:
+                    case (byte)FlashTableSubCommands.GETENTRY:
                         {
                             Byte[] tempdata = new Byte[512];
                             int numberOfKeys = 0;
@@ -1777,7 +1773,7 @@ namespace DorlaTia.BlackfinCore
                             break;
                         }
 
-                    case 2:
+                    case (byte)FlashTableSubCommands.SETENTRY:
                         {
                             Byte writtenid = packet.ReadByte();
                             Byte writtensubid = packet.ReadByte();
@@ -1793,7 +1789,7 @@ namespace DorlaTia.BlackfinCore
                             break;
                         }
 
-                    case 4:
+                    case (byte)FlashTableSubCommands.RESET:
                         {
                             Byte writtenid = packet.ReadByte();
 
@@ -1807,7 +1803,7 @@ namespace DorlaTia.BlackfinCore
                             break;
                         }
 
-                    case 3:
+                    case (byte)FlashTableSubCommands.WRITETABLE:
                         {
                             // Its now permanent
                             this.FlashTable.Permanent = true;
@@ -1826,7 +1822,7 @@ namespace DorlaTia.BlackfinCore
         {
             switch (subCommand)
             {
-                case 0:
+                case (byte)CountsSubCommand.LOG_GETBYINDEX:
                     {
                         UInt32 entry = packet.ReadLong();
                         try
@@ -1868,13 +1864,13 @@ namespace DorlaTia.BlackfinCore
                     }
                     break;
                  
-                case 1:
+                case (byte)CountsSubCommand.LOG_GETINDEXRANGE:
                     CountLog.OldestEntry = packet.ReadLong();
                     CountLog.FirstEntry = packet.ReadLong();
                     CountLog.NextEntry = packet.ReadLong();
                     break;
                 
-                case 3:
+                case (byte)CountsSubCommand.LOG_GETBYTIME:
                     CountLog.OldestEntry = packet.ReadLong();
                     CountLog.FirstEntry = packet.ReadLong();
                     CountLog.NextEntry = packet.ReadLong();
@@ -1886,7 +1882,7 @@ namespace DorlaTia.BlackfinCore
         {
             switch (subcommand)
             {
-                case 16:
+                case (byte)DiagnosticTableSubCommands.LOG_GETBYINDEX:
                     {
                         UInt32 entry = packet.ReadLong();
                         try
@@ -1931,14 +1927,14 @@ namespace DorlaTia.BlackfinCore
                     }
                     break;
 
-                case 18:
+                case (byte)DiagnosticTableSubCommands.LOG_GETINDEXRANGE:
                     this.DeviceLog.Entries.Clear();
                     DeviceLog.OldestEntry = packet.ReadLong();
                     DeviceLog.FirstEntry = packet.ReadLong();
                     DeviceLog.NextEntry = packet.ReadLong();
                     break;
 
-                case 35:
+                case (byte)DiagnosticTableSubCommands.TABLE_STREAM:
                     {
                         byte entryCount = packet.ReadByte();
                         for (byte index = 0; index < entryCount; index++)
@@ -2030,15 +2026,15 @@ namespace DorlaTia.BlackfinCore
                 SafeImage = "41." + (packet.ReadByte()).ToString() + "." + (packet.ReadByte()).ToString() + "." + (packet.ReadShort()).ToString();
                 DSPBoardType = packet.ReadByte();
             } 
-            if (BoardByte == 3) {
+            if (BoardByte == (byte)BoardBytes.CANNode) {
                 Board = BoardStrings.CAN_NODE;
-            } else if (BoardByte == 5) {
+            } else if (BoardByte == (byte)BoardBytes.IP) {
                 Board = BoardStrings.IP;
-            } else if (BoardByte == 4) {
+            } else if (BoardByte == (byte)BoardBytes.Relay) {
                 Board = BoardStrings.RELAY;
-            } else if (BoardByte == 7 || 
-                BoardByte == 6 ||
-                BoardByte == 2) {
+            } else if (BoardByte == (byte)BoardBytes.CANMaster || 
+                BoardByte == (byte)BoardBytes.OldCANMaster ||
+                BoardByte == (byte)BoardBytes.StandaloneCANMaster) {
                 Board = BoardStrings.CAN_MASTER;
             } else {
                 Board = BoardStrings.UNKNOWN;
@@ -2060,7 +2056,7 @@ namespace DorlaTia.BlackfinCore
         {
             switch (subCommand)
             {
-                case 0:
+                case (byte)ProductionDataSubCommands.GET:
                     UInt16 version = packet.ReadShort();
                     this.DisableFlag = packet.ReadShort();
                     this.SerialNumber = packet.ReadLong();
