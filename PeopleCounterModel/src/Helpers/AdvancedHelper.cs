@@ -83,11 +83,11 @@ namespace Helpers
         {
             VirtualBlackfinGroup vbfg = e.Argument as VirtualBlackfinGroup;
             List<ushort> flashKeys = new List<ushort>();
-            flashKeys.Add( 6148 );
-            flashKeys.Add( 6151 );
-            flashKeys.Add( 5122 );
-            flashKeys.Add( 7177 );
-            flashKeys.Add( 6153 );
+            flashKeys.Add( (ushort)Flash_Key.ReTracker_Spread );
+            flashKeys.Add( (ushort)Flash_Key.ReTracker_CoupleDetect );
+            flashKeys.Add( (ushort)Flash_Key.Tracker_MotionVal );
+            flashKeys.Add( (ushort)Flash_Key.Counter_OpMode );
+            flashKeys.Add( (ushort)Flash_Key.ReTracker_DiscPresent );
             // The list ends with 0xFFFF after the five keys handed to WriteSetFlashTableEntrys.
             flashKeys.Add( 0xFFFF );
 

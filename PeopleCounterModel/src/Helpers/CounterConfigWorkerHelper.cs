@@ -32,14 +32,14 @@ namespace Helpers
             this.m_permVideoIDsWorker.DoWork += new DoWorkEventHandler(this.m_permVideoIDsWorker_DoWork);
             // Keys 0x1c00 to 0x1c07 are the count line entries written by the second defaults
             // step; the final 0xffff ends the list.
-            this.m_countlineList.Add(0x1c00);
+            this.m_countlineList.Add((ushort)Flash_Key.Counter_Linedef0);
             this.m_countlineList.Add(0x1c01);
             this.m_countlineList.Add(0x1c02);
             this.m_countlineList.Add(0x1c03);
             this.m_countlineList.Add(0x1c04);
             this.m_countlineList.Add(0x1c05);
             this.m_countlineList.Add(0x1c06);
-            this.m_countlineList.Add(0x1c07);
+            this.m_countlineList.Add((ushort)Flash_Key.Counter_Linedef7);
             this.m_countlineList.Add(0xffff);
         }
 
@@ -472,7 +472,7 @@ namespace Helpers
             List<ushort> keyList = new List<ushort>();
             // The node list is saved as key 0x1805 followed by the 0xffff end marker, and the
             // table is then written to flash.
-            keyList.Add(0x1805);
+            keyList.Add((ushort)Flash_Key.ReTracker_NodeList);
             keyList.Add(0xffff);
             e.Result = null;
             if (blackfin != null)

@@ -100,60 +100,60 @@ namespace Helpers
         {
             // Dictionary.Add throws on a duplicate key, so adding an ID twice here would make the
             // constructor fail.
-            m_flashCompareIDToStringMapping.Add( 0x1800, Translations.Resources.Translations.MOUNTING_HEIGHT );
-            m_flashCompareIDToStringMapping.Add(0x1801, Translations.Resources.Translations.X);
-            m_flashCompareIDToStringMapping.Add(0x1802, Translations.Resources.Translations.Y);
-            m_flashCompareIDToStringMapping.Add(0x1807, Translations.Resources.Translations.ADVANCED_COUPLE_COUNTING);
-            m_flashCompareIDToStringMapping.Add(0x1809, Translations.Resources.Translations.ADVANCED_DISCRIMINATION_SENSITIVITY);
-            m_flashCompareIDToStringMapping.Add(0x1805, Translations.Resources.Translations.NODE_LIST);
-            m_flashCompareIDToStringMapping.Add(0x1402, Translations.Resources.Translations.ADVANCED_ANTI_GHOST);
-            m_flashCompareIDToStringMapping.Add(0x1C09, Translations.Resources.Translations.COUNT_MODE);
-            m_flashCompareIDToStringMapping.Add(0x1C08, Translations.Resources.Translations.LOG_INTERVAL);
-            m_flashCompareIDToStringMapping.Add(0x1C00, Translations.Resources.Translations.COUNT_LINE_1);
+            m_flashCompareIDToStringMapping.Add( (ushort)Flash_Key.ReTracker_Height, Translations.Resources.Translations.MOUNTING_HEIGHT );
+            m_flashCompareIDToStringMapping.Add((ushort)Flash_Key.ReTracker_X, Translations.Resources.Translations.X);
+            m_flashCompareIDToStringMapping.Add((ushort)Flash_Key.ReTracker_Y, Translations.Resources.Translations.Y);
+            m_flashCompareIDToStringMapping.Add((ushort)Flash_Key.ReTracker_CoupleDetect, Translations.Resources.Translations.ADVANCED_COUPLE_COUNTING);
+            m_flashCompareIDToStringMapping.Add((ushort)Flash_Key.ReTracker_DiscPresent, Translations.Resources.Translations.ADVANCED_DISCRIMINATION_SENSITIVITY);
+            m_flashCompareIDToStringMapping.Add((ushort)Flash_Key.ReTracker_NodeList, Translations.Resources.Translations.NODE_LIST);
+            m_flashCompareIDToStringMapping.Add((ushort)Flash_Key.Tracker_MotionVal, Translations.Resources.Translations.ADVANCED_ANTI_GHOST);
+            m_flashCompareIDToStringMapping.Add((ushort)Flash_Key.Counter_OpMode, Translations.Resources.Translations.COUNT_MODE);
+            m_flashCompareIDToStringMapping.Add((ushort)Flash_Key.Counter_LogPeriod, Translations.Resources.Translations.LOG_INTERVAL);
+            m_flashCompareIDToStringMapping.Add((ushort)Flash_Key.Counter_Linedef0, Translations.Resources.Translations.COUNT_LINE_1);
             m_flashCompareIDToStringMapping.Add(0x1C01, Translations.Resources.Translations.COUNT_LINE_2);
-            m_flashCompareIDToStringMapping.Add(0x0000, Translations.Resources.Translations.UNIT_DESCRIPTOR);
-            m_flashCompareIDToStringMapping.Add(0x0001, Translations.Resources.Translations.COMMS_ID);
-            m_flashCompareIDToStringMapping.Add(0x0002, Translations.Resources.Translations.DEVICE_ID);
-            m_flashCompareIDToStringMapping.Add(0x0003, Translations.Resources.Translations.SITE_NAME);
-            m_flashCompareIDToStringMapping.Add(0x0004, Translations.Resources.Translations.SITE_ID);
-            m_flashCompareIDToStringMapping.Add(0x0005, Translations.Resources.Translations.LOCALE);
-            m_flashCompareIDToStringMapping.Add(0x000E, Translations.Resources.Translations.TIME_ZONE);
-            m_flashCompareIDToStringMapping.Add(0x000F, Translations.Resources.Translations.USER_STRING);
-            m_flashCompareIDToStringMapping.Add(0x2C01, Translations.Resources.Translations.RELAY1_COUNTLINE_PW);
-            m_flashCompareIDToStringMapping.Add(0x2C02, Translations.Resources.Translations.RELAY1_HEARTBEAT_PERIOD);
-            m_flashCompareIDToStringMapping.Add(0x2C03, Translations.Resources.Translations.RELAY1_HEARTBEAT_PW);
-            m_flashCompareIDToStringMapping.Add(0x2C00, Translations.Resources.Translations.RELAY1_POLARITY);
-            m_flashCompareIDToStringMapping.Add(0x2C05, Translations.Resources.Translations.RELAY2_COUNTLINE_PW);
-            m_flashCompareIDToStringMapping.Add(0x2C06, Translations.Resources.Translations.RELAY2_HEARTBEAT_PERIOD);
-            m_flashCompareIDToStringMapping.Add(0x2C07, Translations.Resources.Translations.RELAY2_HEARTBEAT_PW);
-            m_flashCompareIDToStringMapping.Add(0x2C04, Translations.Resources.Translations.RELAY2_POLARITY);
+            m_flashCompareIDToStringMapping.Add((ushort)Flash_Key.General_Name, Translations.Resources.Translations.UNIT_DESCRIPTOR);
+            m_flashCompareIDToStringMapping.Add((ushort)Flash_Key.General_CommsID, Translations.Resources.Translations.COMMS_ID);
+            m_flashCompareIDToStringMapping.Add((ushort)Flash_Key.General_DeviceID, Translations.Resources.Translations.DEVICE_ID);
+            m_flashCompareIDToStringMapping.Add((ushort)Flash_Key.General_SiteName, Translations.Resources.Translations.SITE_NAME);
+            m_flashCompareIDToStringMapping.Add((ushort)Flash_Key.General_SiteID, Translations.Resources.Translations.SITE_ID);
+            m_flashCompareIDToStringMapping.Add((ushort)Flash_Key.General_LocaleDescription, Translations.Resources.Translations.LOCALE);
+            m_flashCompareIDToStringMapping.Add((ushort)Flash_Key.General_TimeZone, Translations.Resources.Translations.TIME_ZONE);
+            m_flashCompareIDToStringMapping.Add((ushort)Flash_Key.General_UserString, Translations.Resources.Translations.USER_STRING);
+            m_flashCompareIDToStringMapping.Add((ushort)Flash_Key.Relay1_CountlinePulseWidths, Translations.Resources.Translations.RELAY1_COUNTLINE_PW);
+            m_flashCompareIDToStringMapping.Add((ushort)Flash_Key.Relay1_HeartbeatPeriod, Translations.Resources.Translations.RELAY1_HEARTBEAT_PERIOD);
+            m_flashCompareIDToStringMapping.Add((ushort)Flash_Key.Relay1_HeartbeatPulsewidth, Translations.Resources.Translations.RELAY1_HEARTBEAT_PW);
+            m_flashCompareIDToStringMapping.Add((ushort)Flash_Key.Relay1_Polarity, Translations.Resources.Translations.RELAY1_POLARITY);
+            m_flashCompareIDToStringMapping.Add((ushort)Flash_Key.Relay2_CountlinePulseWidths, Translations.Resources.Translations.RELAY2_COUNTLINE_PW);
+            m_flashCompareIDToStringMapping.Add((ushort)Flash_Key.Relay2_HeartbeatPeriod, Translations.Resources.Translations.RELAY2_HEARTBEAT_PERIOD);
+            m_flashCompareIDToStringMapping.Add((ushort)Flash_Key.Relay2_HeartbeatPulsewidth, Translations.Resources.Translations.RELAY2_HEARTBEAT_PW);
+            m_flashCompareIDToStringMapping.Add((ushort)Flash_Key.Relay2_Polarity, Translations.Resources.Translations.RELAY2_POLARITY);
         }
 
         protected void SetupFilterLists()
         {
-            m_canNodeFilterList.Add( 0x1800 );
-            m_canNodeFilterList.Add( 0x1801 );
-            m_canNodeFilterList.Add(0x1802);
-            m_canNodeFilterList.Add(0x1807);
-            m_canNodeFilterList.Add(0x1809);
-            m_canNodeFilterList.Add(0x1402);
-            m_canNodeFilterList.Add(0x0000);
-            m_canNodeFilterList.Add(0x0001);
-            m_canNodeFilterList.Add(0x0002);
-            m_canNodeFilterList.Add(0x0003);
-            m_canNodeFilterList.Add(0x0004);
-            m_canNodeFilterList.Add(0x0005);
-            m_canNodeFilterList.Add(0x000E);
-            m_canNodeFilterList.Add(0x000F);
+            m_canNodeFilterList.Add( (ushort)Flash_Key.ReTracker_Height );
+            m_canNodeFilterList.Add( (ushort)Flash_Key.ReTracker_X );
+            m_canNodeFilterList.Add((ushort)Flash_Key.ReTracker_Y);
+            m_canNodeFilterList.Add((ushort)Flash_Key.ReTracker_CoupleDetect);
+            m_canNodeFilterList.Add((ushort)Flash_Key.ReTracker_DiscPresent);
+            m_canNodeFilterList.Add((ushort)Flash_Key.Tracker_MotionVal);
+            m_canNodeFilterList.Add((ushort)Flash_Key.General_Name);
+            m_canNodeFilterList.Add((ushort)Flash_Key.General_CommsID);
+            m_canNodeFilterList.Add((ushort)Flash_Key.General_DeviceID);
+            m_canNodeFilterList.Add((ushort)Flash_Key.General_SiteName);
+            m_canNodeFilterList.Add((ushort)Flash_Key.General_SiteID);
+            m_canNodeFilterList.Add((ushort)Flash_Key.General_LocaleDescription);
+            m_canNodeFilterList.Add((ushort)Flash_Key.General_TimeZone);
+            m_canNodeFilterList.Add((ushort)Flash_Key.General_UserString);
 
             // The IP master list is the CAN node list plus count mode, log interval, both count
             // lines and the node list; the CAN master list below ends up with the same IDs.
             m_ipMasterFilterList.AddRange( m_canNodeFilterList );
-            m_ipMasterFilterList.Add( 0x1C09 );
-            m_ipMasterFilterList.Add( 0x1C08 );
-            m_ipMasterFilterList.Add( 0x1C00 );
+            m_ipMasterFilterList.Add( (ushort)Flash_Key.Counter_OpMode );
+            m_ipMasterFilterList.Add( (ushort)Flash_Key.Counter_LogPeriod );
+            m_ipMasterFilterList.Add( (ushort)Flash_Key.Counter_Linedef0 );
             m_ipMasterFilterList.Add( 0x1C01 );
-            m_ipMasterFilterList.Add( 0x1805 );
+            m_ipMasterFilterList.Add( (ushort)Flash_Key.ReTracker_NodeList );
 
             // A relay node compares exactly the CAN node settings; relay output settings are
             // compared only on a relay master.
@@ -162,26 +162,26 @@ namespace Helpers
             // Built from the relay node list, which must already be filled, so the order of these
             // blocks matters.
             m_relayMasterFilterList.AddRange( m_relayNodeFilterList );
-            m_relayMasterFilterList.Add( 0x1C09 );
-            m_relayMasterFilterList.Add( 0x1C08 );
-            m_relayMasterFilterList.Add( 0x1C00 );
+            m_relayMasterFilterList.Add( (ushort)Flash_Key.Counter_OpMode );
+            m_relayMasterFilterList.Add( (ushort)Flash_Key.Counter_LogPeriod );
+            m_relayMasterFilterList.Add( (ushort)Flash_Key.Counter_Linedef0 );
             m_relayMasterFilterList.Add( 0x1C01 );
-            m_relayMasterFilterList.Add(0x1805);
-            m_relayMasterFilterList.Add(0x2C01);
-            m_relayMasterFilterList.Add(0x2C02);
-            m_relayMasterFilterList.Add(0x2C03);
-            m_relayMasterFilterList.Add(0x2C00);
-            m_relayMasterFilterList.Add(0x2C05);
-            m_relayMasterFilterList.Add(0x2C06);
-            m_relayMasterFilterList.Add(0x2C07);
-            m_relayMasterFilterList.Add(0x2C04);
+            m_relayMasterFilterList.Add((ushort)Flash_Key.ReTracker_NodeList);
+            m_relayMasterFilterList.Add((ushort)Flash_Key.Relay1_CountlinePulseWidths);
+            m_relayMasterFilterList.Add((ushort)Flash_Key.Relay1_HeartbeatPeriod);
+            m_relayMasterFilterList.Add((ushort)Flash_Key.Relay1_HeartbeatPulsewidth);
+            m_relayMasterFilterList.Add((ushort)Flash_Key.Relay1_Polarity);
+            m_relayMasterFilterList.Add((ushort)Flash_Key.Relay2_CountlinePulseWidths);
+            m_relayMasterFilterList.Add((ushort)Flash_Key.Relay2_HeartbeatPeriod);
+            m_relayMasterFilterList.Add((ushort)Flash_Key.Relay2_HeartbeatPulsewidth);
+            m_relayMasterFilterList.Add((ushort)Flash_Key.Relay2_Polarity);
 
             m_canMasterFilterList.AddRange( m_canNodeFilterList );
-            m_canMasterFilterList.Add( 0x1C09 );
-            m_canMasterFilterList.Add( 0x1C08 );
-            m_canMasterFilterList.Add( 0x1C00 );
+            m_canMasterFilterList.Add( (ushort)Flash_Key.Counter_OpMode );
+            m_canMasterFilterList.Add( (ushort)Flash_Key.Counter_LogPeriod );
+            m_canMasterFilterList.Add( (ushort)Flash_Key.Counter_Linedef0 );
             m_canMasterFilterList.Add( 0x1C01 );
-            m_canMasterFilterList.Add(0x1805);
+            m_canMasterFilterList.Add((ushort)Flash_Key.ReTracker_NodeList);
         }
 
         /// <summary>

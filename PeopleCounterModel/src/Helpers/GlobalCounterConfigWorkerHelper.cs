@@ -213,12 +213,12 @@ namespace Helpers
             List<ushort> flashEntriesToUpdate = new List<ushort>();
 
             // These are the table entries that the write sends to each unit, in this order.
-            flashEntriesToUpdate.Add(3);
-            flashEntriesToUpdate.Add(4);
-            flashEntriesToUpdate.Add(5);
-            flashEntriesToUpdate.Add(14);
-            flashEntriesToUpdate.Add(15);
-            flashEntriesToUpdate.Add(7176);
+            flashEntriesToUpdate.Add((ushort)Flash_Key.General_SiteName);
+            flashEntriesToUpdate.Add((ushort)Flash_Key.General_SiteID);
+            flashEntriesToUpdate.Add((ushort)Flash_Key.General_LocaleDescription);
+            flashEntriesToUpdate.Add((ushort)Flash_Key.General_TimeZone);
+            flashEntriesToUpdate.Add((ushort)Flash_Key.General_UserString);
+            flashEntriesToUpdate.Add((ushort)Flash_Key.Counter_LogPeriod);
             flashEntriesToUpdate.Add(65535);
 
             e.Result = null;

@@ -34,7 +34,7 @@ namespace Helpers
             m_messageboxApplied = Translations.Resources.Translations.APPLIED;
 
             //Build up our list of ReservedGroundPlaneData to cross our available devices with
-            for (ushort i = 7168; i < 7176; i++)
+            for (ushort i = (ushort)DorlaTia.BlackfinCore.Flash_Key.Counter_Linedef0; i < 7176; i++)
             {
                 m_flashIds.Add(i);
             }

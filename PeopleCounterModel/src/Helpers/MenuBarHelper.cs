@@ -313,7 +313,7 @@ namespace Helpers
 
             // Indices 7168 to 7175, eight entries in all, used for both the write and the flag
             // clearing.
-            for (ushort i = 7168; i < 7176; i++)
+            for (ushort i = (ushort)Flash_Key.Counter_Linedef0; i < 7176; i++)
             {
                 m_countlineIndices.Add(i);
             }

@@ -113,21 +113,21 @@ namespace Helpers {
             m_permVideoIDsWorker.DoWork += new DoWorkEventHandler(m_permVideoIDsWorker_DoWork);
             // These flash entry IDs are the set pushed by StartWriteSpecificFlashEntriesWorker. It
             // also takes in the IDs exposed by RelayWorkerHelper.FlashSettings.
-            m_specificFlashIDs.Add(6144);
-            m_specificFlashIDs.Add(6145);
-            m_specificFlashIDs.Add(6146);
-            m_specificFlashIDs.Add(6149);
-            m_specificFlashIDs.Add(7168);
+            m_specificFlashIDs.Add((ushort)Flash_Key.ReTracker_Height);
+            m_specificFlashIDs.Add((ushort)Flash_Key.ReTracker_X);
+            m_specificFlashIDs.Add((ushort)Flash_Key.ReTracker_Y);
+            m_specificFlashIDs.Add((ushort)Flash_Key.ReTracker_NodeList);
+            m_specificFlashIDs.Add((ushort)Flash_Key.Counter_Linedef0);
             m_specificFlashIDs.Add(7169);
             m_specificFlashIDs.Add(7170);
             m_specificFlashIDs.Add(7171);
             m_specificFlashIDs.Add(7172);
             m_specificFlashIDs.Add(7173);
             m_specificFlashIDs.Add(7174);
-            m_specificFlashIDs.Add(7175);
+            m_specificFlashIDs.Add((ushort)Flash_Key.Counter_Linedef7);
             m_specificFlashIDs.AddRange(RelayWorkerHelper.FlashSettings);
             // These are the communication IDs written and then made permanent by StartWriteIDs.
-            m_commsIDs.Add(1);
+            m_commsIDs.Add((ushort)Flash_Key.General_CommsID);
             m_commsIDs.Add(65535);
             m_diagnosticTableStreamList.Add(288);
         }

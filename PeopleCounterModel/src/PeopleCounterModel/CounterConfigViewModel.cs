@@ -1044,7 +1044,7 @@ namespace PeopleCounterModel
                     // Blanks eight two-byte node list entries, 7168 to 7175, on every node in the
                     // group. This runs only in the local flash table copies, before part 2 is
                     // started.
-                    for (ushort nodeListAddress = 7168; nodeListAddress < 7176; nodeListAddress++)
+                    for (ushort nodeListAddress = (ushort)Flash_Key.Counter_Linedef0; nodeListAddress < 7176; nodeListAddress++)
                     {
                         blackfin.FlashTable.UpdateEntry(nodeListAddress, 2, emptyBytes);
                     }

@@ -470,7 +470,7 @@ namespace PeopleCounterModel
                     Byte[] vals = { 0, 0 };
                     // Flash entries 7168 to 7175 on each slave are rewritten with the SLAVE flag
                     // and two zero bytes, then marked updated.
-                    for (UInt16 i = 7168; i < 7176; ++i)
+                    for (UInt16 i = (UInt16)Flash_Key.Counter_Linedef0; i < 7176; ++i)
                     {
                         BlackfinFlashEntry fe = null;
 

@@ -145,7 +145,7 @@ namespace PeopleCounterModel
                     // non-master unit and marks each as updated.
                     byte[] bytes = new byte[] { 0, 0 };
 
-                    for ( ushort i = 0x1c00; i < 0x1c08; ++i )
+                    for ( ushort i = (ushort)Flash_Key.Counter_Linedef0; i < 0x1c08; ++i )
                     {
                         BlackfinFlashEntry entry = null;
                         vbf.FlashTable.UpdateEntry( i, 2, bytes );
