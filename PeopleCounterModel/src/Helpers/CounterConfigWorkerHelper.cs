@@ -147,7 +147,7 @@ namespace Helpers
         {
             VirtualBlackfin blackfin = e.Argument as VirtualBlackfin;
             // Each step reports a fixed increment of 9, not a running total.
-            int num = 9;
+            int progressStep = 9;
             // A null result always means failure to the completion handler; the unit is returned
             // only while every checked step succeeds.
             e.Result = null;
@@ -175,7 +175,7 @@ namespace Helpers
                     {
                         if (this.m_defaultsPart1Worker.WorkerReportsProgress)
                         {
-                            this.m_defaultsPart1Worker.ReportProgress(num);
+                            this.m_defaultsPart1Worker.ReportProgress(progressStep);
                         }
                         Thread.Sleep(0x7d0);
                     }
@@ -186,7 +186,7 @@ namespace Helpers
         private void m_defaultsPart2Worker_DoWork(object sender, DoWorkEventArgs e)
         {
             VirtualBlackfin blackfin = e.Argument as VirtualBlackfin;
-            int num = 9;
+            int progressStep = 9;
             e.Result = null;
             if (blackfin != null)
             {
@@ -200,7 +200,7 @@ namespace Helpers
                 }
                 if (this.m_defaultsPart2Worker.WorkerReportsProgress)
                 {
-                    this.m_defaultsPart2Worker.ReportProgress(num);
+                    this.m_defaultsPart2Worker.ReportProgress(progressStep);
                 }
                 if (!blackfin.WriteGetFlashTable())
                 {
@@ -209,7 +209,7 @@ namespace Helpers
                 }
                 if (this.m_defaultsPart2Worker.WorkerReportsProgress)
                 {
-                    this.m_defaultsPart2Worker.ReportProgress(num);
+                    this.m_defaultsPart2Worker.ReportProgress(progressStep);
                 }
                 if (!blackfin.WriteWorldInfo())
                 {
@@ -271,33 +271,33 @@ namespace Helpers
                     // The log range is read in blocks of 50 entries; for example first 1000 and
                     // next 1123 give 2 full blocks and a remainder of 23. The subtraction is
                     // unsigned, so a next entry below the first wraps to a huge block count.
-                    uint num3 = (nextEntry - firstEntry) / 50;
-                    uint num4 = (nextEntry - firstEntry) % 50;
+                    uint blockCount = (nextEntry - firstEntry) / 50;
+                    uint remainder = (nextEntry - firstEntry) % 50;
                     uint startEntry = firstEntry;
-                    uint num6 = 0;
+                    uint blockEnd = 0;
                     // This is the block count divided by 100, so it is 0 for fewer than 100 blocks
                     // and each block then reports 0 progress; it is not a share of 100.
-                    uint num7 = num3 / 100;
-                    while (num3 != 0)
+                    uint blockProgress = blockCount / 100;
+                    while (blockCount != 0)
                     {
                         // A block spans start to start + 49 inclusive (0x31 is 49), so the next
                         // block starts one past this end.
-                        num6 = startEntry + 0x31;
-                        if (!blackfin.WriteGetDiagnosticsLog(startEntry, num6))
+                        blockEnd = startEntry + 0x31;
+                        if (!blackfin.WriteGetDiagnosticsLog(startEntry, blockEnd))
                         {
                             e.Result = null;
                             return;
                         }
                         if (this.m_getFlashTable.WorkerReportsProgress)
                         {
-                            this.m_getFlashTable.ReportProgress((int) num7);
+                            this.m_getFlashTable.ReportProgress((int) blockProgress);
                         }
-                        startEntry = num6 + 1;
-                        num3--;
+                        startEntry = blockEnd + 1;
+                        blockCount--;
                     }
                     // The remainder request runs from start to start + remainder, which covers
                     // remainder + 1 entries; with 23 left over it asks for 24.
-                    if ((num4 != 0) && !blackfin.WriteGetDiagnosticsLog(startEntry, startEntry + num4))
+                    if ((remainder != 0) && !blackfin.WriteGetDiagnosticsLog(startEntry, startEntry + remainder))
                     {
                         e.Result = null;
                         return;
@@ -322,10 +322,10 @@ namespace Helpers
             // Each unit reports 100 / count, truncated, with a floor of 1; for example 3 units
             // report 33 each. A null list gives 1, and an empty list gives infinity, whose int
             // cast is not reliable, so the floor of 1 also covers that case.
-            int num = (list != null) ? (int) (100.0 / list.Count) : 1;
-            if (num <= 0)
+            int progressStep = (list != null) ? (int) (100.0 / list.Count) : 1;
+            if (progressStep <= 0)
             {
-                num = 1;
+                progressStep = 1;
             }
             if ((list != null) && (list.Count > 0))
             {
@@ -340,7 +340,7 @@ namespace Helpers
                     }
                     if (this.m_permVideoIDsWorker.WorkerReportsProgress)
                     {
-                        this.m_permVideoIDsWorker.ReportProgress(num);
+                        this.m_permVideoIDsWorker.ReportProgress(progressStep);
                     }
                 }
             }
@@ -359,8 +359,8 @@ namespace Helpers
                 // Progress is split over two steps per flash entry, but only one step is reported
                 // per entry plus one for the end marker. An empty flash table makes this zero and
                 // the division below throws.
-                int num = blackfin.FlashTable.FlashEntries.Count * 2;
-                int num2 = 100 / num;
+                int stepCount = blackfin.FlashTable.FlashEntries.Count * 2;
+                int progressStep = 100 / stepCount;
                 e.Result = blackfin;
                 foreach (BlackfinFlashEntry entry in blackfin.FlashTable.FlashEntries)
                 {
@@ -379,22 +379,22 @@ namespace Helpers
                     }
                     if (this.m_programWorker.WorkerReportsProgress)
                     {
-                        this.m_programWorker.ReportProgress(num2);
+                        this.m_programWorker.ReportProgress(progressStep);
                     }
                 }
                 // An entry with key 0xffff is written after the real entries, the same value that
                 // ends the key lists in this class, so the unit sees the table as complete before
                 // the world info is written.
-                BlackfinFlashEntry entry2 = new BlackfinFlashEntry();
-                entry2.KeyID = 0xffff;
-                if (!blackfin.WriteSetFlashTableEntry(entry2))
+                BlackfinFlashEntry endEntry = new BlackfinFlashEntry();
+                endEntry.KeyID = 0xffff;
+                if (!blackfin.WriteSetFlashTableEntry(endEntry))
                 {
                     e.Result = null;
                     return;
                 }
                 if (this.m_programWorker.WorkerReportsProgress)
                 {
-                    this.m_programWorker.ReportProgress(num2);
+                    this.m_programWorker.ReportProgress(progressStep);
                 }
                 if (!blackfin.WriteWorldInfo())
                 {
@@ -428,27 +428,27 @@ namespace Helpers
                     uint nextEntry = blackfin.DeviceLog.NextEntry;
                     // The same 50-entry blocks as in the flash table read: 2 full blocks and a
                     // remainder of 23 for bounds 1000 and 1123.
-                    uint num3 = (nextEntry - firstEntry) / 50;
-                    uint num4 = (nextEntry - firstEntry) % 50;
+                    uint blockCount = (nextEntry - firstEntry) / 50;
+                    uint remainder = (nextEntry - firstEntry) % 50;
                     uint startEntry = firstEntry;
-                    uint num6 = 0;
-                    uint num7 = num3 / 100;
-                    while (num3 != 0)
+                    uint blockEnd = 0;
+                    uint blockProgress = blockCount / 100;
+                    while (blockCount != 0)
                     {
-                        num6 = startEntry + 0x31;
-                        if (!blackfin.WriteGetDiagnosticsLog(startEntry, num6))
+                        blockEnd = startEntry + 0x31;
+                        if (!blackfin.WriteGetDiagnosticsLog(startEntry, blockEnd))
                         {
                             e.Result = null;
                             return;
                         }
                         if (this.m_resetWorker.WorkerReportsProgress)
                         {
-                            this.m_resetWorker.ReportProgress((int) num7);
+                            this.m_resetWorker.ReportProgress((int) blockProgress);
                         }
-                        startEntry = num6 + 1;
-                        num3--;
+                        startEntry = blockEnd + 1;
+                        blockCount--;
                     }
-                    if ((num4 != 0) && !blackfin.WriteGetDiagnosticsLog(startEntry, startEntry + num4))
+                    if ((remainder != 0) && !blackfin.WriteGetDiagnosticsLog(startEntry, startEntry + remainder))
                     {
                         e.Result = null;
                         return;
@@ -508,10 +508,10 @@ namespace Helpers
             List<VirtualBlackfin> list = e.Argument as List<VirtualBlackfin>;
             e.Result = list;
             // The step is 100 / count with a floor of 1, as in the permanent write of video IDs.
-            int num = (list != null) ? (int) (100.0 / list.Count) : 1;
-            if (num <= 0)
+            int progressStep = (list != null) ? (int) (100.0 / list.Count) : 1;
+            if (progressStep <= 0)
             {
-                num = 1;
+                progressStep = 1;
             }
             if ((list != null) && (list.Count > 0))
             {
@@ -536,16 +536,16 @@ namespace Helpers
                     }
                     // Each unit's updated entries are closed with a 0xffff entry before its
                     // progress step is reported.
-                    BlackfinFlashEntry entry3 = new BlackfinFlashEntry();
-                    entry3.KeyID = 0xffff;
-                    if (!blackfin.WriteSetFlashTableEntry(entry3))
+                    BlackfinFlashEntry endEntry = new BlackfinFlashEntry();
+                    endEntry.KeyID = 0xffff;
+                    if (!blackfin.WriteSetFlashTableEntry(endEntry))
                     {
                         e.Result = null;
                         return;
                     }
                     if (this.m_saveVideoIDsWorker.WorkerReportsProgress)
                     {
-                        this.m_saveVideoIDsWorker.ReportProgress(num);
+                        this.m_saveVideoIDsWorker.ReportProgress(progressStep);
                     }
                 }
             }

@@ -195,11 +195,11 @@ namespace Helpers
         /// </summary>
         private void m_writeCountLineWorker_DoWork(object sender, DoWorkEventArgs e)
         {
-            string discoveredMessage = Translations.Resources.Translations.UPDATING_COUNTLINES;
-            string discoveryFailedMessage = Translations.Resources.Translations.UPDATE_FAILED;
-            string discoveryHeartbeatMessage = Translations.Resources.Translations.APPLYING_COUNTLINES;
-            string discoveryFailedHeartbeatMessage = Translations.Resources.Translations.APPLY_FAILED;
-            string discoveryDoneMessage = Translations.Resources.Translations.APPLIED;
+            string updatingMessage = Translations.Resources.Translations.UPDATING_COUNTLINES;
+            string updateFailedMessage = Translations.Resources.Translations.UPDATE_FAILED;
+            string applyingMessage = Translations.Resources.Translations.APPLYING_COUNTLINES;
+            string applyFailedMessage = Translations.Resources.Translations.APPLY_FAILED;
+            string appliedMessage = Translations.Resources.Translations.APPLIED;
 
             VirtualBlackfin vbf = e.Argument as VirtualBlackfin;
             //passed a bf
@@ -208,7 +208,7 @@ namespace Helpers
                 e.Result = vbf;
                 if (m_writeCountLineWorker.WorkerReportsProgress)
                 {
-                    m_writeCountLineWorker.ReportProgress(0, discoveredMessage);
+                    m_writeCountLineWorker.ReportProgress(0, updatingMessage);
                 }
 
                 //write the countlines indices
@@ -217,7 +217,7 @@ namespace Helpers
                     e.Result = null;
                     if (m_writeCountLineWorker.WorkerReportsProgress)
                     {
-                        m_writeCountLineWorker.ReportProgress(100, discoveryFailedMessage);
+                        m_writeCountLineWorker.ReportProgress(100, updateFailedMessage);
                     }
                 }
             }
@@ -227,26 +227,26 @@ namespace Helpers
             {
                 if (m_writeCountLineWorker.WorkerReportsProgress)
                 {
-                    m_writeCountLineWorker.ReportProgress(50, discoveryHeartbeatMessage);
+                    m_writeCountLineWorker.ReportProgress(50, applyingMessage);
                 }
 
                 // Entry key 0xFFFF is written as a separate step after the countlines, and the
                 // countlines count as applied only if it succeeds.
-                var flashHeartbeat = new BlackfinFlashEntry();
-                flashHeartbeat.KeyID = 0xFFFF;
-                if (vbf.WriteSetFlashTableEntry(flashHeartbeat) == false)
+                var endEntry = new BlackfinFlashEntry();
+                endEntry.KeyID = 0xFFFF;
+                if (vbf.WriteSetFlashTableEntry(endEntry) == false)
                 {
                     e.Result = null;
                     if (m_writeCountLineWorker.WorkerReportsProgress)
                     {
-                        m_writeCountLineWorker.ReportProgress(100, discoveryFailedHeartbeatMessage);
+                        m_writeCountLineWorker.ReportProgress(100, applyFailedMessage);
                     }
                 }
                 else
                 {
                     if (m_writeCountLineWorker.WorkerReportsProgress)
                     {
-                        m_writeCountLineWorker.ReportProgress(100, discoveryDoneMessage);
+                        m_writeCountLineWorker.ReportProgress(100, appliedMessage);
                     }
 
                     // Clears the updated flag only after both writes succeed, so a failed run

@@ -526,7 +526,7 @@ namespace Helpers {
                 foreach (VirtualBlackfin virtualBF in bcp.VirtualBlackfins) {
                     uint firstDlLogPos;
                     uint nextDlLogPos;
-                    uint numLogEntries;
+                    uint numFullChunks;
                     uint numRemainingEntries;
                     uint rangeStart;
                     uint rangeEnd;
@@ -543,12 +543,12 @@ namespace Helpers {
                     // Log positions are read in chunks of 100. The subtraction is unsigned, so if
                     // NextEntry is below FirstEntry the difference wraps to a very large value
                     // instead of going negative.
-                    numLogEntries = ((nextDlLogPos - firstDlLogPos) 
+                    numFullChunks = ((nextDlLogPos - firstDlLogPos) 
                                 / 100);
                     numRemainingEntries = ((nextDlLogPos - firstDlLogPos) 
                                 % 100);
                     rangeStart = firstDlLogPos;
-                    while ((numLogEntries != 0)) {
+                    while ((numFullChunks != 0)) {
                         rangeEnd = (rangeStart + 99);
                         if ((virtualBF.WriteGetDiagnosticsLog(rangeStart, rangeEnd) == false)) {
                             e.Result = null;
@@ -558,7 +558,7 @@ namespace Helpers {
                             break;
                         }
                         rangeStart = (rangeEnd + 1);
-                        numLogEntries = (numLogEntries - 1);
+                        numFullChunks = (numFullChunks - 1);
                     }
                     // The trailing partial range asks for rangeStart through rangeStart +
                     // numRemainingEntries, one more position than remain, whereas the full chunks
