@@ -1041,12 +1041,12 @@ namespace PeopleCounterModel
                     emptyBytes[0] = 0x00;
                     emptyBytes[1] = 0x00;
 
-                    // Blanks eight two-byte node list entries, 7168 to 7175, on every node in the
+                    // Blanks eight two-byte count line entries, 7168 to 7175, on every node in the
                     // group. This runs only in the local flash table copies, before part 2 is
                     // started.
-                    for (ushort nodeListAddress = (ushort)Flash_Key.Counter_Linedef0; nodeListAddress < 7176; nodeListAddress++)
+                    for (ushort countlineKey = (ushort)Flash_Key.Counter_Linedef0; countlineKey < 7176; countlineKey++)
                     {
-                        blackfin.FlashTable.UpdateEntry(nodeListAddress, 2, emptyBytes);
+                        blackfin.FlashTable.UpdateEntry(countlineKey, 2, emptyBytes);
                     }
                 }
 
@@ -1140,12 +1140,12 @@ namespace PeopleCounterModel
             string alphaString = Convert.ToString(alphaNumeric);
 
             // sets the 2 production ID numbers	
-            string extraDigit2 = Convert.ToString(productID);
+            string productIDString = Convert.ToString(productID);
             // Pads the product ID to two digits, so 5 becomes "05". Values of 100 or more cannot
             // occur here because the millions were removed first.
-            if (extraDigit2.Length < 2)
+            if (productIDString.Length < 2)
             {
-                extraDigit2 = AddExtraZeros(extraDigit2, 2);
+                productIDString = AddExtraZeros(productIDString, 2);
             }
 
             string unitNumber = Convert.ToString(unitSerialNumber);
@@ -1155,7 +1155,7 @@ namespace PeopleCounterModel
                 unitNumber = AddExtraZeros(unitNumber, 4);
             }
 
-            string serialString = (alphaString + extraDigit2 + unitNumber).ToString();
+            string serialString = (alphaString + productIDString + unitNumber).ToString();
             return serialString;
         }
 

@@ -343,7 +343,7 @@ namespace PeopleCounterModel
             }
 
             VirtualBlackfin vbf = null;
-            int countStandAlone = 0;
+            int countMasters = 0;
 
             // find masters, and turn off their streams
             foreach (VirtualBlackfin unit in virtualBlackfins)
@@ -352,7 +352,7 @@ namespace PeopleCounterModel
                 if ((Byte)DETECT_FLAGS.MASTER == unit.FlashTable.DetectFlag.Value)
                 {
                     vbf = unit;
-                    ++countStandAlone;
+                    ++countMasters;
 
                     // Streams on old masters are stopped before roles change, so no stale master
                     // keeps streaming.
@@ -364,7 +364,7 @@ namespace PeopleCounterModel
 
             // With zero or several old masters there is no single source of settings, so relay
             // entries are emptied and marked updated for writing.
-            if (countStandAlone != 1)
+            if (countMasters != 1)
             {
                 Byte[] emptyData = new Byte[0];
                 // this is a dual lane config, just clear out/reset our numbers:
@@ -381,7 +381,7 @@ namespace PeopleCounterModel
                     }
                 }
             }
-            else if (countStandAlone == 1 && newMaster != vbf)
+            else if (countMasters == 1 && newMaster != vbf)
             {
                 //
                 // we are only dealing with auto units here, so copy the current master relay
@@ -595,7 +595,7 @@ namespace PeopleCounterModel
         /// </summary>
         public IList<DeviceLogErrorCheckEntry> CheckFullNetworkForErrors()
         {
-            List<DeviceLogErrorCheckEntry> numErrors = new List<DeviceLogErrorCheckEntry>();
+            List<DeviceLogErrorCheckEntry> errorEntries = new List<DeviceLogErrorCheckEntry>();
 
             foreach (VirtualBlackfin vbf in Counter.VirtualBlackfins)
             {
@@ -613,11 +613,11 @@ namespace PeopleCounterModel
 
                 if (entry.ErrorStrings.Count != 0)
                 {
-                    numErrors.Add(entry);
+                    errorEntries.Add(entry);
                 }
             }
 
-            return numErrors;
+            return errorEntries;
         }
 
         /// <summary>

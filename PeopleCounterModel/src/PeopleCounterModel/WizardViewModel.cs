@@ -1101,12 +1101,12 @@ namespace PeopleCounterModel
             {
                 Boolean result = true;
                 Boolean nodeFound;
-                foreach (Byte master in masterNodeList)
+                foreach (Byte nodeID in masterNodeList)
                 {
                     nodeFound = false;
                     foreach (VirtualBlackfin node in Nodes)
                     {
-                        if (node.CanID == master)
+                        if (node.CanID == nodeID)
                         {
                             nodeFound = true;
                             break;
