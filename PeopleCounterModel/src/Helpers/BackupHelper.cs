@@ -17,8 +17,7 @@ namespace Helpers
 
         public void AddCompleteHandler(BackupHelperType workerType, RunWorkerCompletedEventHandler handler)
         {
-            BackupHelperType type = workerType;
-            if (type == BackupHelperType.PRE_CHECK)
+            if (workerType == BackupHelperType.PRE_CHECK)
             {
                 this.m_preCheckWorker.RunWorkerCompleted += handler;
             }
@@ -26,8 +25,7 @@ namespace Helpers
 
         public void AddProgressHandler(BackupHelperType workerType, ProgressChangedEventHandler handler)
         {
-            BackupHelperType type = workerType;
-            if (type == BackupHelperType.PRE_CHECK)
+            if (workerType == BackupHelperType.PRE_CHECK)
             {
                 // Progress reporting is switched on only when a progress handler is added.
                 this.m_preCheckWorker.WorkerReportsProgress = true;
@@ -74,8 +72,7 @@ namespace Helpers
 
         public void RemoveCompleteHandler(BackupHelperType workerType, RunWorkerCompletedEventHandler handler)
         {
-            BackupHelperType type = workerType;
-            if (type == BackupHelperType.PRE_CHECK)
+            if (workerType == BackupHelperType.PRE_CHECK)
             {
                 this.m_preCheckWorker.RunWorkerCompleted -= handler;
             }
@@ -83,8 +80,7 @@ namespace Helpers
 
         public void RemoveProgressHandler(BackupHelperType workerType, ProgressChangedEventHandler handler)
         {
-            BackupHelperType type = workerType;
-            if (type == BackupHelperType.PRE_CHECK)
+            if (workerType == BackupHelperType.PRE_CHECK)
             {
                 this.m_preCheckWorker.ProgressChanged -= handler;
             }

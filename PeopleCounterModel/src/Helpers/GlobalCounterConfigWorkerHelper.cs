@@ -178,10 +178,9 @@ namespace Helpers
             if (vbg != null)
             {
                 e.Result = vbg;
-                int numberOfUnits = vbg.AllVirtualBlackfins.Count;
                 // The per-unit share is reported on every unit, not a running total. With 4 units
                 // each report is 25, and with 3 units it is 33, followed by a final 100.
-                int perc = 100 / numberOfUnits;
+                int perc = 100 / vbg.AllVirtualBlackfins.Count;
                 foreach (VirtualBlackfin vb in vbg.AllVirtualBlackfins)
                 {
                     if (m_workerPermanent.WorkerReportsProgress)
@@ -225,8 +224,7 @@ namespace Helpers
             if (vbg != null)
             {
                 e.Result = vbg;
-                int numberOfUnits = vbg.AllVirtualBlackfins.Count;
-                int perc = 100 / numberOfUnits;
+                int perc = 100 / vbg.AllVirtualBlackfins.Count;
                 // An initial 0 lets the view reset its progress before the first unit is written.
                 if (m_programWorker.WorkerReportsProgress)
                 {

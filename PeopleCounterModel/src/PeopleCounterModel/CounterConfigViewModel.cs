@@ -1032,10 +1032,8 @@ namespace PeopleCounterModel
         {
             if (e.Error == null && !e.Cancelled && e.Result != null)
             {
-                VirtualBlackfinGroup virtualBlackfinGroup = Model.CurrentVirtualBlackfinGroup;
-
                 // Update the Node Lists for each node to remove nodes
-                foreach (VirtualBlackfin blackfin in virtualBlackfinGroup.Nodes)
+                foreach (VirtualBlackfin blackfin in Model.CurrentVirtualBlackfinGroup.Nodes)
                 {
                     byte[] emptyBytes = new byte[2];
                     emptyBytes[0] = 0x00;
@@ -1155,8 +1153,7 @@ namespace PeopleCounterModel
                 unitNumber = AddExtraZeros(unitNumber, 4);
             }
 
-            string serialString = (alphaString + productIDString + unitNumber).ToString();
-            return serialString;
+            return (alphaString + productIDString + unitNumber).ToString();
         }
 
         private static string AddExtraZeros(string input, int length)

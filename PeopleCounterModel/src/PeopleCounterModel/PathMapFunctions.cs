@@ -68,8 +68,7 @@ namespace PeopleCounterModel
                 // outline.
                 out_data = new byte[m_combinedMap.InitNMap.Length];
                 // Returns ROIs for drawing (border tracing)
-                List<List<Point>> initN_borderROIs = PathMapFunctions.BorderTracing(m_combinedMap.InitNMap, out_data, m_combinedMap.Width, m_combinedMap.Height, PathMapFunctions.Connect8);
-                return initN_borderROIs;
+                return PathMapFunctions.BorderTracing(m_combinedMap.InitNMap, out_data, m_combinedMap.Width, m_combinedMap.Height, PathMapFunctions.Connect8);
             }
             return null;
         }

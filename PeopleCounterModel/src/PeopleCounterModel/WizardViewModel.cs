@@ -1052,9 +1052,7 @@ namespace PeopleCounterModel
         {
             get
             {
-                PeopleCounterModelMain.VALIDATION_RESULT retVal = PeopleCounterModelMain.VALIDATION_RESULT.PASS;
-                retVal = Model.ValidateRawModel();
-                return retVal;
+                return Model.ValidateRawModel();
             }
         }
 
@@ -1065,9 +1063,7 @@ namespace PeopleCounterModel
         {
             get
             {
-                PeopleCounterModelMain.VALIDATION_RESULT retVal = PeopleCounterModelMain.VALIDATION_RESULT.PASS;
-                retVal = Model.ValidateGroupingModel();
-                return retVal;
+                return Model.ValidateGroupingModel();
             }
         }
 
