@@ -178,10 +178,9 @@ namespace Helpers
             if (vbg != null)
             {
                 e.Result = vbg;
-                int numberOfUnits = vbg.AllVirtualBlackfins.Count;
                 // The per-unit share is reported on every unit, not a running total. With 4 units
                 // each report is 25, and with 3 units it is 33, followed by a final 100.
-                int perc = 100 / numberOfUnits;
+                int perc = 100 / vbg.AllVirtualBlackfins.Count;
                 foreach (VirtualBlackfin vb in vbg.AllVirtualBlackfins)
                 {
                     if (m_workerPermanent.WorkerReportsProgress)
@@ -213,20 +212,19 @@ namespace Helpers
             List<ushort> flashEntriesToUpdate = new List<ushort>();
 
             // These are the table entries that the write sends to each unit, in this order.
-            flashEntriesToUpdate.Add(3);
-            flashEntriesToUpdate.Add(4);
-            flashEntriesToUpdate.Add(5);
-            flashEntriesToUpdate.Add(14);
-            flashEntriesToUpdate.Add(15);
-            flashEntriesToUpdate.Add(7176);
+            flashEntriesToUpdate.Add((ushort)Flash_Key.General_SiteName);
+            flashEntriesToUpdate.Add((ushort)Flash_Key.General_SiteID);
+            flashEntriesToUpdate.Add((ushort)Flash_Key.General_LocaleDescription);
+            flashEntriesToUpdate.Add((ushort)Flash_Key.General_TimeZone);
+            flashEntriesToUpdate.Add((ushort)Flash_Key.General_UserString);
+            flashEntriesToUpdate.Add((ushort)Flash_Key.Counter_LogPeriod);
             flashEntriesToUpdate.Add(65535);
 
             e.Result = null;
             if (vbg != null)
             {
                 e.Result = vbg;
-                int numberOfUnits = vbg.AllVirtualBlackfins.Count;
-                int perc = 100 / numberOfUnits;
+                int perc = 100 / vbg.AllVirtualBlackfins.Count;
                 // An initial 0 lets the view reset its progress before the first unit is written.
                 if (m_programWorker.WorkerReportsProgress)
                 {

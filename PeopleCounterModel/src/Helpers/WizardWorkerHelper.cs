@@ -113,21 +113,21 @@ namespace Helpers {
             m_permVideoIDsWorker.DoWork += new DoWorkEventHandler(m_permVideoIDsWorker_DoWork);
             // These flash entry IDs are the set pushed by StartWriteSpecificFlashEntriesWorker. It
             // also takes in the IDs exposed by RelayWorkerHelper.FlashSettings.
-            m_specificFlashIDs.Add(6144);
-            m_specificFlashIDs.Add(6145);
-            m_specificFlashIDs.Add(6146);
-            m_specificFlashIDs.Add(6149);
-            m_specificFlashIDs.Add(7168);
+            m_specificFlashIDs.Add((ushort)Flash_Key.ReTracker_Height);
+            m_specificFlashIDs.Add((ushort)Flash_Key.ReTracker_X);
+            m_specificFlashIDs.Add((ushort)Flash_Key.ReTracker_Y);
+            m_specificFlashIDs.Add((ushort)Flash_Key.ReTracker_NodeList);
+            m_specificFlashIDs.Add((ushort)Flash_Key.Counter_Linedef0);
             m_specificFlashIDs.Add(7169);
             m_specificFlashIDs.Add(7170);
             m_specificFlashIDs.Add(7171);
             m_specificFlashIDs.Add(7172);
             m_specificFlashIDs.Add(7173);
             m_specificFlashIDs.Add(7174);
-            m_specificFlashIDs.Add(7175);
+            m_specificFlashIDs.Add((ushort)Flash_Key.Counter_Linedef7);
             m_specificFlashIDs.AddRange(RelayWorkerHelper.FlashSettings);
             // These are the communication IDs written and then made permanent by StartWriteIDs.
-            m_commsIDs.Add(1);
+            m_commsIDs.Add((ushort)Flash_Key.General_CommsID);
             m_commsIDs.Add(65535);
             m_diagnosticTableStreamList.Add(288);
         }
@@ -526,7 +526,7 @@ namespace Helpers {
                 foreach (VirtualBlackfin virtualBF in bcp.VirtualBlackfins) {
                     uint firstDlLogPos;
                     uint nextDlLogPos;
-                    uint numLogEntries;
+                    uint numFullChunks;
                     uint numRemainingEntries;
                     uint rangeStart;
                     uint rangeEnd;
@@ -543,12 +543,12 @@ namespace Helpers {
                     // Log positions are read in chunks of 100. The subtraction is unsigned, so if
                     // NextEntry is below FirstEntry the difference wraps to a very large value
                     // instead of going negative.
-                    numLogEntries = ((nextDlLogPos - firstDlLogPos) 
+                    numFullChunks = ((nextDlLogPos - firstDlLogPos) 
                                 / 100);
                     numRemainingEntries = ((nextDlLogPos - firstDlLogPos) 
                                 % 100);
                     rangeStart = firstDlLogPos;
-                    while ((numLogEntries != 0)) {
+                    while ((numFullChunks != 0)) {
                         rangeEnd = (rangeStart + 99);
                         if ((virtualBF.WriteGetDiagnosticsLog(rangeStart, rangeEnd) == false)) {
                             e.Result = null;
@@ -558,7 +558,7 @@ namespace Helpers {
                             break;
                         }
                         rangeStart = (rangeEnd + 1);
-                        numLogEntries = (numLogEntries - 1);
+                        numFullChunks = (numFullChunks - 1);
                     }
                     // The trailing partial range asks for rangeStart through rangeStart +
                     // numRemainingEntries, one more position than remain, whereas the full chunks

@@ -1052,9 +1052,7 @@ namespace PeopleCounterModel
         {
             get
             {
-                PeopleCounterModelMain.VALIDATION_RESULT retVal = PeopleCounterModelMain.VALIDATION_RESULT.PASS;
-                retVal = Model.ValidateRawModel();
-                return retVal;
+                return Model.ValidateRawModel();
             }
         }
 
@@ -1065,9 +1063,7 @@ namespace PeopleCounterModel
         {
             get
             {
-                PeopleCounterModelMain.VALIDATION_RESULT retVal = PeopleCounterModelMain.VALIDATION_RESULT.PASS;
-                retVal = Model.ValidateGroupingModel();
-                return retVal;
+                return Model.ValidateGroupingModel();
             }
         }
 
@@ -1101,12 +1097,12 @@ namespace PeopleCounterModel
             {
                 Boolean result = true;
                 Boolean nodeFound;
-                foreach (Byte master in masterNodeList)
+                foreach (Byte nodeID in masterNodeList)
                 {
                     nodeFound = false;
                     foreach (VirtualBlackfin node in Nodes)
                     {
-                        if (node.CanID == master)
+                        if (node.CanID == nodeID)
                         {
                             nodeFound = true;
                             break;
