@@ -29,7 +29,7 @@ namespace PeopleCounterUserControlsPort
         /// Registered under the name "Time" so bindings to Time reach this property; the change
         /// callback keeps the visible fields in step with bound values.
         /// </summary>
-        public static readonly DependencyProperty ValuableProperty = DependencyProperty.Register("Time", typeof(DateTime), typeof(dateTimeControl), new PropertyMetadata(OnValuablePropertyChanged));
+        public static readonly DependencyProperty TimeProperty = DependencyProperty.Register("Time", typeof(DateTime), typeof(dateTimeControl), new PropertyMetadata(OnTimePropertyChanged));
         /// <summary>
         /// Bindable flag so other controls can see whether the current entry parsed.
         /// </summary>
@@ -38,10 +38,10 @@ namespace PeopleCounterUserControlsPort
         // expose UTC time as property
         public DateTime Time
         {
-            get { return (DateTime)GetValue(ValuableProperty); }
+            get { return (DateTime)GetValue(TimeProperty); }
             set
             {
-                SetValue(ValuableProperty, value);
+                SetValue(TimeProperty, value);
             }
         }
 
@@ -59,7 +59,7 @@ namespace PeopleCounterUserControlsPort
         }
 
         // THIS NEEDS TO BE A STATIC METHOD TO WORK !!!!
-        private static void OnValuablePropertyChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
+        private static void OnTimePropertyChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
             // two checks here; firstly to please Blend, and secondly as we need the inside DateTime notification anyway
             dateTimeControl proper = d as dateTimeControl;
