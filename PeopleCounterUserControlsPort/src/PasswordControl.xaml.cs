@@ -9,9 +9,9 @@ namespace PeopleCounterUserControlsPort
 	public partial class PasswordControl : UserControl
 	{
 		//IP Password Dependency Property
-		public static readonly DependencyProperty DP =
+		public static readonly DependencyProperty IPPasswordProperty =
 			DependencyProperty.Register("IPPassword", typeof(string), typeof(PasswordControl), new PropertyMetadata(
-				"", new PropertyChangedCallback(DPChanged), new CoerceValueCallback(CoerceCallback)));
+				"", new PropertyChangedCallback(OnIPPasswordChanged), new CoerceValueCallback(CoerceCallback)));
 
         /// <summary>
         /// Set from binding or code. The new value is written into both password boxes, so they
@@ -21,11 +21,11 @@ namespace PeopleCounterUserControlsPort
         {
             get
             {
-                return (string)GetValue(DP);
+                return (string)GetValue(IPPasswordProperty);
             }
             set
             {
-                SetValue(DP, value);
+                SetValue(IPPasswordProperty, value);
             }
         }
 
@@ -49,7 +49,7 @@ namespace PeopleCounterUserControlsPort
 
         /// <summary>
         /// Also pushes the value into the boxes during coercion. SetupControl skips boxes that
-        /// already hold the value, so running it again from DPChanged is harmless.
+        /// already hold the value, so running it again from OnIPPasswordChanged is harmless.
         /// </summary>
         private static object CoerceCallback(DependencyObject d, object baseValue)
         {
@@ -64,7 +64,7 @@ namespace PeopleCounterUserControlsPort
             return baseValue;
         }
 
-		private static void DPChanged( DependencyObject d, DependencyPropertyChangedEventArgs e )
+		private static void OnIPPasswordChanged( DependencyObject d, DependencyPropertyChangedEventArgs e )
 		{
 			PasswordControl control = d as PasswordControl;
 			if ( control != null )
