@@ -293,7 +293,7 @@ namespace PeopleCounterUserControls
 		// ref to translate transform
 		private TranslateTransform Translate;
 
-		private void LayoutRoot_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
+		private void DraggableWindow_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
 		{
 			// The grab offset is stored so the panel keeps the same offset from the cursor while
 			// it is dragged.
@@ -306,7 +306,7 @@ namespace PeopleCounterUserControls
 			(e.OriginalSource as FrameworkElement).CaptureMouse();
 		}
 
-		private void LayoutRoot_MouseLeftButtonUp(object sender, MouseButtonEventArgs e)
+		private void DraggableWindow_MouseLeftButtonUp(object sender, MouseButtonEventArgs e)
 		{
 			if (e.OriginalSource != null)
 			{
@@ -315,7 +315,7 @@ namespace PeopleCounterUserControls
 			}
 		}
 
-		private void LayoutRoot_MouseMove(object sender, MouseEventArgs e)
+		private void DraggableWindow_MouseMove(object sender, MouseEventArgs e)
 		{
 			if (m_dragDialogStarted)
 			{

@@ -140,7 +140,7 @@ namespace PeopleCounterUserControlsPort
     /// <summary>
     /// Selects the clicked unit and starts dragging it
     /// </summary>
-    private void LayoutRoot_PreviewMouseLeftButtonDown(object sender, MouseButtonEventArgs e)
+    private void UnitEllipse_MouseDown(object sender, MouseButtonEventArgs e)
     {
       // Cast the sender object into an Ellipse object
       Ellipse source = sender as Ellipse;

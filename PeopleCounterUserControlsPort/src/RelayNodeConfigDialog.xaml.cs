@@ -38,7 +38,7 @@ namespace PeopleCounterUserControlsPort
             this.Visibility = Visibility.Visible;
         }
 
-        private void Button_Click(object sender, RoutedEventArgs e)
+        private void btnCancel_Click(object sender, RoutedEventArgs e)
         {
             if (DialogClosedEvent != null)
                 DialogClosedEvent(false);
