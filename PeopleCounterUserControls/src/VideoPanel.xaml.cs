@@ -322,25 +322,25 @@ namespace PeopleCounterUserControls
 				Point newPoint = new Point(0, 0);
 				newPoint = e.GetPosition(LayoutRoot);
 				var parent = this.Parent as UIElement;
-				Point parentDimensions;
-				parentDimensions = e.GetPosition(parent);
+				Point positionInParent;
+				positionInParent = e.GetPosition(parent);
 				Point p;
 				p = new Point(0, 0);
 				p.X = newPoint.X - m_startDragDialogPoint.X;
 				p.Y = newPoint.Y - m_startDragDialogPoint.Y;
 				// Each axis moves only while the cursor keeps the grab offset from the matching
 				// parent edge. This keeps the panel inside its parent, one axis at a time.
-				if (parentDimensions.X > leftEdge)
+				if (positionInParent.X > leftEdge)
 				{
-					if (parent.RenderSize.Width - parentDimensions.X > rightEdge)
+					if (parent.RenderSize.Width - positionInParent.X > rightEdge)
 					{
 						Translate.X += p.X;
 						this.RenderTransform = Translate;
 					}
 				}
-				if (parentDimensions.Y > topEdge)
+				if (positionInParent.Y > topEdge)
 				{
-					if (parent.RenderSize.Height - parentDimensions.Y > bottomEdge)
+					if (parent.RenderSize.Height - positionInParent.Y > bottomEdge)
 					{
 						Translate.Y += p.Y;
 						this.RenderTransform = Translate;

@@ -172,10 +172,10 @@ namespace PeopleCounterUserControlsPort
       VirtualBlackfin item = e.Data.GetData("VirtualBlackfin", false) as VirtualBlackfin;
 
       // Retrieve the VirtualBlackfin object from the drag event container sender
-      ItemsControl unit = e.Source as ItemsControl;
+      ItemsControl container = e.Source as ItemsControl;
 
       // Verify both objects are not null
-      if (item != null && unit != null)
+      if (item != null && container != null)
       {
         // Remove the VirtualBlackfin element from all lists
         VirtualBlackfinMasters.Remove(item);
@@ -186,10 +186,10 @@ namespace PeopleCounterUserControlsPort
         UnconfiguredVirtualBlackfins.Remove(item);
 
         // Query for the container name of the sender object
-        if (unit.Name == "MasterUnits")
+        if (container.Name == "MasterUnits")
           // Add the master to the master list
           VirtualBlackfinMasters.Add(item);
-        else if (unit.Name == "ConfiguredUnits")
+        else if (container.Name == "ConfiguredUnits")
           // Add the configured node to the node list
           VirtualBlackfinNodes.Add(item);
         else
@@ -199,7 +199,7 @@ namespace PeopleCounterUserControlsPort
         CanContinue = (ErrorList.Count == 0);
 
         // Give visual senders notice of the current status
-        unit.Background = Resources["highlight_color"] as Brush;
+        container.Background = Resources["highlight_color"] as Brush;
 
         // Mark drag and drop event as complete
         e.Handled = true;
@@ -234,10 +234,10 @@ namespace PeopleCounterUserControlsPort
       VirtualBlackfin item = e.Data.GetData("VirtualBlackfin", false) as VirtualBlackfin;
 
       // Retrieve the VirtualBlackfin object from the drag event
-      ItemsControl unit = e.Source as ItemsControl;
+      ItemsControl container = e.Source as ItemsControl;
 
       // Verify both objects are not null
-      if (item != null && unit != null)
+      if (item != null && container != null)
       {
         // Always clear the item from any lists
         VirtualBlackfinMasters.Remove(item);
@@ -249,10 +249,10 @@ namespace PeopleCounterUserControlsPort
         UnconfiguredVirtualBlackfins.Remove(item);
 
         // As long as the container sender is named 'MasterUnits'
-        if (unit.Name == "MasterUnits")
+        if (container.Name == "MasterUnits")
           // Only add it to the master list
           VirtualBlackfinMasters.Add(item);
-        else if (unit.Name == "ConfiguredUnits")
+        else if (container.Name == "ConfiguredUnits")
           // Only add it to the configured list
           VirtualBlackfinNodes.Add(item);
 
