@@ -79,8 +79,8 @@ namespace PeopleCounterUserControls
             // brush already has.
             switch (lineNumber)
             {
-                case 7168: lineColour.Color = Color.FromArgb(255, 0, 140, 0); break;
-                case 7169: lineColour.Color = Color.FromArgb(255, 255, 0, 0); break;
+                case (ushort)Flash_Countlines.FKE_LINEDEF0: lineColour.Color = Color.FromArgb(255, 0, 140, 0); break;
+                case (ushort)Flash_Countlines.FKE_LINEDEF1: lineColour.Color = Color.FromArgb(255, 255, 0, 0); break;
             }
         }
         /// <summary>

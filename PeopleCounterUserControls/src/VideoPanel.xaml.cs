@@ -168,7 +168,7 @@ namespace PeopleCounterUserControls
 			// If several streams have command code 0x33, the last one in the list is used.
 			foreach (var data in m_vbf.StreamList)
 			{
-				if (data.commandcode == 0x33)
+				if (data.commandcode == (byte)Commands.VIDEO)
 				{
 					sd = data;
 				}
