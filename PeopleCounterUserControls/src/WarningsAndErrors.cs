@@ -186,14 +186,12 @@ namespace PeopleCounterUserControls {
             {
                 case PeopleCounterModel.WarningsAndErrorsViewModel.ErrorAndWarningFileSaveResult.FAIL_SAVE_ERROR:
                     {
-                        String fileErrorEW = Translations.Resources.Translations.ERRORS_WARNINGS_FILE_ERROR_SAVING;
-                        MessageBox.Show(fileErrorEW);
+                        MessageBox.Show(Translations.Resources.Translations.ERRORS_WARNINGS_FILE_ERROR_SAVING);
                         break;
                     }
                 case PeopleCounterModel.WarningsAndErrorsViewModel.ErrorAndWarningFileSaveResult.PASS:
                     {
-                        String fileCompletedEW = Translations.Resources.Translations.ERRORS_WARNINGS_FILE_SAVE_PASSED;
-                        MessageBox.Show(fileCompletedEW);
+                        MessageBox.Show(Translations.Resources.Translations.ERRORS_WARNINGS_FILE_SAVE_PASSED);
                         break;
                     }
                 default: break;
