@@ -512,7 +512,7 @@ namespace PeopleCounterUserControlsPort
 
             // new set unit of measurement
             unitMeasurement = Global.GlobalData.unitmeasurement;
-            // Any unit other than CENTIMETER shows the inch labels. Only the labels change here;
+            // Any unit other than Metric shows the inch labels. Only the labels change here;
             // no values are converted.
             if (unitMeasurement == Global.UnitOfMeasurement.Metric)
             {
