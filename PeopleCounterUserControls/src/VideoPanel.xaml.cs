@@ -168,7 +168,7 @@ namespace PeopleCounterUserControls
 			// If several streams have command code 0x33, the last one in the list is used.
 			foreach (var data in m_vbf.StreamList)
 			{
-				if (data.commandcode == 0x33)
+				if (data.commandcode == (byte)Commands.VIDEO)
 				{
 					sd = data;
 				}
@@ -293,7 +293,7 @@ namespace PeopleCounterUserControls
 		// ref to translate transform
 		private TranslateTransform Translate;
 
-		private void LayoutRoot_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
+		private void DraggableWindow_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
 		{
 			// The grab offset is stored so the panel keeps the same offset from the cursor while
 			// it is dragged.
@@ -306,7 +306,7 @@ namespace PeopleCounterUserControls
 			(e.OriginalSource as FrameworkElement).CaptureMouse();
 		}
 
-		private void LayoutRoot_MouseLeftButtonUp(object sender, MouseButtonEventArgs e)
+		private void DraggableWindow_MouseLeftButtonUp(object sender, MouseButtonEventArgs e)
 		{
 			if (e.OriginalSource != null)
 			{
@@ -315,32 +315,32 @@ namespace PeopleCounterUserControls
 			}
 		}
 
-		private void LayoutRoot_MouseMove(object sender, MouseEventArgs e)
+		private void DraggableWindow_MouseMove(object sender, MouseEventArgs e)
 		{
 			if (m_dragDialogStarted)
 			{
 				Point newPoint = new Point(0, 0);
 				newPoint = e.GetPosition(LayoutRoot);
 				var parent = this.Parent as UIElement;
-				Point parentDimensions;
-				parentDimensions = e.GetPosition(parent);
+				Point positionInParent;
+				positionInParent = e.GetPosition(parent);
 				Point p;
 				p = new Point(0, 0);
 				p.X = newPoint.X - m_startDragDialogPoint.X;
 				p.Y = newPoint.Y - m_startDragDialogPoint.Y;
 				// Each axis moves only while the cursor keeps the grab offset from the matching
 				// parent edge. This keeps the panel inside its parent, one axis at a time.
-				if (parentDimensions.X > leftEdge)
+				if (positionInParent.X > leftEdge)
 				{
-					if (parent.RenderSize.Width - parentDimensions.X > rightEdge)
+					if (parent.RenderSize.Width - positionInParent.X > rightEdge)
 					{
 						Translate.X += p.X;
 						this.RenderTransform = Translate;
 					}
 				}
-				if (parentDimensions.Y > topEdge)
+				if (positionInParent.Y > topEdge)
 				{
-					if (parent.RenderSize.Height - parentDimensions.Y > bottomEdge)
+					if (parent.RenderSize.Height - positionInParent.Y > bottomEdge)
 					{
 						Translate.Y += p.Y;
 						this.RenderTransform = Translate;
