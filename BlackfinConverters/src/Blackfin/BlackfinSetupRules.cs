@@ -110,7 +110,7 @@ namespace Blackfin
 		/// Take a unit and determines if there are any units in the network that it overlaps with
 		/// </summary>
 		/// <param name="unit"></param>
-		private void IsUnitInChain(Unit unit)
+		private void AddUnitsInChain(Unit unit)
 		{
 			foreach (Unit candidate in m_units)
 			{
@@ -120,7 +120,7 @@ namespace Blackfin
 					m_unitOverlapTest.Add(candidate.commsID);
 					// Recursion depth grows with the length of the overlapping chain, at most one
 					// level per unit.
-					IsUnitInChain(candidate);
+					AddUnitsInChain(candidate);
 				}
 			}
 		}
@@ -139,7 +139,7 @@ namespace Blackfin
 				m_unitOverlapTest.Add(m_units[0].commsID);
 				// The overlap-test list is not cleared here, so calling this twice without
 				// InitialiseSetupRules counts stale IDs.
-				IsUnitInChain(m_units[0]);
+				AddUnitsInChain(m_units[0]);
 				if (m_unitOverlapTest.Count != m_units.Count)
 				{
 					// If any unit is unreachable, every unit is marked for configuring, not just

@@ -269,7 +269,7 @@ namespace PeopleCounterModel
             {
                 // check node validity
                 testStructure.Add( Master.CanID );
-                IsUnitInChain( Master, testStructure );
+                AddUnitsInChain( Master, testStructure );
 
                 int videoCounter = 0;
 
@@ -290,7 +290,7 @@ namespace PeopleCounterModel
             return true;
         }
 
-        protected void IsUnitInChain( VirtualBlackfin unit, List<byte> testStructure )
+        protected void AddUnitsInChain( VirtualBlackfin unit, List<byte> testStructure )
         {
             foreach ( VirtualBlackfin vbf in AllVirtualBlackfins )
             {
@@ -305,7 +305,7 @@ namespace PeopleCounterModel
                 if ( isOverlapping( unit, vbf ) && !testStructure.Contains( vbf.CanID ) )
                 {
                     testStructure.Add( vbf.CanID );
-                    IsUnitInChain( vbf, testStructure );
+                    AddUnitsInChain( vbf, testStructure );
                 }
             }
         }
