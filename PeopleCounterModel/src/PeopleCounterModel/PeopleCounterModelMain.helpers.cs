@@ -229,14 +229,14 @@ namespace PeopleCounterModel
                 return false;
             }
 
-            if (majorBuildVersion == 42)
+            if (majorBuildVersion == VirtualBlackfin.PEOPLE_COUNTER_BUILD)
             {
                 if ((revisionNum < 0) || (revisionNum > 2))
                 {
                     return false;
                 }
             }
-            else if (majorBuildVersion == 47)
+            else if (majorBuildVersion == VirtualBlackfin.VAL_CAM_BUILD)
             {
                 if ((revisionNum < 0))
                 {
@@ -468,13 +468,13 @@ namespace PeopleCounterModel
                     unit.FlashTable.Ghost = newMaster.FlashTable.Ghost;
 
                     Byte[] vals = { 0, 0 };
-                    // Flash entries 7168 to 7175 on each slave are rewritten with the SLAVE flag
-                    // and two zero bytes, then marked updated.
+                    // Flash entries 7168 to 7175 (the count lines) on each slave are rewritten as
+                    // two zero bytes, a zero status and no vertices, then marked updated.
                     for (UInt16 i = (UInt16)Flash_Key.Counter_Linedef0; i < 7176; ++i)
                     {
                         BlackfinFlashEntry fe = null;
 
-                        unit.FlashTable.UpdateEntry(i, (UInt16)DETECT_FLAGS.SLAVE, vals);
+                        unit.FlashTable.UpdateEntry(i, (UInt16)vals.Length, vals);
 
                         fe = unit.FlashTable.FindFlashEntry(i);
                         if (fe != null)
