@@ -168,8 +168,8 @@ namespace Helpers
                     // is refilled in place rather than replaced.
                     var points = new List<BlackfinPoint>();
                     points.AddRange(l.PointList);
-                    // Reversal also moves the end marker to the front, because the whole point
-                    // list is flipped as it stands.
+                    // The whole point list is reversed, so the line runs from its last vertex to
+                    // its first.
                     points.Reverse();
                     l.PointList.Clear();
                     foreach (var p in points)
