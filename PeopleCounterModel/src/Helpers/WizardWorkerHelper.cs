@@ -968,14 +968,16 @@ namespace Helpers {
                     }
                 }
                 // IDs are made permanent only in a second pass, after every unit has accepted
-                // them. The second pass still runs even if the first one broke on a failure.
-                foreach (VirtualBlackfin virtualBF in bcp.VirtualBlackfins) {
-                    if ((virtualBF.WriteFlashWriteTable() == false)) {
-                        e.Result = null;
-                        break;
-                    }
-                    if (m_writeIDs.WorkerReportsProgress) {
-                        m_writeIDs.ReportProgress(workerReportStep);
+                // them. A failure in the first pass skips it.
+                if ((e.Result != null)) {
+                    foreach (VirtualBlackfin virtualBF in bcp.VirtualBlackfins) {
+                        if ((virtualBF.WriteFlashWriteTable() == false)) {
+                            e.Result = null;
+                            break;
+                        }
+                        if (m_writeIDs.WorkerReportsProgress) {
+                            m_writeIDs.ReportProgress(workerReportStep);
+                        }
                     }
                 }
             }
