@@ -163,15 +163,15 @@ namespace PeopleCounterModel
                     // WARNING are rejected by throwing.
                     if (validation == PeopleCounterModelMain.HEIGHT_VALIDATION_RESULT.PASS || validation == PeopleCounterModelMain.HEIGHT_VALIDATION_RESULT.WARNING)
                     {
-                        // The store, notification and valid-field update only happen when the
-                        // value actually changes. Re-entering the same value does not raise
-                        // PropertyChanged.
+                        // The store and notification only happen when the value actually
+                        // changes. Re-entering the same value does not raise PropertyChanged, but
+                        // it still clears an earlier invalid mark on the field.
                         if (Model.CurrentVirtualBlackfin.FlashTable.Height != validatedShort)
                         {
                             Model.CurrentVirtualBlackfin.FlashTable.Height = validatedShort;
                             NotifyPropertyChanged("Height");
-                            UpdateProgrammedStatus(INVALID_FIELDS.HEIGHT);
                         }
+                        UpdateProgrammedStatus(INVALID_FIELDS.HEIGHT);
                     }
                     else
                     {
@@ -207,8 +207,8 @@ namespace PeopleCounterModel
                         {
                             Model.CurrentVirtualBlackfin.FlashTable.X = validatedShort;
                             NotifyPropertyChanged("X");
-                            UpdateProgrammedStatus(INVALID_FIELDS.X);
                         }
+                        UpdateProgrammedStatus(INVALID_FIELDS.X);
                     }
                     else
                     {
@@ -238,8 +238,8 @@ namespace PeopleCounterModel
                         {
                             Model.CurrentVirtualBlackfin.FlashTable.Y = validatedShort;
                             NotifyPropertyChanged("Y");
-                            UpdateProgrammedStatus(INVALID_FIELDS.Y);
                         }
+                        UpdateProgrammedStatus(INVALID_FIELDS.Y);
                     }
                     else
                     {
@@ -284,8 +284,8 @@ namespace PeopleCounterModel
                             }
                             Model.CurrentVirtualBlackfin.FlashTable.ID = validatedShort;
                             NotifyPropertyChanged("ID");
-                            UpdateProgrammedStatus(INVALID_FIELDS.ID);
                         }
+                        UpdateProgrammedStatus(INVALID_FIELDS.ID);
                     }
                     else
                     {
