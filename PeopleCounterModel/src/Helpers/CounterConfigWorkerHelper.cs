@@ -357,10 +357,9 @@ namespace Helpers
             if (blackfin != null)
             {
                 // Progress is split over two steps per flash entry, but only one step is reported
-                // per entry plus one for the end marker. An empty flash table makes this zero and
-                // the division below throws.
+                // per entry plus one for the end marker. An empty flash table gives a step of 1.
                 int stepCount = blackfin.FlashTable.FlashEntries.Count * 2;
-                int progressStep = 100 / stepCount;
+                int progressStep = (stepCount > 0) ? 100 / stepCount : 1;
                 e.Result = blackfin;
                 foreach (BlackfinFlashEntry entry in blackfin.FlashTable.FlashEntries)
                 {
