@@ -28,8 +28,8 @@ namespace PeopleCounterUserControls
         }
 
 		/// <summary>
-		/// Any lens other than TRK_LENS_40 or TRK_LENS_60 reads back as the default (no lens), but
-		/// the setter rejects it, so that value cannot be round-tripped.
+		/// Any lens other than TRK_LENS_40 or TRK_LENS_60 shows no lens label and reads back as the
+		/// default (no lens).
 		/// </summary>
 		public LensType Lens
 		{
@@ -54,7 +54,11 @@ namespace PeopleCounterUserControls
                     deg40.Visibility = System.Windows.Visibility.Collapsed;
                     deg60.Visibility = System.Windows.Visibility.Visible;
                 }
-                else throw new ArgumentOutOfRangeException();
+                else
+                {
+                    deg40.Visibility = System.Windows.Visibility.Collapsed;
+                    deg60.Visibility = System.Windows.Visibility.Collapsed;
+                }
 			}
 		}
 
