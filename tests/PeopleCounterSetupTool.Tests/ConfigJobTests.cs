@@ -94,6 +94,24 @@ namespace PeopleCounterSetupTool.Tests
         }
 
         [Fact]
+        public void AUnitWithNoFlashEntriesIsProgrammed()
+        {
+            using (ModelFixture f = new ModelFixture().ConnectToGroup())
+            {
+                CounterConfigViewModel c = f.CounterConfig;
+                Completion got = new Completion();
+                Completion program = new Completion();
+                c.GetFlashTableCompleteEvent += got.Set;
+                c.ProgramWorkerCompleteEvent += (pass, result) => program.Set(pass);
+                f.Main.SetCurrentActiveVirtualBlackfinInfo(f.Main.CurrentVirtualBlackfinGroup.Nodes.Single());
+                f.Device.StandIn.Units[1].Flash.Clear();
+                Assert.True(got.Await(c.GetUnitSettings));
+
+                Assert.True(program.Await(c.ProgramUnit));
+            }
+        }
+
+        [Fact]
         public void SiteWideSettingsAreProgrammedToAllUnitsAndMadePermanent()
         {
             using (ModelFixture f = new ModelFixture().ConnectToGroup())

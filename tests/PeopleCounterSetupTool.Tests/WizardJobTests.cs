@@ -83,6 +83,9 @@ namespace PeopleCounterSetupTool.Tests
                 Assert.Throws<Exception>(() => w.Height = "900");
                 Assert.False(w.AllFieldsValid());
                 Assert.Equal("300", w.Height);
+                // The unit's own height typed again clears the mark.
+                w.Height = "300";
+                Assert.True(w.AllFieldsValid());
                 w.Height = "320";
                 w.X = "300";
                 w.Y = "50";
@@ -107,6 +110,26 @@ namespace PeopleCounterSetupTool.Tests
                 Assert.Equal(new byte[] { 0, 0 }, node.Committed[0x1C00]);
                 Assert.Empty(master.DeviceLog.Records);
                 Assert.Empty(node.DeviceLog.Records);
+            }
+        }
+
+        [Fact]
+        public void IDsAUnitRefusesAreMadePermanentOnNoUnit()
+        {
+            using (ModelFixture f = new ModelFixture().ConnectToGroup())
+            {
+                WizardViewModel w = f.Wizard;
+                Completion ids = new Completion();
+                w.WriteIDsCompleteEvent += ids.Set;
+                CounterUnit node = f.Device.StandIn.Units[1];
+                f.Device.StandIn.Units[2].Answering = false;
+                f.Main.Counter.SetTimeout(1000);
+                f.Main.SetCurrentActiveVirtualBlackfinInfo(f.Main.CurrentVirtualBlackfinGroup.Nodes.Single());
+                w.ID = "23";
+
+                Assert.False(ids.Await(w.WriteIDs));
+                Assert.Equal(new byte[] { 23, 0 }, node.Flash[CounterUnit.KEY_COMMS_ID]);
+                Assert.Equal(new byte[] { 2, 0 }, node.Committed[CounterUnit.KEY_COMMS_ID]);
             }
         }
 
